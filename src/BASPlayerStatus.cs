@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Account status; None is 0, the default.
+/// </summary>
+public enum BASPlayerStatus {
+	None = 0,
+	Active = 1,
+	Banned = 2,
+	Confirmation = 3,
+	Muted = 4
+}

@@ -1,0 +1,9 @@
+[System.Serializable]
+public class CStream
+{
+	public string label;
+
+	public string link;
+
+	public double time;
+}

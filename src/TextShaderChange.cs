@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class TextShaderChange : MonoBehaviour {
+
+	public Shader newShader;
+	public Color newColor;
+	
+	/// <summary>
+	/// The shader is set on this renderer's own material instance, but the colour on the shared
+	/// material, so every renderer sharing it takes the colour.
+	/// </summary>
+	void Start () {
+		GetComponent<Renderer>().materials[0].shader = newShader;
+		GetComponent<Renderer>().sharedMaterial.color = newColor;
+	}
+
+	void Update() {
+		
+		// camera only rotates around Y axis with small margin
+		
+			if(Camera.current) {
+
+				// Hidden while the camera rendering it sits at a smaller x than the text.
+				if(Camera.current.transform.position.x < transform.position.x) {
+					GetComponent<Renderer>().enabled = false;
+				}
+				else {
+					GetComponent<Renderer>().enabled = true;
+				}
+			}
+			
+	}
+}
