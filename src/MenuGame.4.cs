@@ -2,12 +2,6 @@ using UnityEngine;
 
 public partial class MenuGame : MonoBehaviour
 {
-
-    string roomLink;
-    [System.NonSerialized]
-    public bool leaveConfirmation;
-    [System.NonSerialized]
-    public bool linkCopy;
     public virtual void LeaveConfirmation()
     {
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The game's constants, session values and helpers, shared by every scene.
 /// </summary>
-public static class StaticVariables
+public static partial class StaticVariables
 {
 	// The smallest screen mode the game accepts: its menus are laid out for 960x600.
 	public static int minWidth = 960;
