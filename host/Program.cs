@@ -10,11 +10,13 @@ using UnityEngine;
 
 namespace GameHost
 {
-	public static class Program
+	public static partial class Program
 	{
 		// The scenes the game loads by name: the objects and components its code expects there.
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> {
 			{ "FirstScene", () => Make("FirstSceneManager", typeof(FirstSceneManager)) },
+			{ "MenuServerList", MenuScene },
+			{ "GamePlay", GamePlayScene },
 		};
 
 		// Art types whose unset fields get a blank placeholder (looked up by name in the engine).

@@ -59,6 +59,9 @@ public class AdminManager : MonoBehaviour {
 		UnityEngine.Object.DontDestroyOnLoad(gameObject);
 		
 		tabs = new UnityScript.Lang.Array();
+		// an inspector array left unset is an empty list, as the editor serializes it
+		if (banReasons == null)
+			banReasons = new CBanReason[0];
 	}
 	
 	public virtual void Update() {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
 
 [Serializable]
 public class AudioManager : MonoBehaviour
@@ -707,7 +708,8 @@ public class AudioManager : MonoBehaviour
 		int i = 0;
 		while (i < Extensions.get_length((Array)oneShotAudios))
 		{
-			if (!oneShotAudios[i].isPlaying)
+			// a dedicated server dropped its sources (Awake): nothing plays there
+			if (oneShotAudios[i] && !oneShotAudios[i].isPlaying)
 			{
 				oneShotAudios[i].clip = clip;
 				((Component)oneShotAudios[i]).transform.position = position;

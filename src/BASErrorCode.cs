@@ -5,5 +5,6 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public enum BASErrorCode {
+	None = 0, OK = None, Ok = None, NoError = None, Null = None, // no error
 	WWWFail = 1
 }

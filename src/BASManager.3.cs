@@ -109,7 +109,7 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 
-	IEnumerator RegisterAccountSteam(String ticket, String login, String passwordSha1) {
+	public IEnumerator RegisterAccountSteam(String ticket, String login, String passwordSha1) {
 		BAS_ErrorCode = BASErrorCode.Ok;
 		// The data is checked against the lowercased login. The original casing is kept in
 		// loginTMP and sent as login_case.
@@ -169,7 +169,7 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 
-	IEnumerator TeamUpgrade(String teamTag, int itemID, CBASTeam basTeam) {
+	public IEnumerator TeamUpgrade(String teamTag, int itemID, CBASTeam basTeam) {
 		BAS_ErrorCode = BASErrorCode.Ok;
 		teamUpgradeFinishStatus = TeamUpgradeFinishStatus.Upgrading;
 		wwwTimer = 0;
@@ -210,7 +210,7 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 
-	IEnumerator RegisterAccountChangeNick(String newLogin) {
+	public IEnumerator RegisterAccountChangeNick(String newLogin) {
 		BAS_ErrorCode = BASErrorCode.Ok;
 		RegisterAccountErrorCode returnError = CheckChangeNickData (newLogin);
 		

@@ -319,7 +319,7 @@ public partial class BASManager : MonoBehaviour
             }
         }
     }
-    public IEnumerator CheckLogin (int index, bool silent)
+    public IEnumerator ServerAuthPlayer (int index, bool silent)
     {
         if (Network.isServer && !ReplayManager.instance.isPlaying)
         {

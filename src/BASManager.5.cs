@@ -885,20 +885,20 @@ public partial class BASManager : MonoBehaviour
 		[System.Serializable]
 		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
-			internal string url;
+			internal string vc;
 
-			internal WWWForm form;
+			internal WWWForm vd;
 
-			internal WWW www;
+			internal WWW ve;
 
-			internal string tagColors;
+			internal string vf;
 
-			internal BASManager self_;
+			internal BASManager vg;
 
 			public Enumerator(string tagColors, BASManager self_)
 			{
-				this.tagColors = tagColors;
-				this.self_ = self_;
+				this.vf = tagColors;
+				this.vg = self_;
 			}
 		}
 	}

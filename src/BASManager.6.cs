@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Open.Nat;
 
 public partial class BASManager : MonoBehaviour {
-	internal sealed partial class bd : Boo.Lang.GenericGenerator<WWW> {
-		internal sealed partial class be : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator {
+	internal sealed partial class TagColorsGenerator : Boo.Lang.GenericGenerator<WWW> {
+		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator {
 			public override bool MoveNext() {
 				switch (_state) {
 				case 1:
@@ -689,14 +689,5 @@ public partial class BASManager : MonoBehaviour {
 				return Yield(2, www);
 			}
 		}
-	}
-
-	[Serializable]
-	internal sealed partial class bp : Boo.Lang.GenericGenerator<WWW> {
-		internal BASManager manager;
-
-		public bp(BASManager self_) => manager = self_;
-
-		public override IEnumerator<WWW> GetEnumerator() => new bq(manager);
 	}
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public enum BASPlayerStatus {
 	None = 0,
+	Online = None,
 	Active = 1,
 	Banned = 2,
 	Confirmation = 3,

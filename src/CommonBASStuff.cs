@@ -42,6 +42,7 @@ public enum RegisterAccountSteamFinishStatus
 [System.Serializable]
 public enum RegisterAccountErrorCode
     {
+        Ok = 0,
         /// <summary>
         /// PasswordsDontMatch | LoginTooShort gives 3, meaning both checks failed.
         /// </summary>
@@ -72,6 +73,7 @@ public enum PasswordChangeFinishStatus
 [System.Serializable]
 public enum PasswordChangeErrorCode
     {
+        None = 0, OK = None,
         NewPasswordsDontMatch = (1 << 0),
         NewPasswordTooShort = (1 << 1),
         NewPasswordWrong = (1 << 2),
@@ -97,6 +99,7 @@ public enum PasswordResetGenerateCodeFinishStatus
 [System.Serializable]
 public enum PasswordResetErrorCode
     {
+        None = 0,
         EMailTooShort = (1 << 0),
         EMailWrong = (1 << 1),
         OtherError = (1 << 2)
@@ -117,6 +120,7 @@ public enum UpdateUserPanelInfoFinishStatus
 [System.Serializable]
 public enum UpdateUserPanelInfoErrorCode
     {
+        None = 0,
         NicksDontMatch = 1
     }
 

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public enum CreateTeamErrorCode {
+	None = 0,
 	TagsDontMatch = 1,
 	TagWrong = 2,
 	TagColorsWrong = 4,

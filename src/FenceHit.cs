@@ -31,7 +31,7 @@ public class FenceHit : MonoBehaviour
 						StartCoroutine(AudioManager.instance.PlaySound(AudioManager.instance.soundFenceHit, other.gameObject.transform.position, sound));
 						// The server plays the sound locally and sends it to the other clients.
 						if(Network.isServer)
-							NetworkManager.instance.networkView2.RPC("PlaySound", RPCMode.Others, StaticVariables.SoundFenceHit, other.gameObject.transform.position, sound);
+							NetworkManager.instance.networkView2.RPC("U", RPCMode.Others, 2, other.gameObject.transform.position, sound);
 					}
 				}
 			}

@@ -207,7 +207,12 @@ public partial class GameManager : MonoBehaviour{
 		// A dedicated server gets twice as many model slots as a regular client.
 		if (!GlobalManager.instance.isDedicated) heroModelObjects = new CModelObject[StaticVariables.maxPlayersMax];
 		else heroModelObjects = new CModelObject[StaticVariables.maxPlayersMax * 2];
-		for (int i = 0; i < heroModelObjects.Length; i++) heroModelObjects[i] = new CModelObject();
+		for (int i = 0; i < heroModelObjects.Length; i++) {
+			heroModelObjects[i] = new CModelObject();
+			// The pool: one hero model a slot, made inactive until GetFirstUnusedHeroModelObject hands it out.
+			heroModelObjects[i].heroModelObject = Instantiate<GameObject>(Network.isClient || ReplayManager.instance.isPlaying ? heroModelClientPrefab : heroModelServerPrefab);
+			heroModelObjects[i].heroModelObject.SetActive(false);
+		}
 		raycastHitBuffer = new RaycastHit[64];
 		playerBoundsCenter = new Vector3(0f, StaticVariables.heroModelY + 0.115f, 0f);
 		playerBoundsSize = new Vector3(1.01f, 0.23838f, 1.01f);

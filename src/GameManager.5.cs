@@ -794,7 +794,7 @@ public partial class GameManager : MonoBehaviour
 		bool shirtGrass = (bool)StaticVariables.data["shirtGrass"];
 		bool shirtNet = (bool)StaticVariables.data["shirtNet"];
 		LoginStatus loginStatus = (LoginStatus)StaticVariables.data["loginStatus"];
-		NetworkManager.instance.networkView2.RPC("AI", RPCMode.Server, nick, team, fieldPosition, shirtNumber,
+		SendAddBot(nick, team, fieldPosition, shirtNumber,
 			tagColors, rank, loginStatus, currentVisualID, currentShirtNumber, currentBadgeID, proLevel, rankPoints, rankGames, countryCode, isAdmin,
 			status, shirtGrass, shirtNet, (int)GlobalManager.instance.botDifficulty, shotEffectID, celebrationID, count);
 	}

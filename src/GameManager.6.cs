@@ -997,7 +997,40 @@ public partial class GameManager : UnityEngine.MonoBehaviour
 
     public virtual bool KickAt(int index)
     {
-        return true;
+        if (index >= 0 && index < players.Length)
+        {
+            if (players[index].exist)
+            {
+                // As BanAt: logged-in admins and the host itself stay, but the call still returns
+                // true.
+                if (UnityEngine.Network.isServer && players[index].networkPlayer != UnityEngine.Network.player)
+                {
+                    if (players[index].basPlayer.loginStatus != LoginStatus.Logged ||
+                        players[index].basPlayer.rank != Rank.Admin)
+                    {
+                        // On a dedicated server a kick bans the address for voteKickTime seconds.
+                        if (GlobalManager.instance.isDedicated)
+                        {
+                            banList.Add(players[index].networkPlayer.ipAddress);
+                            banListTimer.Add(new CFloat(StaticVariables.voteKickTime));
+                        }
+                        NetworkManager.instance.networkView2.RPC("V", players[index].networkPlayer, new object[0]);
+                        StartCoroutine(CloseConnectionHelper(players[index].networkPlayer));
+                        players[index].wasKicked = true;
+                    }
+                }
+
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            return false;
+        }
     }
 
     public virtual bool BanAt(int index)

@@ -339,9 +339,9 @@ public partial class GameManager : MonoBehaviour
 		
 		if (!isRacing) {
 			if (isAfterGame)
-				StartCoroutine (AudioManager.instance.PlaySound (AudioManager.instance.soundWhistleGameEnd, Vector3.zero));
+				StartCoroutine (AudioManager.instance.PlaySound (AudioManager.instance.soundWhistleGameEnd, Vector3.zero, 1f));
 			else
-				StartCoroutine (AudioManager.instance.PlaySound (AudioManager.instance.soundWhistleGoal, Vector3.zero));
+				StartCoroutine (AudioManager.instance.PlaySound (AudioManager.instance.soundWhistleGoal, Vector3.zero, 1f));
 			
 			if (Network.isServer) {
 				if (isAfterGame)

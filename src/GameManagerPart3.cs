@@ -18,7 +18,7 @@ public partial class GameManager : MonoBehaviour
 		{
 			if (voteValue1 == 1) // Vote passed
 			{
-				AddToChat("Vote passed.", string.Empty);
+				AddToChat("Vote passed.", string.Empty, false, false, true);
 			
 				// Only the server or an offline game applies the outcome. Clients get the
 				// resulting state through the RPCs sent below.
@@ -137,7 +137,7 @@ public partial class GameManager : MonoBehaviour
 				}
 			}
 			else if (voteValue1 == 0) // Vote failed
-				AddToChat("Vote failed.", string.Empty);
+				AddToChat("Vote failed.", string.Empty, false, false, true);
 
 			// The vote state is cleared on every outcome, whether passed, failed or other.
 			currentVoteType = VoteType.None;
@@ -204,7 +204,7 @@ public partial class GameManager : MonoBehaviour
 							// Resetting the timer restarts the caller's cooldown. Admins are
 							// exempt and may call votes back to back.
 							if (!players[voterIndex].isAdmin) players[voterIndex].voteTimer = 0;
-							AddToChat(players[voterIndex].nick + " ^0called a vote.", string.Empty);
+							AddToChat(players[voterIndex].nick + " ^0called a vote.", string.Empty, false, false, true);
 							StartCoroutine(AudioManager.instance.PlaySound(AudioManager.instance.soundVoteStart, Vector3.zero, 1f, true));
 
 							// Votes from the previous poll are cleared first. Otherwise VoteNow
@@ -232,7 +232,7 @@ public partial class GameManager : MonoBehaviour
 	public void StartVoteHelper(int voterIndex, VoteType voteType, int voteValue1)
 	{
 		if (currentVoteType != VoteType.None)
-			AddToChat("Voting is already in progress.", string.Empty);
+			AddToChat("Voting is already in progress.", string.Empty, false, false, true);
 		else
 		{
 			if (Network.isServer)
@@ -302,7 +302,7 @@ public partial class GameManager : MonoBehaviour
 		// The chat line is delayed to the end of the frame instead of being added inside the GUI
 		// event handling.
 		yield return new WaitForEndOfFrame();
-		AddToChat("You have already voted.", string.Empty);
+		AddToChat("You have already voted.", string.Empty, false, false, true);
 	}
 	
 	public void SetServerParameters(int newTeamMax, bool newVoteStadiumEnabled)
@@ -425,7 +425,7 @@ public partial class GameManager : MonoBehaviour
 			// A team whose shirt colours are not ready passes null here.
 			SetShirtNet(!teamRedShirtColorsDone ? null : StatsManager.instance.redTexture, true);
 			SetShirtNet(!teamBlueShirtColorsDone ? null : StatsManager.instance.blueTexture, false);
-			SetShirtGrass(!teamRedShirtColorsDone ? null : StatsManager.instance.redTexture, !teamBlueShirtColorsDone ? null : StatsManager.instance.blueTexture);
+			SetShirtGrass(!teamRedShirtColorsDone ? null : StatsManager.instance.redTexture, !teamBlueShirtColorsDone ? null : StatsManager.instance.blueTexture, false);
 			columnRedLeft = ((Stadium) currentStadiumObject.GetComponent("Stadium")).columnRedLeft;
 			columnRedRight = ((Stadium) currentStadiumObject.GetComponent("Stadium")).columnRedRight;
 			columnBlueLeft = ((Stadium) currentStadiumObject.GetComponent("Stadium")).columnBlueLeft;
@@ -661,7 +661,17 @@ public partial class GameManager : MonoBehaviour
 			if (ballString != editBallString) instance.editBallNameTimer = 0;
 			editBallString = ballString;
 			editBallName = ballName;
+			if (Network.isServer) NetworkManager.instance.networkView2.RPC("AN", RPCMode.Others, ballString, ballName);
+			if (ReplayManager.instance.isRecording)
+			{
+				CReplayFunc rf = new CReplayFunc((byte)ReplayFuncID.ChangeEditBallInfo);
+				rf.@params.Add(ballString);
+				rf.@params.Add(ballName);
+				ReplayManager.instance.AddReplayFunc(rf);
+			}
 		}
+		// A player who has just joined gets the current ball look from the server.
+		else if (Network.isServer) NetworkManager.instance.networkView2.RPC("AN", networkPlayer, ballString, ballName);
 	}
 	
 	public int ChangeTeamShirtsCode(NetworkPlayer networkPlayer, string teamShirtsCode)

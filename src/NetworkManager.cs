@@ -1675,6 +1675,11 @@ public class NetworkManager : MonoBehaviour
     [RPC]
     public virtual void RequestSetAutoJoinCount(int autoJoinCount, NetworkMessageInfo info)
     {
+        var index = GameManager.instance.FindPlayerIndex(info.sender);
+        if (index >= 0)
+            if (GameManager.instance.players[index].isAdmin)
+                if (autoJoinCount >= 0)
+                    GameManager.instance.autoJoinCount = autoJoinCount;
     }
 
     [RPC]

@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using System.IO;
 
-public partial class PlayNet : MonoBehaviour
+public partial class ee : MonoBehaviour
 {
 	/// <summary>
 	/// IMGUI handler for the create-room screen; it runs once per GUI event each frame, so all

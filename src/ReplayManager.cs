@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Array = UnityScript.Lang.Array;
+using MenuManager = ee;
 
 [System.Serializable]
 public class ReplayManager : MonoBehaviour {

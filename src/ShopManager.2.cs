@@ -368,7 +368,7 @@ public partial class ShopManager : MonoBehaviour {
 			
 		// Items are looked up by item ID, but pooled objects are addressed by the item's
 		// objectIndex, which is a different number.
-		int index = items[effectID].objectIndex;
+		int index = (effectID >= 0 && effectID < items.Length) ? items[effectID].objectIndex : -1;
 		
 		if(type == ItemType.ShotEffect){
 			// On a client, this waits for CheckForOtherNetworkedShotEffectObject before any
@@ -384,10 +384,10 @@ public partial class ShopManager : MonoBehaviour {
 		if(type == ItemType.Main){
 			if(isPreview && objs[0].active)
 				(objs[0].GetComponent(typeof(ItemShirtNumberScript)) as ItemShirtNumberScript).StopNumber();
-			else if(objs[playerIndex].active)
+			else if(!isPreview && playerIndex >= 0 && objs[playerIndex].active)
 				(objs[playerIndex].GetComponent(typeof(ItemShirtNumberScript)) as ItemShirtNumberScript).StopNumber();
 		}
-		else if(objs[index].active){
+		else if(index >= 0 && index < objs.Length && objs[index] && objs[index].active){
 			if(type == ItemType.ShotEffect)
 				(objs[index].GetComponent(typeof(ItemShotEffectScript)) as ItemShotEffectScript).StopEffect();
 			else if(type == ItemType.Visual)
@@ -419,6 +419,8 @@ public partial class ShopManager : MonoBehaviour {
 		// This is only reached when the coroutine runs to the end. If it is stopped early, the
 		// flag stays set and later activations wait forever.
 		isActivatingEffectsNow = false;
+		// then the item's own object is shown (and sent and recorded) by AddEffectToHero
+		StartCoroutine(AddEffectToHero(playerIndex, effectID, type, isPreview));
 	}
 	
 	public virtual void DeactivateAllPreviewEffects(){

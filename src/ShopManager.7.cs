@@ -433,6 +433,8 @@ public partial class ShopManager : MonoBehaviour {
 	/// seconds, and after that every 600 seconds.
 	/// </summary>
 	public void CrazyOffersService () {
+		// the offers mode starts once the shop info has listed crazy offers
+		if (!crazyOffers && itemsOrderCrazyOffers != null && itemsOrderCrazyOffers.Length > 0) crazyOffers = true;
 		if (crazyOffers) {
 			var tempBool = false;
 			crazyOffersCount = 0;

@@ -176,7 +176,7 @@ public partial class ShopManager : MonoBehaviour
 	[NonSerialized]
 	public int mainShopSelGridInt = 0;
 	[NonSerialized]
-	public string[] mainShopSelGridStr = new string[]{"Main Items", "Celebrations", "Shot Effects", "Visuals", "Default Look", "Badges", "Secrets", "Emotions"};
+	public string[] mainShopSelGridStr = new string[]{"Main Items", "Celebrations", "Shot Effects", "Visuals", "Default Look", "Badges", "Secrets", "Emotions", "Crazy Offers"};
 
 	// material colors for the default looks in the shop
 	public DefaultLookMaterials[] defaultLookMaterials;
@@ -806,6 +806,8 @@ public partial class ShopManager : MonoBehaviour
 		case ShopMenuState.Off :
 			// While off, the preview is cleared only during a game.
 			if(GameManager.instance != null) ChangeItemPreview(-1);
+			// in the main menu, the promo panel
+			PromoPreviewGUI();
 			break;
 		}
 		

@@ -572,6 +572,11 @@ public partial class ee : MonoBehaviour
 
 	public virtual void ChangeSceneObject()
 	{
+		// The menu background of the chosen sport (filterNumber) is shown, the first one for "all".
+		int index = StaticVariables.filterNumber >= 0 && StaticVariables.filterNumber < sceneObjects.Length ? StaticVariables.filterNumber : 0;
+		for (int i = 0; i < sceneObjects.Length; i++)
+			if (sceneObjects[i] != null)
+				sceneObjects[i].SetActive(i == index);
 	}
 
 

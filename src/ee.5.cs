@@ -309,7 +309,7 @@ public partial class ee : MonoBehaviour
             // nothing from a previous match stays active.
             while (playerIndex < StaticVariables.maxPlayersMax)
             {
-                ShopManager.instance.DeactivateAllEffectsForPlayer(playerIndex, totalTransparent: true, skins: true, slimes: true);
+                ShopManager.instance.DeactivateAllEffectsForPlayer(playerIndex, deactivateShotEffects: true, deactivateCelebrationEffects: true, deactivateShirtNumber: true);
                 playerIndex++;
             }
             if (!GlobalManager.instance.isDedicated)
@@ -475,46 +475,6 @@ public partial class ee : MonoBehaviour
                 self.CreateRoom();
             }
             BASManager.instance.isRanking = false;
-        }
-    }
-
-    /// <summary>
-    /// Coroutine that switches to the gameplay scene, or shows the loading screen while that level
-    /// is still streaming.
-    /// </summary>
-    [Serializable]
-    internal sealed class eh : Boo.Lang.GenericGenerator<object>
-    {
-        internal ee self;
-
-        public eh(ee self_)
-        {
-            self = self_;
-        }
-
-        public override IEnumerator<object> GetEnumerator()
-        {
-            ShopManager.instance.DeactivateAllPreviewEffects();
-            if (Application.CanStreamedLevelBeLoaded(1))
-            {
-                StaticVariables.nick = StaticVariables.ValidateNick(StaticVariables.nick, isNickname: true);
-                // Network messages are paused before the scene loads, so RPCs are not delivered to
-                // objects that are about to be destroyed.
-                Network.isMessageQueueRunning = false;
-                if (Application.isWebPlayer)
-                {
-                    Cursor.visible = false;
-                }
-                self.menuState = MenuState.LevelLoading;
-                // Yields one frame so the LevelLoading menu state is drawn before the asynchronous
-                // load begins.
-                yield return null;
-                self.@async = Application.LoadLevelAsync("GamePlay");
-            }
-            else
-            {
-                self.ShowGameLoadingScreen(onlineScreen: false);
-            }
         }
     }
 }

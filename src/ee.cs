@@ -158,7 +158,7 @@ public partial class ee : MonoBehaviour
     private string filterName = string.Empty;
     private bool filterShowEmpty = true;
     private int prevNewsNumber;
-    private string[] mmServersIp = new string[]{"203.0.113.2", "203.0.113.3"};
+    private string[] mmServersIp = new string[]{GameServerHost(), GameServerHost()};
     private Ping[] mmServersPing;
     private bool mmPingsDone;
     private Vector2 playersInfoScroll;
@@ -176,9 +176,9 @@ public partial class ee : MonoBehaviour
         // Only the first instance becomes the singleton, and later instances do not replace it.
         if (!instance) instance = this;
         StaticVariables.replayLink = string.Empty;
-        MasterServer.ipAddress = "203.0.113.1";
+        MasterServer.ipAddress = GameServerHost();
         MasterServer.port = 23466;
-        Network.natFacilitatorIP = "203.0.113.1";
+        Network.natFacilitatorIP = GameServerHost();
         Network.natFacilitatorPort = 50005;
         StaticVariables.filterNumber = 0;
         roomIsBeginner = StaticVariables.roomIsBeginner;
@@ -347,7 +347,6 @@ public partial class ee : MonoBehaviour
                 }
             }
             if (ReplayManager.instance.isWwwLoading) ShowReplayLoadingScreen();
-            if (ShopManager.instance.menuState == ShopMenuState.Off) ShopManager.instance.PromoPreviewControl();
             MatchMakingService();
         }
     }
@@ -358,6 +357,8 @@ public partial class ee : MonoBehaviour
         if (GlobalManager.instance.isDedicated) return;
         GUI.skin = skin;
         ShopManager.instance.OnGUIService();
+        // The promo panel draws controls, so it runs in the GUI passes of the main menu.
+        if (ShopManager.instance.menuState == ShopMenuState.Off && menuState == MenuState.Main) ShopManager.instance.PromoPreviewControl();
         if (setPasswordFieldFocus)
         {
             GUI.FocusControl("passwordField");

@@ -142,5 +142,6 @@ namespace UnityEngine
 		// Nothing is drawn.
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder) { }
+		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Color color) { }
 	}
 }

@@ -1,0 +1,234 @@
+// The scene "GamePlay": the match (GameManager with MenuGame on its menu object, the network, prediction,
+// replay, stats and cosmetic managers) and its prefabs: heroes, balls and one placeholder stadium
+// that serves every stadium index (the game's own code picks the mode from the stadium's name).
+using UnityEngine;
+
+namespace GameHost
+{
+	static partial class Program
+	{
+		// The placeholder field: goals at z = +-goalZ, walls at x = +-wallX.
+		const float goalZ = 15f, wallX = 12f;
+
+		// Prefabs are assets: made once and kept across scene loads.
+		static GameObject stadiumPrefab, ballPrefab, heroServerPrefab, heroClientPrefab, heroModelServerPrefab, heroModelClientPrefab, heroSpecPrefab, effectPrefab, puckPrefab, cameraPrefab;
+
+		static void GamePlayScene()
+		{
+			MakeGamePlayPrefabs();
+			GameObject menu = Make("MenuGame", typeof(MenuGame));
+			EmptyArrays(menu.GetComponent<MenuGame>());
+
+			GameObject go = Make("GameManager");
+			GameManager gm = go.AddComponent<GameManager>();
+			gm.menuObject = menu;
+			gm.stadiumPrefabs = new GameObject[StaticVariables.stadiums.Length];
+			for (int i = 0; i < gm.stadiumPrefabs.Length; i++)
+				gm.stadiumPrefabs[i] = stadiumPrefab;
+			ModeStadiums(gm.stadiumPrefabs);
+			gm.ballPrefabs = new GameObject[StaticVariables.balls.Length];
+			for (int i = 0; i < gm.ballPrefabs.Length; i++)
+				gm.ballPrefabs[i] = ballPrefab;
+			gm.heroInputServerPrefab = heroServerPrefab;
+			gm.heroInputClientPrefab = heroClientPrefab;
+			gm.heroModelServerPrefab = heroModelServerPrefab;
+			gm.heroModelClientPrefab = heroModelClientPrefab;
+			gm.heroSpecPrefab = heroSpecPrefab;
+			gm.hockeyPuckPrefab = puckPrefab;
+			gm.ballEditorCameraPrefab = cameraPrefab;
+			gm.ballEditorPreviewFolder = Child(go, "BallEditorPreview");
+			gm.groundMarkPrefab = effectPrefab;
+			gm.zoneCircleRedPrefab = effectPrefab;
+			gm.zoneCircleBluePrefab = effectPrefab;
+			gm.zoneCirclesFolder = Child(go, "ZoneCircles");
+			gm.christmasFolder = Child(go, "Christmas");
+			gm.hudScoreTextures = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+			gm.teamRankingParams = new TeamRankingParams[0];
+			FillArt(gm);
+			EmptyArrays(gm);
+
+			GameObject net = Make("NetworkManager", typeof(NetworkManager));
+			NetworkManager nm = net.GetComponent<NetworkManager>();
+			nm.networkView1 = net.AddComponent<NetworkView>();
+			nm.networkView2 = net.AddComponent<NetworkView>();
+			nm.networkView2.group = 1;
+			nm.networkView1.observed = nm;
+			nm.networkView2.observed = nm;
+
+			Make("PredictionManager", typeof(PredictionManager));
+			Make("ReplayAGManager", typeof(ReplayAGManager));
+			Make("StatsManager", typeof(StatsManager));
+			GameObject grass = Make("GrassManager", typeof(GrassManager));
+			GrassManager gr = grass.GetComponent<GrassManager>();
+			gr.quadPrefab = effectPrefab;
+			gr.grassCombinedPrefab = effectPrefab;
+			gr.grassParents = new GameObject[4];
+			for (int i = 0; i < gr.grassParents.Length; i++)
+				gr.grassParents[i] = Rendered(grass, "GrassParent" + i);
+			gr.firstRenderer = gr.grassParents[0].GetComponent<Renderer>();
+			EmptyArrays(gr);
+			GameObject audience = Make("AudienceManager", typeof(AudienceManager));
+			AudienceManager am = audience.GetComponent<AudienceManager>();
+			am.audiencePersonPrefab = effectPrefab;
+			am.audiencePersonStaticPrefab = effectPrefab;
+			am.audienceCombinedPrefab = effectPrefab;
+			am.audienceCameraPrefab = cameraPrefab.GetComponent<Camera>();
+			am.audienceParent = Child(audience, "Audience");
+			EmptyArrays(am);
+			Make("LastScript", typeof(LastScript));
+		}
+
+		static void MakeGamePlayPrefabs()
+		{
+			if (stadiumPrefab)
+				return;
+			// The small objects (ground marks, zone circles, grass and audience parts): a mesh with its material.
+			effectPrefab = new GameObject("Effect");
+			effectPrefab.SetActive(false);
+			effectPrefab.AddComponent<MeshFilter>();
+			effectPrefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			EngineLoop.MakePrefab(effectPrefab);
+			cameraPrefab = new GameObject("Camera");
+			cameraPrefab.SetActive(false);
+			cameraPrefab.AddComponent<Camera>();
+			EngineLoop.MakePrefab(cameraPrefab);
+
+			// The ball: a sphere with a rigidbody and its kick trigger.
+			ballPrefab = new GameObject("Ball");
+			ballPrefab.SetActive(false);
+			ballPrefab.AddComponent<MeshRenderer>();
+			ballPrefab.AddComponent<MeshFilter>();
+			ballPrefab.AddComponent<SphereCollider>().radius = 0.3f;
+			Rigidbody body = ballPrefab.AddComponent<Rigidbody>();
+			body.mass = 1f;
+			body.drag = 0.05f;
+			body.angularDrag = 0.05f;
+			Ball ball = ballPrefab.AddComponent<Ball>();
+			ball.ballTrigger = Child(ballPrefab, "BallTrigger");
+			SphereCollider trigger = ball.ballTrigger.AddComponent<SphereCollider>();
+			trigger.isTrigger = true;
+			trigger.radius = 0.35f;
+			FillArt(ball);
+			EngineLoop.MakePrefab(ballPrefab);
+
+			puckPrefab = new GameObject("HockeyPuck");
+			puckPrefab.SetActive(false);
+			puckPrefab.AddComponent<MeshRenderer>();
+			puckPrefab.AddComponent<BoxCollider>();
+			puckPrefab.AddComponent<Rigidbody>();
+			FillArt(puckPrefab.AddComponent<Ball>());
+			EngineLoop.MakePrefab(puckPrefab);
+
+			heroServerPrefab = MakeHero("HeroInputServer", true, true);
+			heroClientPrefab = MakeHero("HeroInputClient", true, true);
+			heroModelServerPrefab = MakeHero("HeroModelServer", false, true);
+			heroModelClientPrefab = MakeHero("HeroModelClient", false, false);
+
+			heroSpecPrefab = new GameObject("HeroSpec");
+			heroSpecPrefab.SetActive(false);
+			heroSpecPrefab.AddComponent<Rigidbody>().useGravity = false;
+			heroSpecPrefab.AddComponent<SphereCollider>().radius = 0.5f;
+			HeroSpecController spec = heroSpecPrefab.AddComponent<HeroSpecController>();
+			spec.cameraObject = Child(heroSpecPrefab, "Camera");
+			spec.cameraObject.AddComponent<Camera>();
+			FillArt(spec);
+			EmptyArrays(spec);
+			EngineLoop.MakePrefab(heroSpecPrefab);
+
+			stadiumPrefab = MakeStadium();
+		}
+
+		// A hero: a rigidbody with a capsule, its model (two materials: side and top) and its camera
+		// when it is the local player's; the models of the others carry the bot and the input exchange.
+		static GameObject MakeHero(string name, bool input, bool server)
+		{
+			GameObject hero = new GameObject(name);
+			hero.SetActive(false);
+			Rigidbody body = hero.AddComponent<Rigidbody>();
+			body.mass = 1f;
+			body.constraints = RigidbodyConstraints.FreezeRotation;
+			CapsuleCollider capsule = hero.AddComponent<CapsuleCollider>();
+			capsule.radius = 0.5f;
+			capsule.height = 1f;
+			hero.AddComponent<HeroSimpleCollider>().heroObject = hero;
+			NetworkView view = hero.AddComponent<NetworkView>();
+			GameObject model = Child(hero, "HeroModel");
+			model.transform.localPosition = new Vector3(0f, StaticVariables.heroModelY, 0f);
+			MeshRenderer renderer = model.AddComponent<MeshRenderer>();
+			renderer.sharedMaterials = new Material[] { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
+			Hero h = hero.AddComponent<Hero>();
+			h.heroModelObject = model;
+			h.audioSource = hero.AddComponent<AudioSource>();
+			HeroController controller = hero.AddComponent<HeroController>();
+			controller.heroModelObject = model;
+			if (input) {
+				controller.cameraObject = Child(hero, "Camera");
+				controller.cameraObject.transform.localPosition = new Vector3(0f, 2f, -4f);
+				controller.cameraObject.AddComponent<Camera>();
+			}
+			NetworkInputExchange exchange = hero.AddComponent<NetworkInputExchange>();
+			exchange.heroControllerScript = controller;
+			view.observed = input ? (Component)exchange : hero.transform;
+			if (!input && server)
+				hero.AddComponent<HeroBot>().heroControllerScript = controller;
+			foreach (MonoBehaviour b in hero.GetComponents<MonoBehaviour>())
+				FillArt(b);
+			return EngineLoop.MakePrefab(hero);
+		}
+
+		// The one stadium: a floor, four walls, two goals (triggers with their metal and net), the
+		// kickoff blocker, the goal columns, the royale border and the container its code rotates.
+		static GameObject MakeStadium()
+		{
+			GameObject go = new GameObject("Stadium");
+			go.SetActive(false);
+			Stadium stadium = go.AddComponent<Stadium>();
+			stadium.stadiumContainer = Child(go, "Container");
+			Box(stadium.stadiumContainer, "Floor", new Vector3(0f, -0.5f, 0f), new Vector3(2f * wallX, 1f, 2f * goalZ + 6f));
+			Box(stadium.stadiumContainer, "WallLeft", new Vector3(-wallX - 0.5f, 2f, 0f), new Vector3(1f, 4f, 2f * goalZ + 6f));
+			Box(stadium.stadiumContainer, "WallRight", new Vector3(wallX + 0.5f, 2f, 0f), new Vector3(1f, 4f, 2f * goalZ + 6f));
+			Box(stadium.stadiumContainer, "WallRed", new Vector3(0f, 2f, -goalZ - 3.5f), new Vector3(2f * wallX, 4f, 1f));
+			Box(stadium.stadiumContainer, "WallBlue", new Vector3(0f, 2f, goalZ + 3.5f), new Vector3(2f * wallX, 4f, 1f));
+			stadium.goalRed = MakeGoal(go, "GoalRed", -goalZ - 1f);
+			stadium.goalBlue = MakeGoal(go, "GoalBlue", goalZ + 1f);
+			stadium.columnRedLeft = Rendered(stadium.goalRed, "ColumnLeft");
+			stadium.columnRedRight = Rendered(stadium.goalRed, "ColumnRight");
+			stadium.columnBlueLeft = Rendered(stadium.goalBlue, "ColumnLeft");
+			stadium.columnBlueRight = Rendered(stadium.goalBlue, "ColumnRight");
+			stadium.blocker = Child(go, "Blocker");
+			stadium.royaleBorder = Child(go, "RoyaleBorder");
+			stadium.objects = new CObjectInfo[0];
+			stadium.stadiumType = StadiumType.Classic;
+			FillArt(stadium);
+			return EngineLoop.MakePrefab(go);
+		}
+
+		static GameObject MakeGoal(GameObject stadium, string name, float z)
+		{
+			GameObject goal = Child(stadium, name);
+			goal.transform.localPosition = new Vector3(0f, 1.2f, z);
+			BoxCollider trigger = goal.AddComponent<BoxCollider>();
+			trigger.isTrigger = true;
+			trigger.size = new Vector3(6f, 2.4f, 2f);
+			Goal g = goal.AddComponent<Goal>();
+			g.goalMetalObject = Rendered(goal, "Metal");
+			g.goalNetObjects = new GameObject[] { Rendered(goal, "Net") };
+			return goal;
+		}
+
+		// A child with a renderer and its own material (the goal's metal, net and columns).
+		static GameObject Rendered(GameObject parent, string name)
+		{
+			GameObject go = Child(parent, name);
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			return go;
+		}
+
+		static void Box(GameObject parent, string name, Vector3 position, Vector3 size)
+		{
+			GameObject box = Child(parent, name);
+			box.transform.localPosition = position;
+			box.AddComponent<BoxCollider>().size = size;
+		}
+	}
+}

@@ -1,0 +1,44 @@
+// Not compiled: the generator eh (was src/ee.5.cs), a second copy of ee.StartGame (ee.cs) that names a parameter ShowGameLoadingScreen lacks; ee.StartGame is the one built.
+using System; using System.Collections; using System.Collections.Generic; using UnityEngine;
+public partial class ee : MonoBehaviour
+{
+    /// <summary>
+    /// Coroutine that switches to the gameplay scene, or shows the loading screen while that level
+    /// is still streaming.
+    /// </summary>
+    [Serializable]
+    internal sealed class eh : Boo.Lang.GenericGenerator<object>
+    {
+        internal ee self;
+
+        public eh(ee self_)
+        {
+            self = self_;
+        }
+
+        public override IEnumerator<object> GetEnumerator()
+        {
+            ShopManager.instance.DeactivateAllPreviewEffects();
+            if (Application.CanStreamedLevelBeLoaded(1))
+            {
+                StaticVariables.nick = StaticVariables.ValidateNick(StaticVariables.nick, isNickname: true);
+                // Network messages are paused before the scene loads, so RPCs are not delivered to
+                // objects that are about to be destroyed.
+                Network.isMessageQueueRunning = false;
+                if (Application.isWebPlayer)
+                {
+                    Cursor.visible = false;
+                }
+                self.menuState = MenuState.LevelLoading;
+                // Yields one frame so the LevelLoading menu state is drawn before the asynchronous
+                // load begins.
+                yield return null;
+                self.@async = Application.LoadLevelAsync("GamePlay");
+            }
+            else
+            {
+                self.ShowGameLoadingScreen(onlineScreen: false);
+            }
+        }
+    }
+}

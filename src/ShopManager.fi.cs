@@ -1,0 +1,92 @@
+using UnityEngine;
+
+public partial class ShopManager : UnityEngine.MonoBehaviour
+{
+	/// <summary>
+	/// The promo panel of the main menu as a generator: PromoPreviewControl starts one run from
+	/// OnGUI on every GUI event; the run draws at once and, after a click, finishes the click
+	/// at the end of the frame.
+	/// </summary>
+	[System.Serializable]
+	internal sealed partial class fi : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
+	{
+		internal ShopManager aou;
+
+		public fi (ShopManager self_)
+		{
+			aou = self_;
+		}
+
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForEndOfFrame> GetEnumerator ()
+		{
+			return new ShopManager.fi.fj (aou);
+		}
+
+		[System.Serializable]
+		internal sealed partial class fj
+		{
+			// panel offsets
+			internal int aoh;
+			internal int aoi;
+			// the double-coins rect
+			internal UnityEngine.Rect aoj;
+			// "Buy Coins!" pressed
+			internal bool aok;
+			// the item is on sale
+			internal bool aol;
+			// price and previous price colours
+			internal string aom;
+			internal string aon;
+			// price and previous price
+			internal int aoo;
+			internal int aop;
+			// the promo item rect
+			internal UnityEngine.Rect aoq;
+			// the item is a crazy offer
+			internal bool aor;
+			// the category index shown
+			internal int aos;
+			// the buy button style
+			internal string aot;
+			internal ShopManager aou;
+
+			public fj (ShopManager self_)
+			{
+				aou = self_;
+			}
+		}
+	}
+
+	// the frame the menu last asked for the promo panel
+	[System.NonSerialized]
+	public int promoPreviewFrame = -1;
+
+	/// <summary>
+	/// The promo panel of the main menu, asked for each frame by the menu's Update while the shop
+	/// is off: rotates promoItemID over the promo items every 7 seconds; the panel itself is drawn
+	/// from OnGUI (PromoPreviewGUI).
+	/// </summary>
+	public virtual void PromoPreviewControl ()
+	{
+		if (promoPreviewTimer >= 7f)
+		{
+			// the first pick (the timer starts at 99999) shows the first promo item
+			promoItemID = (promoPreviewTimer >= 99999f) ? 0 : promoItemID + 1;
+			promoPreviewTimer = 0;
+		}
+		if (promoItemID >= promoItemsLength || promoItemID < 0)
+			promoItemID = 0;
+		promoPreviewFrame = Time.frameCount;
+	}
+
+	/// <summary>
+	/// Runs the promo panel's generator (fi) from OnGUI, in the main menu when the menu asked for it
+	/// this frame.
+	/// </summary>
+	public virtual void PromoPreviewGUI ()
+	{
+		if (promoPreviewFrame != Time.frameCount || GameManager.instance != null || ee.instance == null || ee.instance.menuState != MenuState.Main)
+			return;
+		StartCoroutine(new fi(this).GetEnumerator());
+	}
+}

@@ -1,0 +1,393 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The game run as a player runs it, for the chat and replay tests: the host in this process, and a
+// second host process that joins the room.
+static class Room
+{
+	static string prefsFile;
+
+	// host commands (one a line) in this process; what `screen` printed
+	public static string Run(string commands)
+	{
+		StringWriter screen = new StringWriter();
+		GameHost.Program.Run(new StringReader(commands), screen, false);
+		return screen.ToString();
+	}
+
+	public static string Screen() => Run("screen\n");
+
+	// runs frames until the screen shows text; false when the time is up
+	public static bool WaitFor(string text, double seconds = 20)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < seconds) {
+			if (Run("frames 6\nscreen\n").Contains(text))
+				return true;
+		}
+		return false;
+	}
+
+	// runs frames until the condition holds; false when the time is up
+	public static bool WaitUntil(Func<bool> done, double seconds = 20)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < seconds) {
+			if (done())
+				return true;
+			Run("frames 6\n");
+		}
+		return done();
+	}
+
+	// a fresh game signed in as a Steam user, in the main menu
+	public static void Start(string user)
+	{
+		prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
+		Environment.SetEnvironmentVariable("STEAM_USER", user);
+		GameHost.Program.Start();
+		Assert.True(WaitFor("PLAY ONLINE", 30), "main menu: " + Screen());
+	}
+
+	// a fresh game hosting a room: PLAY ONLINE, Create Room, Create
+	public static void Host(string user)
+	{
+		Start(user);
+		Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
+		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Screen());
+		Run("frames 30\n");
+	}
+
+	// the chat line, as the menu's chat field sends it (field "message" has the focus)
+	public static void Say(string line)
+	{
+		int field = ChatField(Screen());
+		Run("type " + field + " " + line + "\nkey Return\nframes 3\n");
+	}
+
+	// the number of the chat field on the screen (the last one-line text field drawn)
+	public static int ChatField(string screen)
+	{
+		int chat = 1;
+		foreach (string line in screen.Split('\n'))
+			if (line.StartsWith("field "))
+				chat = FieldNumber(line);
+		return chat;
+	}
+
+	// "field 3: ..." -> 3
+	public static int FieldNumber(string line)
+	{
+		string n = line.Substring(line.IndexOf(' ') + 1);
+		return int.Parse(n.Substring(0, n.IndexOf(':')));
+	}
+
+	public static string ChatText() => GameManager.instance.menuGameComponent == null ? string.Empty : GUIRecorder.PlainText((string)typeof(MenuGame).GetField("chatTextArea", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.instance.menuGameComponent));
+}
+
+// A second game process: the same host program, driven on its stdin.
+sealed class JoinedGame : IDisposable
+{
+	readonly Process process;
+	readonly StringBuilder output = new StringBuilder();
+
+	public JoinedGame(string user)
+	{
+		DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+		string dll = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../host/bin", bin.Parent.Name, bin.Name, "Host.dll"));
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") {
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+			WorkingDirectory = Path.GetDirectoryName(dll)
+		};
+		start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+		start.Environment["STEAM_USER"] = user;
+		start.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
+		process = Process.Start(start);
+		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+		process.ErrorDataReceived += (s, e) => { };
+		process.BeginOutputReadLine();
+		process.BeginErrorReadLine();
+	}
+
+	public void Send(string commands)
+	{
+		process.StandardInput.Write(commands);
+		process.StandardInput.Flush();
+	}
+
+	// what the joined game's screen showed since the last call
+	public string Take()
+	{
+		lock (output) {
+			string s = output.ToString();
+			output.Clear();
+			return s;
+		}
+	}
+
+	// both games run until the joined game's screen shows text
+	public bool WaitFor(string text, double seconds = 30)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		StringBuilder seen = new StringBuilder();
+		while (clock.Elapsed.TotalSeconds < seconds) {
+			Send("wait 0.1\nscreen\n");
+			Room.Run("wait 0.1\n");
+			seen.Append(Take());
+			if (seen.ToString().Contains(text))
+				return true;
+		}
+		return false;
+	}
+
+	// both games run for a while
+	public void Both(double seconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < seconds) {
+			Send("wait 0.1\n");
+			Room.Run("wait 0.1\n");
+		}
+		Take();
+	}
+
+	// joins the first room of the list
+	public void Join(string roomText)
+	{
+		Assert.True(WaitFor("PLAY ONLINE", 60), "joined game's menu");
+		Send("click PLAY ONLINE\n");
+		Assert.True(WaitFor(roomText, 30), "room on the list");
+		Send("click " + roomText + "\nwait 0.2\nclick Join\n");
+		Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.None) >= 2, 30), "joined");
+		Both(1);
+	}
+
+	public void Dispose()
+	{
+		try {
+			Send("quit\n");
+			if (!process.WaitForExit(3000))
+				process.Kill(true);
+		}
+		catch (Exception) {
+		}
+		process.Dispose();
+	}
+}
+
+// Issue 10's jobs: chat, the admin's commands, mute, votes and the in-match dialogs, in a room
+// hosted through the host; and the rules they rest on.
+public class ChatTests
+{
+	[Fact]
+	public void ChatAndTeamChatReachTheJoinedPlayer()
+	{
+		Room.Host("chathost1");
+		using (JoinedGame guest = new JoinedGame("chatguest1")) {
+			guest.Join("chathost1");
+			Room.Say("hello from the host");
+			Assert.True(guest.WaitFor("hello from the host"), "chat line at the guest");
+			Assert.Contains("hello from the host", Room.ChatText());
+
+			// the guest is a spectator, the host on a team: a team line stays in the host's team
+			int me = GameManager.instance.localPlayerIndex;
+			if (GameManager.instance.players[me].team == Team.Spec)
+				GameManager.instance.ChangeTeamAtHelper(me, Team.Red);
+			Room.Say("/t only my team");
+			guest.Both(1);
+			Assert.Contains("(TEAM)", Room.ChatText());
+			Assert.False(guest.WaitFor("only my team", 2));
+		}
+	}
+
+	[Fact]
+	public void HelpListsTheCommands()
+	{
+		Room.Host("chathost2");
+		Room.Run("click ?\nframes 3\n");
+		string chat = Room.ChatText();
+		foreach (string command in new[] { "/t ", "/kick", "/ban", "/unbanall", "/admin", "/adminrights", "/dadminpass", "/droompass", "/editball", "/autojoin" })
+			Assert.Contains(command, chat);
+	}
+
+	[Fact]
+	public void AdminCommandsKickBanUnbanRightsAndAutoJoin()
+	{
+		Room.Host("chathost3");
+		using (JoinedGame guest = new JoinedGame("chatguest3")) {
+			guest.Join("chathost3");
+			int g = Guest();
+
+			// admin rights, given and taken
+			Room.Say("/adminrights " + g + " 1");
+			Assert.True(Room.WaitUntil(() => GameManager.instance.players[g].isAdmin, 5));
+			Room.Say("/adminrights " + g + " 0");
+			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].isAdmin, 5));
+
+			// auto-join count
+			Room.Say("/autojoin 2");
+			Assert.True(Room.WaitUntil(() => GameManager.instance.autoJoinCount == 2, 5));
+
+			// kick: the guest leaves and is told so
+			Room.Say("/kick " + g);
+			Assert.True(guest.WaitFor("kicked", 20), "the guest is told");
+			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+		}
+		using (JoinedGame guest = new JoinedGame("chatguest3b")) {
+			guest.Join("chathost3");
+			int g = Guest();
+			Room.Say("/ban " + g);
+			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+			Assert.Equal(1, GameManager.instance.banList.length);
+			Room.Say("/unbanall");
+			Assert.True(Room.WaitUntil(() => GameManager.instance.banList.length == 0, 5));
+		}
+	}
+
+	[Fact]
+	public void PlayerOptionsKickTheGuestAndTheMuteDialogMutesHim()
+	{
+		Room.Host("chathost4");
+		using (JoinedGame guest = new JoinedGame("chatguest4")) {
+			guest.Join("chathost4");
+			int g = Guest();
+
+			// mute: his lines no longer show here
+			Room.Say("/mute");
+			Assert.Contains("Mute", Room.Screen());
+			Room.Run("click Spectators\nframes 2\nclick OK\nframes 2\n");
+			Assert.True(GameManager.instance.muteSpec);
+			guest.Send("type 1 muted words\nkey Return\n");
+			guest.Both(1.5);
+			Assert.DoesNotContain("muted words", Room.ChatText());
+
+			GameManager.instance.menuGameComponent.playerOptionsIndex = g;
+			GameManager.instance.menuGameComponent.playerOptions = true;
+			Room.Run("frames 2\nclick Kick\nframes 2\n");
+			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+		}
+	}
+
+	[Fact]
+	public void DialogsOpenFromChatAndClose()
+	{
+		Room.Host("chathost5");
+		foreach (string[] d in new[] {
+			new[] { "/keys", "Help", "OK" }, new[] { "/sendrate", "Send Rate", "OK" }, new[] { "/autojoin", "Auto Join", "OK" },
+			new[] { "/top", "Top 100", "OK" }, new[] { "/vote", "Vote", "Cancel" } }) {
+			Room.Say(d[0]);
+			Room.Run("frames 2\n");
+			Assert.Contains(d[1], Room.Screen());
+			Room.Run("click " + d[2] + "\nframes 2\n");
+		}
+		MenuGame menu = GameManager.instance.menuGameComponent;
+		Assert.False(menu.help || menu.sendRateOptions || menu.autoJoin || menu.showTopRanks || menu.voteMenu);
+	}
+
+	// the rules
+
+	[Fact]
+	public void SpamProtectionStopsTheFifthLineInFiveSeconds()
+	{
+		Room.Host("chathost6");
+		for (int i = 1; i <= 5; i++)
+			Room.Say("line" + i);
+		Room.Run("frames 5\n");
+		string chat = Room.ChatText();
+		Assert.Contains("line4", chat);
+		Assert.DoesNotContain("line5", chat);
+		Assert.Contains("You are chatting too fast", chat);
+	}
+
+	[Fact]
+	public void MuteDropsLinesOfMutedPlayersAndTeams()
+	{
+		Room.Host("chathost7");
+		GameManager gm = GameManager.instance;
+		int other = gm.localPlayerIndex == 0 ? 1 : 0;
+		gm.AddPlayerToListAt(other, Team.Red, "Other", string.Empty, "pl", Rank.User, LoginStatus.Logged, false, -1, -1, -1, 0, 0, 0, 0, BASPlayerStatus.Active, false, false, new NetworkPlayer());
+		gm.AddToChat("first", "Other", false, false, false);
+		gm.muteList[other] = 2;
+		gm.AddToChat("second", "Other", false, false, false);
+		gm.muteList[other] = 0;
+		gm.muteRed = true;
+		gm.AddToChat("third", "Other", false, false, false);
+		gm.muteRed = false;
+		gm.AddToChat("fourth", "Other", false, false, false);
+		gm.muteAll = true;
+		gm.AddToChat("fifth", "Other", false, false, false);
+		gm.AddToChat("system line", string.Empty, false, false, false);
+		gm.muteAll = false;
+		string chat = Room.ChatText();
+		Assert.Contains("first", chat);
+		Assert.DoesNotContain("second", chat);
+		Assert.DoesNotContain("third", chat);
+		Assert.Contains("fourth", chat);
+		Assert.DoesNotContain("fifth", chat);
+		Assert.Contains("system line", chat);
+	}
+
+	[Fact]
+	public void VotesPassOnAMajorityAndFailOnHalfTheNos()
+	{
+		Room.Host("chathost8");
+		GameManager gm = GameManager.instance;
+		bool dedicated = StaticVariables.roomIsDedicated;
+		StaticVariables.roomIsDedicated = true;
+		try {
+			int me = gm.localPlayerIndex;
+			gm.ChangeTeamAtHelper(me, Team.Red);
+			int[] others = new int[3];
+			for (int i = 0, slot = 0; i < others.Length; slot++)
+				if (slot != me && !gm.players[slot].exist) {
+					gm.AddPlayerToListAt(slot, Team.Blue, "Voter" + i, string.Empty, "pl", Rank.User, LoginStatus.Logged, false, -1, -1, -1, 0, 0, 0, 0, BASPlayerStatus.Active, false, false, new NetworkPlayer());
+					gm.players[slot].voteTimer = StaticVariables.voteTime;
+					others[i++] = slot;
+				}
+			gm.players[me].isAdmin = false;
+			gm.players[me].voteTimer = StaticVariables.voteTime;
+			gm.voteStadiumEnabled = true;
+
+			// a stop vote outside play is refused, a mode vote in warmup starts
+			gm.StartVote(others[0], VoteType.Stop, 0);
+			Assert.Equal(VoteType.None, gm.currentVoteType);
+			gm.StartVote(others[0], VoteType.Mode, 4);
+			Assert.Equal(VoteType.Mode, gm.currentVoteType);
+			Assert.Contains("called a vote", Room.ChatText());
+			// a second vote of the same player does not count; two Nos of four fail it
+			gm.VoteNow(others[0], Vote.No);
+			gm.VoteNow(others[1], Vote.No);
+			Assert.Equal(VoteType.Mode, gm.currentVoteType);
+			gm.VoteNow(others[2], Vote.No);
+			Assert.Equal(VoteType.None, gm.currentVoteType);
+			Assert.Contains("Vote failed.", Room.ChatText());
+
+			// the caller's cooldown blocks him; another's vote passes with three Yes of four
+			gm.StartVote(others[0], VoteType.Mode, 4);
+			Assert.Equal(VoteType.None, gm.currentVoteType);
+			gm.StartVote(others[1], VoteType.Mode, 4);
+			gm.VoteNow(others[2], Vote.Yes);
+			gm.VoteNow(me, Vote.Yes);
+			Assert.Equal(VoteType.None, gm.currentVoteType);
+			Assert.Contains("Vote passed.", Room.ChatText());
+			Assert.Equal(4, gm.teamMax);
+		}
+		finally {
+			StaticVariables.roomIsDedicated = dedicated;
+		}
+	}
+
+	static int Guest()
+	{
+		for (int i = 0; i < GameManager.instance.players.Length; i++)
+			if (GameManager.instance.players[i].exist && i != GameManager.instance.localPlayerIndex)
+				return i;
+		return -1;
+	}
+}
