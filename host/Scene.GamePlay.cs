@@ -16,6 +16,7 @@ namespace GameHost
 		static void GamePlayScene()
 		{
 			MakeGamePlayPrefabs();
+			Physics.IgnoreLayerCollision(12, 8);
 			GameObject menu = Make("MenuGame", typeof(MenuGame));
 			EmptyArrays(menu.GetComponent<MenuGame>());
 
@@ -95,6 +96,8 @@ namespace GameHost
 
 			// The ball: a sphere with a rigidbody and its kick trigger.
 			ballPrefab = new GameObject("Ball");
+			// The heroes (layer 12) meet the balls (layer 8) in the game's own CollisionService, not in the physics.
+			ballPrefab.layer = 8;
 			ballPrefab.SetActive(false);
 			ballPrefab.AddComponent<MeshRenderer>();
 			ballPrefab.AddComponent<MeshFilter>();
@@ -151,6 +154,7 @@ namespace GameHost
 			capsule.radius = 0.5f;
 			capsule.height = 1f;
 			hero.AddComponent<HeroSimpleCollider>().heroObject = hero;
+			hero.layer = 12;
 			NetworkView view = hero.AddComponent<NetworkView>();
 			GameObject model = Child(hero, "HeroModel");
 			model.transform.localPosition = new Vector3(0f, StaticVariables.heroModelY, 0f);

@@ -68,8 +68,8 @@ public partial class BASManager : MonoBehaviour
 	public int maxLoginLength = 20;
 	public int passwordResetCodeLength = 8;
 	public int maxGoalMessageLength = 40;
-	// the colour tag the menus put before an error text
-	public string errorColor = "<color=#ff4040>";
+	// the colour (hex) of the menus' error texts
+	public string errorColor = "ff4040";
 
 	// coins purchases
 	public bool pendingRemained = true;

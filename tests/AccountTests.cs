@@ -424,6 +424,85 @@ public class AccountTests
 
 	// ---- the host's check of a joining player (o=5) ----
 
+	// the game in this process runs for a while, in real time
+	static void Wait(double seconds) => GameHost.Program.Run(new StringReader("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n"), TextWriter.Null, false);
+
+	static bool WaitUntil(Func<bool> done, double seconds)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < seconds)
+			Wait(0.1);
+		return done();
+	}
+
+	// a second game process (the host program) driven on its stdin, signed in with Steam as a user
+	sealed class SecondGame : IDisposable
+	{
+		readonly System.Diagnostics.Process process;
+		readonly StringBuilder output = new StringBuilder();
+
+		public SecondGame(string steamUser)
+		{
+			DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+			string dll = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../host/bin", bin.Parent.Name, bin.Name, "Host.dll"));
+			var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + dll + "\"") {
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+				WorkingDirectory = Path.GetDirectoryName(dll)
+			};
+			start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+			start.Environment["STEAM_USER"] = steamUser;
+			start.Environment["GAME_SERVER"] = GameServerFixture.Address;
+			process = System.Diagnostics.Process.Start(start);
+			process.OutputDataReceived += (o, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+			process.ErrorDataReceived += (o, e) => { };
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+		}
+
+		public void Send(string commands)
+		{
+			process.StandardInput.Write(commands);
+			process.StandardInput.Flush();
+		}
+
+		// both games run until the second one's screen shows text
+		public bool WaitFor(string text, double seconds)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < seconds) {
+				Send("wait 0.1\nscreen\n");
+				Wait(0.1);
+				lock (output)
+					if (output.ToString().Contains(text)) {
+						output.Clear();
+						return true;
+					}
+			}
+			return false;
+		}
+
+		// what the second game shows now
+		public string Screen()
+		{
+			lock (output) output.Clear();
+			Send("screen\n");
+			Wait(0.5);
+			lock (output) return output.ToString();
+		}
+
+		public void Dispose()
+		{
+			try {
+				Send("quit\n");
+				if (!process.WaitForExit(3000))
+					process.Kill(true);
+			}
+			catch (Exception) {
+			}
+			process.Dispose();
+		}
+	}
+
 	[Fact]
 	public void TheHostChecksAJoiningPlayersAccount()
 	{
@@ -433,21 +512,29 @@ public class AccountTests
 		// a guest hosts a room
 		StartGame(NewSteamUser());
 		Click(WaitFor("Play as Guest").Contains("Play as Guest") ? "Play as Guest" : "OK");
-		Room.Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
-		Assert.True(Room.WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Room.Screen());
-		Room.Run("frames 30\n");
-		// the joined game signs in with Steam at its start, then joins: the host asks the account script
-		using (JoinedGame guest = new JoinedGame(steam)) {
+		Click("PLAY ONLINE");
+		Frames(10);
+		Click("Create Room");
+		Frames(5);
+		Click("Create");
+		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer, 20), "hosting\n" + log);
+		Wait(0.5);
+		// the second game signs in with Steam at its start, then joins: the host asks the account script
+		using (SecondGame guest = new SecondGame(steam)) {
 			Assert.True(guest.WaitFor("logged in as", 30), "the joined game's sign-in");
-			guest.Send("click OK\n");
+			// a signed-in player is no beginner: the host's room is listed for everyone
 			string room = StaticVariables.ColorsToHTML(StaticVariables.nick, true);
-			guest.Both(1);
-			guest.Send("screen\nclick PLAY ONLINE\nwait 3\nscreen\n");
-			Room.Run("wait 3.5\n");
-			Thread.Sleep(1000);
-			Assert.Fail("room " + room + "\n" + guest.Take() + "\nhost:\n" + Room.Screen());
+			guest.Send("click OK\nwait 0.5\nclick PLAY ONLINE\nwait 0.5\nclick For Everyone\n");
+			Assert.True(guest.WaitFor(room, 30), "the room on the list");
+			guest.Send("click " + room + "\n");
+			// Join is pressable once the room is picked
+			for (int i = 0; i < 10 && GameManager.instance.CountPlayers(Team.None) < 2; i++) {
+				guest.Send("wait 0.3\nclick Join\n");
+				WaitUntil(() => GameManager.instance.CountPlayers(Team.None) >= 2, 3);
+			}
+			Assert.True(GameManager.instance.CountPlayers(Team.None) >= 2, "joined\n" + guest.Screen() + log);
 			Func<CPlayer> joined = () => Array.Find(GameManager.instance.players, p => p != null && p.exist && p.basPlayer.loginStatus == LoginStatus.Logged);
-			Assert.True(Room.WaitUntil(() => joined() != null, 30), "the joined player is not checked as logged");
+			Assert.True(WaitUntil(() => joined() != null, 30), "the joined player is not checked as logged\n" + log);
 			Assert.Equal(login, joined().basPlayer.nickColors);
 			Assert.Equal(Rank.User, joined().basPlayer.rank);
 			Assert.Equal(StaticVariables.Sha1Sum(Bas.sw + login + Bas.sw), joined().basPlayer.loginSha1);
@@ -485,9 +572,13 @@ public class AccountTests
 		return ScreenText();
 	}
 
+	// the menu's "Console" button (shown to an admin signed in)
 	static string OpenConsole()
 	{
-		AdminManager.instance.OpenConsole();
+		if (!GUIRecorder.ScreenText().Contains("Admin Console")) {
+			SignedInMenu();
+			Click("Console");
+		}
 		string screen = ScreenText();
 		Assert.Contains("Admin Console", screen);
 		return screen;
@@ -574,6 +665,7 @@ public class AccountTests
 	{
 		StartGame();
 		Register(NewLogin());
+		Assert.DoesNotContain("[button] Console", SignedInMenu());
 		AdminManager.instance.OpenConsole();
 		Assert.DoesNotContain("Admin Console", ScreenText());
 	}

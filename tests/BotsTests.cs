@@ -77,16 +77,19 @@ sealed class DedicatedServer : IDisposable
 // start as a player (or an operator) runs it.
 public class BotsTests
 {
-	// a fresh game at the main menu, its Steam user (a number) playing as a guest
-	internal static void StartAsGuest(string steamUser)
+	// a second game process signed in (a new Steam user) at its main menu
+	internal static JoinedGame SecondGame()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("STEAM_USER", steamUser);
-		GameHost.Program.Start();
-		Assert.True(Room.WaitUntil(() => { string s = Room.Screen(); return s.Contains("PLAY ONLINE") || s.Contains("Play as Guest"); }, 30), "menu: " + Room.Screen());
-		if (Room.Screen().Contains("Play as Guest"))
-			Room.Run("click Play as Guest\n");
-		Assert.True(Room.WaitFor("PLAY ONLINE", 20), "main menu: " + Room.Screen());
+		JoinedGame game = new JoinedGame();
+		Stopwatch clock = Stopwatch.StartNew();
+		string screen = string.Empty;
+		while (!screen.Contains("PLAY ONLINE") && clock.Elapsed.TotalSeconds < 60) {
+			game.Send(Room.SignInStep(screen, game.login) + "wait 0.1\nscreen\n");
+			Room.Run("wait 0.2\n");
+			screen = game.Take();
+		}
+		Assert.Contains("PLAY ONLINE", screen);
+		return game;
 	}
 
 	static int Bots() => GameManager.instance == null || GameManager.instance.players == null ? 0 : GameManager.instance.players.Count(p => p.exist && p.basPlayer.rank == Rank.Bot);
@@ -94,7 +97,7 @@ public class BotsTests
 	[Fact]
 	public void BotGameTheBotsPlayAndTheMatchEnds()
 	{
-		StartAsGuest("7651101");
+		Room.Start();
 		Room.Run("click PLAY VS BOTS\n");
 		Assert.True(Room.WaitUntil(() => Bots() == 5, 30), "five bots: " + Room.Screen());
 		Assert.False(Network.isServer || Network.isClient);
@@ -116,7 +119,7 @@ public class BotsTests
 	[Fact]
 	public void TutorialFromTheFirstPhaseToFinished()
 	{
-		StartAsGuest("7651102");
+		Room.Start();
 		Room.Run("click TUTORIAL\n");
 		Assert.True(Room.WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.@object != null, 30), "tutorial: " + Room.Screen());
 		Assert.Equal(78, GameManager.instance.currentStadiumIndex);
@@ -200,16 +203,13 @@ public class BotsTests
 			Assert.Equal("10", room[6]);
 
 			// two players join from the room list; both press READY and the server starts the match
-			StartAsGuest("7651103");
+			Room.Start();
 			Room.Run("click PLAY ONLINE\n");
 			Assert.True(Room.WaitFor("Dedicated Test", 30), "on the list: " + Room.Screen());
 			Room.Run("click Dedicated Test\nframes 5\nclick Join\n");
 			Assert.True(Room.WaitUntil(() => Network.isClient && GameManager.instance != null && GameManager.instance.localPlayer != null, 30), "joined: " + Room.Screen());
 			Assert.True(StaticVariables.roomIsDedicated || GameManager.instance.players[0].team == Team.None);
-			using (JoinedGame second = new JoinedGame("7651104")) {
-				Assert.True(second.WaitFor("Play as Guest", 60), "second game's menu");
-				second.Send("click Play as Guest\n");
-				Assert.True(second.WaitFor("PLAY ONLINE", 30), "second game's menu");
+			using (JoinedGame second = SecondGame()) {
 				second.Send("click PLAY ONLINE\n");
 				Assert.True(second.WaitFor("Dedicated Test", 30), "second: on the list");
 				second.Send("click Dedicated Test\nwait 0.2\nclick Join\n");

@@ -45,28 +45,66 @@ static class Room
 		return done();
 	}
 
-	// a fresh game signed in as a Steam user, in the main menu
-	public static void Start(string user)
+	static int users;
+
+	// a new Steam user id and the login it registers
+	public static string NewUser(out string login)
 	{
-		prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
-		Environment.SetEnvironmentVariable("STEAM_USER", user);
-		GameHost.Program.Start();
-		Assert.True(WaitFor("PLAY ONLINE", 30), "main menu: " + Screen());
+		int n = Interlocked.Increment(ref users);
+		login = "cr" + n + "x" + System.Random.Shared.Next(10000, 99999);
+		return "7656" + n + "1" + System.Random.Shared.Next(100000, 999999);
 	}
 
-	// a fresh game hosting a room: PLAY ONLINE, Create Room, Create
-	public static void Host(string user)
+	// the screens from the start to the main menu for a new Steam user: register a login, sign in
+	public static string SignInStep(string screen, string login)
 	{
-		Start(user);
-		Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
+		if (screen.Contains("Register Your Login") && screen.Contains("field 1: \"\""))
+			return "type 1 " + login + "\ntype 2 secret1\ntype 3 secret1\nframes 1\nclick Register\n";
+		if (screen.Contains("Register one!"))
+			return "click Register\n";
+		if (screen.Contains("is ready!") || screen.Contains("You are logged in as"))
+			return "click OK\n";
+		return string.Empty;
+	}
+
+	// a fresh game signed in as a new Steam user, in the main menu
+	public static string Start()
+	{
+		string login;
+		string user = NewUser(out login);
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("STEAM_USER", user);
+		GameHost.Program.Start();
+		Stopwatch clock = Stopwatch.StartNew();
+		string screen = string.Empty;
+		while (!screen.Contains("PLAY ONLINE") && clock.Elapsed.TotalSeconds < 30)
+			screen = Run(SignInStep(screen, login) + "wait 0.1\nscreen\n");
+		Assert.Contains("PLAY ONLINE", screen);
+		return login;
+	}
+
+	// a fresh game hosting a room (PLAY ONLINE, Create Room, Create), with the menu open
+	public static string Host()
+	{
+		string login = Start();
+		Run("click PLAY ONLINE\nframes 5\nclick Create Room\nframes 5\nclick Create\n");
 		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Screen());
-		Run("frames 30\n");
+		Run("frames 10\n");
+		OpenMenu();
+		return login;
+	}
+
+	public static void OpenMenu()
+	{
+		if (!GameManager.instance.isMenuOpened)
+			Run("key Escape\nframes 3\n");
+		Assert.True(GameManager.instance.isMenuOpened, "menu: " + Screen());
 	}
 
 	// the chat line, as the menu's chat field sends it (field "message" has the focus)
 	public static void Say(string line)
 	{
+		OpenMenu();
 		int field = ChatField(Screen());
 		Run("type " + field + " " + line + "\nkey Return\nframes 3\n");
 	}
@@ -97,8 +135,11 @@ sealed class JoinedGame : IDisposable
 	readonly Process process;
 	readonly StringBuilder output = new StringBuilder();
 
-	public JoinedGame(string user)
+	public readonly string login;
+
+	public JoinedGame()
 	{
+		string user = Room.NewUser(out login);
 		DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 		string dll = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../host/bin", bin.Parent.Name, bin.Name, "Host.dll"));
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") {
@@ -157,15 +198,32 @@ sealed class JoinedGame : IDisposable
 		Take();
 	}
 
-	// joins the first room of the list
+	// signs in as a new Steam user and joins the room whose row shows roomText
 	public void Join(string roomText)
 	{
-		Assert.True(WaitFor("PLAY ONLINE", 60), "joined game's menu");
+		Stopwatch clock = Stopwatch.StartNew();
+		string screen = string.Empty;
+		while (!screen.Contains("PLAY ONLINE") && clock.Elapsed.TotalSeconds < 60) {
+			Send(Room.SignInStep(screen, login) + "wait 0.1\nscreen\n");
+			Room.Run("wait 0.2\n");
+			screen = Take();
+		}
+		Assert.Contains("PLAY ONLINE", screen);
 		Send("click PLAY ONLINE\n");
 		Assert.True(WaitFor(roomText, 30), "room on the list");
 		Send("click " + roomText + "\nwait 0.2\nclick Join\n");
 		Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.None) >= 2, 30), "joined");
 		Both(1);
+		Send("key Escape\nframes 3\n");
+		Both(0.5);
+	}
+
+	// the joined game's chat line, through its menu's chat field
+	public void Say(string line)
+	{
+		Send("screen\n");
+		Both(0.3);
+		Send("type 2 " + line + "\nkey Return\nframes 3\n");
 	}
 
 	public void Dispose()
@@ -188,9 +246,9 @@ public class ChatTests
 	[Fact]
 	public void ChatAndTeamChatReachTheJoinedPlayer()
 	{
-		Room.Host("chathost1");
-		using (JoinedGame guest = new JoinedGame("chatguest1")) {
-			guest.Join("chathost1");
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
 			Room.Say("hello from the host");
 			Assert.True(guest.WaitFor("hello from the host"), "chat line at the guest");
 			Assert.Contains("hello from the host", Room.ChatText());
@@ -209,7 +267,7 @@ public class ChatTests
 	[Fact]
 	public void HelpListsTheCommands()
 	{
-		Room.Host("chathost2");
+		Room.Host();
 		Room.Run("click ?\nframes 3\n");
 		string chat = Room.ChatText();
 		foreach (string command in new[] { "/t ", "/kick", "/ban", "/unbanall", "/admin", "/adminrights", "/dadminpass", "/droompass", "/editball", "/autojoin" })
@@ -219,9 +277,9 @@ public class ChatTests
 	[Fact]
 	public void AdminCommandsKickBanUnbanRightsAndAutoJoin()
 	{
-		Room.Host("chathost3");
-		using (JoinedGame guest = new JoinedGame("chatguest3")) {
-			guest.Join("chathost3");
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
 			int g = Guest();
 
 			// admin rights, given and taken
@@ -239,8 +297,8 @@ public class ChatTests
 			Assert.True(guest.WaitFor("kicked", 20), "the guest is told");
 			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
 		}
-		using (JoinedGame guest = new JoinedGame("chatguest3b")) {
-			guest.Join("chathost3");
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
 			int g = Guest();
 			Room.Say("/ban " + g);
 			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
@@ -253,9 +311,9 @@ public class ChatTests
 	[Fact]
 	public void PlayerOptionsKickTheGuestAndTheMuteDialogMutesHim()
 	{
-		Room.Host("chathost4");
-		using (JoinedGame guest = new JoinedGame("chatguest4")) {
-			guest.Join("chathost4");
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
 			int g = Guest();
 
 			// mute: his lines no longer show here
@@ -263,7 +321,7 @@ public class ChatTests
 			Assert.Contains("Mute", Room.Screen());
 			Room.Run("click Spectators\nframes 2\nclick OK\nframes 2\n");
 			Assert.True(GameManager.instance.muteSpec);
-			guest.Send("type 1 muted words\nkey Return\n");
+			guest.Say("muted words");
 			guest.Both(1.5);
 			Assert.DoesNotContain("muted words", Room.ChatText());
 
@@ -277,7 +335,7 @@ public class ChatTests
 	[Fact]
 	public void DialogsOpenFromChatAndClose()
 	{
-		Room.Host("chathost5");
+		Room.Host();
 		foreach (string[] d in new[] {
 			new[] { "/keys", "Help", "OK" }, new[] { "/sendrate", "Send Rate", "OK" }, new[] { "/autojoin", "Auto Join", "OK" },
 			new[] { "/top", "Top 100", "OK" }, new[] { "/vote", "Vote", "Cancel" } }) {
@@ -295,7 +353,7 @@ public class ChatTests
 	[Fact]
 	public void SpamProtectionStopsTheFifthLineInFiveSeconds()
 	{
-		Room.Host("chathost6");
+		Room.Host();
 		for (int i = 1; i <= 5; i++)
 			Room.Say("line" + i);
 		Room.Run("frames 5\n");
@@ -308,7 +366,7 @@ public class ChatTests
 	[Fact]
 	public void MuteDropsLinesOfMutedPlayersAndTeams()
 	{
-		Room.Host("chathost7");
+		Room.Host();
 		GameManager gm = GameManager.instance;
 		int other = gm.localPlayerIndex == 0 ? 1 : 0;
 		gm.AddPlayerToListAt(other, Team.Red, "Other", string.Empty, "pl", Rank.User, LoginStatus.Logged, false, -1, -1, -1, 0, 0, 0, 0, BASPlayerStatus.Active, false, false, new NetworkPlayer());
@@ -336,7 +394,7 @@ public class ChatTests
 	[Fact]
 	public void VotesPassOnAMajorityAndFailOnHalfTheNos()
 	{
-		Room.Host("chathost8");
+		Room.Host();
 		GameManager gm = GameManager.instance;
 		bool dedicated = StaticVariables.roomIsDedicated;
 		StaticVariables.roomIsDedicated = true;

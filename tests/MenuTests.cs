@@ -159,7 +159,7 @@ public class MenuTests
 	}
 
 	// a room's guid as the master server lists it
-	static string Guid(string room)
+	static string RoomGuid(string room)
 	{
 		using HttpClient http = new HttpClient();
 		for (int i = 0; i < 100; i++) {
@@ -313,7 +313,7 @@ public class MenuTests
 	{
 		using OtherHost other = HostRoom(out string room, maxPlayers: 2);
 		// a third host takes the second place through the room link
-		using OtherHost second = new OtherHost(AsGuest + "frames 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + Guid(room));
+		using OtherHost second = new OtherHost(AsGuest + "frames 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + RoomGuid(room));
 		second.WaitFor("has joined");
 		StartGame();
 		RoomList(room);
@@ -348,7 +348,7 @@ public class MenuTests
 	public void JoinThroughARoomLink()
 	{
 		using OtherHost other = HostRoom(out string room);
-		using OtherHost linked = new OtherHost(AsGuest + "screen\nframes 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + Guid(room));
+		using OtherHost linked = new OtherHost(AsGuest + "screen\nframes 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + RoomGuid(room));
 		linked.WaitFor("Your Nickname");
 		linked.WaitFor("has joined");
 	}
@@ -357,7 +357,7 @@ public class MenuTests
 	public void AGuestPicksANickBeforeJoining()
 	{
 		using OtherHost other = HostRoom(out string room);
-		using OtherHost linked = new OtherHost(AsGuest + "type 1 Zed^1Nick\nframes 3\nscreen\nclick Play Now!\nwait 2\n", null, "room=" + Guid(room));
+		using OtherHost linked = new OtherHost(AsGuest + "type 1 Zed^1Nick\nframes 3\nscreen\nclick Play Now!\nwait 2\n", null, "room=" + RoomGuid(room));
 		linked.WaitFor("field 1: \"Zed^1Nick\"");
 		linked.WaitFor("ZedNick has joined");
 	}

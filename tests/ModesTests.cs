@@ -41,10 +41,8 @@ public class ModesTests
 	[Fact]
 	public void EachModeReachesItsScoringRule()
 	{
-		BotsTests.StartAsGuest("7651204");
-		Room.Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
-		Assert.True(Room.WaitUntil(() => Game != null && Game.localPlayer != null && Network.isServer), "hosting: " + Room.Screen());
-		Room.Run("frames 30\n");
+		Room.Host();
+		Room.Run("key Escape\nframes 3\n");
 
 		// soccer (and pong, racing ball: their goals): the ball in the blue goal is red's
 		foreach (int stadium in new[] { 70, 39, 87 }) {
@@ -120,7 +118,7 @@ public class ModesTests
 	[Fact]
 	public void SpectatorCameraFollowsThePlayersInTurn()
 	{
-		BotsTests.StartAsGuest("7651201");
+		Room.Start();
 		Room.Run("click PLAY VS BOTS\n");
 		Assert.True(Room.WaitUntil(() => Game != null && Game.players.Count(p => p.exist && p.basPlayer.rank == Rank.Bot) == 5, 30), "bots");
 		Assert.True(Game.ChangeTeamAt(Game.localPlayerIndex, Team.Spec));
@@ -158,7 +156,7 @@ public class ModesTests
 	{
 		string tag = "mdt";
 		AddTeam(tag);
-		BotsTests.StartAsGuest("7651202");
+		Room.Start();
 		// the player's team (the account's sign-in gives it)
 		GlobalManager.instance.teamShirtsCode = tag;
 		Room.Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
@@ -182,14 +180,12 @@ public class ModesTests
 	[Fact]
 	public void TheBallEditorsLookReachesTheOtherPlayers()
 	{
-		using (JoinedGame host = new JoinedGame("7651205")) {
-			Assert.True(host.WaitFor("Play as Guest", 60), "host's menu");
-			host.Send("click Play as Guest\nwait 1\n");
+		using (JoinedGame host = BotsTests.SecondGame()) {
 			host.Send("click PLAY ONLINE\nwait 0.3\nclick Create Room\nwait 0.3\nclick Create\nwait 2\n");
-			BotsTests.StartAsGuest("7651203");
+			Room.Start();
 			Room.Run("click PLAY ONLINE\n");
-			Assert.True(Room.WaitFor("ballhost1", 30), "room on the list: " + Room.Screen());
-			Room.Run("click ballhost1\nframes 5\nclick Join\n");
+			Assert.True(Room.WaitFor(host.login, 30), "room on the list: " + Room.Screen());
+			Room.Run("click " + host.login + "\nframes 5\nclick Join\n");
 			Assert.True(Room.WaitUntil(() => Network.isClient && Game != null && Game.localPlayer != null, 30), "joined");
 			Assert.Equal(string.Empty, Game.editBallString);
 			// the host: menu, change ball, Editor, Random, OK

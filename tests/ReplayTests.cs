@@ -15,7 +15,7 @@ public class ReplayTests
 	// records a few seconds of a hosted room with the menu's Rec button and saves them to path
 	static void RecordAndSave(string path)
 	{
-		Room.Host("replayhost1");
+		Room.Host();
 		Room.Run("click Rec\nwait 1.5\nclick Rec\nframes 3\n");
 		Assert.Contains("Do you want to save the replay?", Room.Screen());
 		Room.Run("click Save\nframes 3\n");
@@ -28,7 +28,7 @@ public class ReplayTests
 	// the menu's "COMMUNITY" / "WATCH REPLAYS" with the file browser
 	static void OpenFromMenu(string path)
 	{
-		Room.Start("replayviewer");
+		Room.Start();
 		Room.Run("click COMMUNITY\nframes 2\nclick WATCH REPLAYS\nframes 3\n");
 		Assert.Contains("Open Replay", Room.Screen());
 		Room.Run("type " + FieldWith(Room.Screen(), "") + " " + path + "\nframes 1\nclick OK\nframes 3\n");
@@ -77,7 +77,7 @@ public class ReplayTests
 	[Fact]
 	public void TheDemoReplayPlaysFromTheTips()
 	{
-		Room.Start("replaydemo");
+		Room.Start();
 		Room.Run("click Read Tips\nframes 2\nclick Click here\nframes 3\n");
 		ReplayManager rm = ReplayManager.instance;
 		try {
@@ -93,7 +93,7 @@ public class ReplayTests
 	[Fact]
 	public void AGoalIsShownAgainFromThePast()
 	{
-		Room.Host("replaygoal");
+		Room.Host();
 		GameManager gm = GameManager.instance;
 		gm.ChangeTeamAtHelper(gm.localPlayerIndex, Team.Red);
 		Room.Run("click Start Game\nframes 2\n");
@@ -125,7 +125,7 @@ public class ReplayTests
 	[Fact]
 	public void TheHeaderIsCheckedBeforeAnythingIsPlayed()
 	{
-		Room.Start("replayheader");
+		Room.Start();
 		ReplayManager rm = ReplayManager.instance;
 		foreach (byte[] bad in new[] {
 			new byte[12], Encoding.ASCII.GetBytes("xyz").Concat(new byte[20]),
@@ -141,7 +141,7 @@ public class ReplayTests
 	[Fact]
 	public void OldAndNewReplaysReadTheirOwnPlayerFormats()
 	{
-		Room.Start("replayformats");
+		Room.Start();
 		ReplayManager rm = ReplayManager.instance;
 		try {
 			// version 4: index, team, nick, country, admin; spectators only, so a frame is the ball
@@ -170,7 +170,7 @@ public class ReplayTests
 	[Fact]
 	public void AChatLineIsRecordedAndPlayedBack()
 	{
-		Room.Start("replaychat");
+		Room.Start();
 		ReplayManager rm = ReplayManager.instance;
 		try {
 			byte[] funcs = Func(7, "a recorded line", string.Empty, false);

@@ -13,6 +13,7 @@ using Xunit;
 public class ShopTests
 {
 	static int users;
+	static StringWriter log = new StringWriter(); // what the game wrote on stderr
 	// items of the placeholder catalogue (the game server stand-in's: non-fixed ids take the cosmetic
 	// types in turn from Celebration, so 6 is a celebration and 7 a shot effect)
 	const int celebration = 6, shotEffect = 7, mysticBox = 354, goldenKey = 241, pro1 = 220;
@@ -44,8 +45,10 @@ public class ShopTests
 			Run("frames 3\n");
 			Thread.Sleep(5);
 		}
-		Assert.True(condition(), "timed out; the screen:\n" + GUIRecorder.ScreenText());
+		Assert.True(condition(), "timed out; the screen:\n" + GUIRecorder.ScreenText() + "\nthe game's log:\n" + Tail(log.ToString()));
 	}
+
+	static string Tail(string text) => text.Length > 3000 ? text.Substring(text.Length - 3000) : text;
 
 	static void UntilShown(string text, double seconds = 20) => Until(() => GUIRecorder.ScreenText().Contains(text), seconds);
 
@@ -58,9 +61,11 @@ public class ShopTests
 		GameServerFixture.Grant(login, coins, items);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("STEAM_USER", "7659" + n + "0" + System.Random.Shared.Next(100000, 999999));
+		Console.SetError(log = new StringWriter());
 		GameHost.Program.Start();
-		UntilShown("Register Your Login", 30);
+		UntilShown("Register one!", 30);
 		Click("Register");
+		UntilShown("Register Your Login");
 		Run("type 1 " + login + "\ntype 2 secret12\ntype 3 secret12\nframes 2\n");
 		Click("Register");
 		UntilShown("is ready");

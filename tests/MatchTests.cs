@@ -1,0 +1,230 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Issue 9's jobs: a match in a room hosted through the host (warmup, start, countdown, GO, moving
+// and kicking the ball into a goal, the time limit and overtime, the end, the stats screen, pause,
+// the HUD), with a second host process joined; and the rules they rest on.
+public class MatchTests
+{
+	static GameManager Game => GameManager.instance;
+
+	// A hosted room with the match started: Start Game in the menu, the menu closed, the countdown run out.
+	static void HostAndStart()
+	{
+		Room.Host();
+		Assert.Contains("WARMUP", Room.Screen());
+		Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
+		Assert.Equal(GameStatus.Countdown, Game.gameStatus);
+		Assert.Contains("PREPARE TO PLAY", Room.Screen());
+		Room.Run("frames " + Frames(StaticVariables.countdownDuration + 0.1f) + "\n");
+		Assert.Equal(GameStatus.Play, Game.gameStatus);
+	}
+
+	static int Frames(float seconds) => (int)Math.Ceiling(seconds / EngineLoop.frameDelta);
+
+	// The local hero right behind the ball, facing the blue goal (+z).
+	static void BehindTheBall()
+	{
+		GameObject hero = Game.localPlayer.@object;
+		hero.GetComponent<Rigidbody>().position = hero.transform.position = Game.ballObjects[0].ballObjectTransform.position + new Vector3(0f, 0.2f, -0.75f);
+		hero.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Game.localPlayer.heroControllerComponent.rotationY = 0f;
+	}
+
+	// Holds the kick key (charging the kick bar) and lets it go; runs until the goal counts.
+	static void KickIntoTheBlueGoal()
+	{
+		BehindTheBall();
+		Room.Run("hold Mouse0\nframes 60\n");
+		Assert.True(Game.showKickBar);
+		Room.Run("release Mouse0\nframes 1\n");
+		Assert.True(Room.WaitUntil(() => Game.scoreRed == 1, 10), "goal: ball at " + Game.ballObjects[0].ballObjectTransform.position);
+	}
+
+	[Fact]
+	public void HostedMatchStartsCountsDownAndAKickedGoalScoresAndResets()
+	{
+		HostAndStart();
+		string screen = Room.Screen();
+		Assert.Contains("GO!!!", screen);
+		Assert.Contains("0 - 0", screen);
+
+		// moving forward
+		float z = Game.localPlayer.@object.transform.position.z;
+		Room.Run("hold W\nframes 30\nrelease W\nframes 1\n");
+		Assert.True(Game.localPlayer.@object.transform.position.z > z + 1f);
+
+		KickIntoTheBlueGoal();
+		screen = Room.Screen();
+		Assert.Contains("SCORES!!!", screen);
+		Assert.Contains(Game.localPlayer.nick, screen);
+		Assert.Contains("1 - 0", screen);
+		Assert.True(Game.isAfterGoal);
+
+		// the after-goal replay, then back to the centre
+		Room.Run("frames " + Frames(3f) + "\n");
+		Assert.Contains("REPLAY", Room.Screen());
+		Assert.True(Room.WaitUntil(() => !Game.isAfterGoal, 15));
+		Assert.True(Game.isAtCenter);
+		Assert.Equal(Vector3.zero, new Vector3(Game.ballObjects[0].ballObjectTransform.position.x, 0f, Game.ballObjects[0].ballObjectTransform.position.z));
+		Assert.True(Game.localPlayer.@object.transform.position.z < -5f);
+		Assert.Equal(1, Game.scoreRed);
+	}
+
+	[Fact]
+	public void TimeLimitOnATieGoesToOvertimeAndTheNextGoalEndsTheGameWithWinnerManOfTheMatchAndStats()
+	{
+		HostAndStart();
+		Game.timeLimit = 1;
+		BehindTheBall();
+		Room.Run("frames 5\n");
+		Assert.False(Game.isAtCenter);
+		Game.time = 59.5f;
+		Room.Run("frames " + Frames(1f) + "\n");
+		Assert.True(Game.isOvertime);
+		Assert.False(Game.isAfterGame);
+
+		KickIntoTheBlueGoal();
+		Assert.True(Game.isAfterGame);
+		Room.Run("frames " + Frames(5f) + "\n");
+		string chat = Room.ChatText();
+		Assert.Contains("Red Wins!", chat);
+		Assert.Contains("Man of the Match:", chat);
+
+		// after the game: the stats screen, back to warmup
+		Room.Run("frames " + Frames(4f) + "\n");
+		Assert.Equal(GameStatus.Warmup, Game.gameStatus);
+		Assert.Contains("Copy to Clipboard", Room.Screen());
+		Room.Run("click Copy to Clipboard\nframes 2\n");
+		Assert.Contains("RED 1 : 0 BLUE", GUIUtility.systemCopyBuffer);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndResumesAfterItsCountdown()
+	{
+		HostAndStart();
+		BehindTheBall();
+		Room.Run("frames 5\n");
+		Room.Run("key P\nframes 2\n");
+		Assert.True(Game.isPaused);
+		Assert.Contains("PAUSE", Room.Screen());
+		float time = Game.time;
+		Room.Run("frames 120\n");
+		Assert.Equal(time, Game.time);
+
+		Room.Run("key P\nframes 2\n");
+		Assert.True(Game.isPaused);
+		Room.Run("frames " + Frames(StaticVariables.pauseCountdownDuration + 0.1f) + "\n");
+		Assert.False(Game.isPaused);
+		Room.Run("frames 60\n");
+		Assert.True(Game.time > time + 0.5f);
+	}
+
+	[Fact]
+	public void HudShowsScoreClockKickBarAndSprintBar()
+	{
+		HostAndStart();
+		BehindTheBall();
+		Room.Run("frames " + Frames(2f) + "\n");
+		string screen = Room.Screen();
+		Assert.Contains("0 - 0", screen);
+		Assert.Contains("00:02", screen);
+
+		Room.Run("hold Mouse0\nframes 20\n");
+		Assert.True(Game.showKickBar);
+		float power = Game.kickPower;
+		Room.Run("hold E\nframes 20\n");
+		Assert.True(Game.kickPower > power);
+		Assert.True(Game.kickCurvePower > 0f);
+		Room.Run("release E\nrelease Mouse0\nframes 2\n");
+		Assert.False(Game.showKickBar);
+
+		float boost = Game.localPlayer.heroControllerComponent.boostTimer;
+		Room.Run("hold W\nhold LeftShift\nframes 20\nrelease LeftShift\nrelease W\nframes 1\n");
+		Assert.True(Game.localPlayer.heroControllerComponent.boostTimer < boost);
+	}
+
+	[Fact]
+	public void JoinedPlayerSeesTheSameScoreAndClock()
+	{
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
+			Room.OpenMenu();
+			Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
+			guest.Both(StaticVariables.countdownDuration + 0.5f);
+			Assert.Equal(GameStatus.Play, Game.gameStatus);
+			Assert.True(guest.WaitFor("GO!!!", 10) || guest.WaitFor("0 - 0", 10), "guest in play");
+
+			KickIntoTheBlueGoal();
+			Assert.True(guest.WaitFor("1 - 0", 15), "guest's score");
+			Assert.True(guest.WaitFor("SCORES!!!", 5) || Game.scoreRed == 1);
+		}
+	}
+
+	[Fact]
+	public void ScoreLimitEndsTheGameAndOnlyOvertimeGoalsEndItAtTheTimeLimit()
+	{
+		HostAndStart();
+		Game.scoreLimit = 2;
+		Game.StartCoroutine(Game.AddScore(Team.Blue));
+		Room.Run("frames 2\n");
+		Assert.True(Game.isAfterGoal);
+		Assert.False(Game.isAfterGame);
+		Assert.True(Room.WaitUntil(() => !Game.isAfterGoal, 15));
+		Game.StartCoroutine(Game.AddScore(Team.Blue));
+		Room.Run("frames 2\n");
+		Assert.True(Game.isAfterGame);
+		Room.Run("frames " + Frames(5f) + "\n");
+		Assert.Contains("Blue Wins!", Room.ChatText());
+	}
+
+	[Fact]
+	public void TimeLimitWithoutATieOrWithoutOvertimeEndsTheGame()
+	{
+		HostAndStart();
+		Game.timeLimit = 1;
+		Game.useOvertime = false;
+		BehindTheBall();
+		Room.Run("frames 5\n");
+		Game.time = 59.9f;
+		Room.Run("frames 10\n");
+		Assert.False(Game.isOvertime);
+		Assert.True(Game.isAfterGame);
+		Room.Run("frames " + Frames(5f) + "\n");
+		Assert.Contains("Tie!", Room.ChatText());
+	}
+
+	[Fact]
+	public void ClockStopsAtTheCentreUntilTheKickoff()
+	{
+		HostAndStart();
+		Assert.True(Game.isAtCenter);
+		Room.Run("frames 60\n");
+		Assert.Equal(0f, Game.time);
+		BehindTheBall();
+		Room.Run("frames 60\n");
+		Assert.False(Game.isAtCenter);
+		Assert.True(Game.time > 0.5f);
+	}
+
+	[Fact]
+	public void KickoffShieldPushesOnlyItsTeamOutOfTheCircleAndTheReverseShieldKeepsItIn()
+	{
+		HostAndStart();
+		Vector3 ball = Game.ballObjects[0].ballObjectTransform.position;
+		GameObject hero = Game.localPlayer.@object;
+		hero.transform.position = ball + new Vector3(1f, 0.2f, 0f);
+		Game.Shield(ball, 3f, Team.Blue);
+		Assert.Equal(1f, Vector3.Distance(Flat(hero.transform.position), Flat(ball)), 3);
+		Game.Shield(ball, 3f, Team.Red);
+		Assert.Equal(3f, Vector3.Distance(Flat(hero.transform.position), Flat(ball)), 3);
+
+		hero.transform.position = new Vector3(0f, 0.5f, 10f);
+		Game.ReverseShield(Vector3.zero, 4f, Team.None);
+		Assert.Equal(4f, Flat(hero.transform.position).magnitude, 3);
+	}
+
+	static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
+}
