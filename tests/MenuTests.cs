@@ -87,6 +87,9 @@ public class MenuTests
 		return WaitFor(room, 1);
 	}
 
+	// the room's row is on the list (its name, then its players)
+	static bool Listed(string room) => GUIRecorder.ScreenText().Split('\n').Any(l => l.Contains(room + "   ") && l.Contains("/"));
+
 	static void Join(string room)
 	{
 		Click(room);
@@ -262,18 +265,18 @@ public class MenuTests
 		Assert.Contains("[password]", list.Split('\n').First(l => l.Contains(room)));
 		// the password filter hides it, the search finds it, another name does not
 		Click("With Password");
-		Until(() => !GUIRecorder.ScreenText().Contains(room), 5);
+		Until(() => !Listed(room), 5);
 		Click("With Password");
-		WaitFor(room, 5);
+		Until(() => Listed(room), 5);
 		Type("Search:", room);
-		WaitFor(room, 5);
+		Until(() => Listed(room), 5);
 		Type("Search:", room + "zz");
-		Until(() => !GUIRecorder.ScreenText().Contains(room), 5);
+		Until(() => !Listed(room), 5);
 		Type("Search:", string.Empty);
 		Click("Dedicated");
-		Until(() => !GUIRecorder.ScreenText().Contains(room), 5);
+		Until(() => !Listed(room), 5);
 		Click("All Rooms");
-		WaitFor(room, 5);
+		Until(() => Listed(room), 5);
 	}
 
 	[Fact]
