@@ -16,7 +16,6 @@ namespace GameHost
 		static void GamePlayScene()
 		{
 			MakeGamePlayPrefabs();
-			Physics.IgnoreLayerCollision(12, 8);
 			GameObject menu = Make("MenuGame", typeof(MenuGame));
 			EmptyArrays(menu.GetComponent<MenuGame>());
 
@@ -96,8 +95,6 @@ namespace GameHost
 
 			// The ball: a sphere with a rigidbody and its kick trigger.
 			ballPrefab = new GameObject("Ball");
-			// The heroes (layer 12) meet the balls (layer 8) in the game's own CollisionService, not in the physics.
-			ballPrefab.layer = 8;
 			ballPrefab.SetActive(false);
 			ballPrefab.AddComponent<MeshRenderer>();
 			ballPrefab.AddComponent<MeshFilter>();
@@ -151,10 +148,10 @@ namespace GameHost
 			body.mass = 1f;
 			body.constraints = RigidbodyConstraints.FreezeRotation;
 			CapsuleCollider capsule = hero.AddComponent<CapsuleCollider>();
-			capsule.radius = 0.5f;
+			// a little inside GameManager.playerRadius (0.5), so that a hero the ball rests against counts as touching it
+			capsule.radius = 0.45f;
 			capsule.height = 1f;
 			hero.AddComponent<HeroSimpleCollider>().heroObject = hero;
-			hero.layer = 12;
 			NetworkView view = hero.AddComponent<NetworkView>();
 			GameObject model = Child(hero, "HeroModel");
 			model.transform.localPosition = new Vector3(0f, StaticVariables.heroModelY, 0f);

@@ -20,8 +20,8 @@ public partial class ShopManager : MonoBehaviour
 			itemChangerDoChange = false;
 			return;
 		}
-		// not while the shop, the match menu or a text field (the chat) has the keys
-		if (menuState == ShopMenuState.Off && !GameManager.instance.isMenuOpened && GUIUtility.keyboardControl == 0 && !ReplayManager.instance.isPlaying)
+		// not while the shop or the match menu (with its chat field) has the keys
+		if (menuState == ShopMenuState.Off && !GameManager.instance.isMenuOpened && !ReplayManager.instance.isPlaying)
 		{
 			if (Input.GetKeyDown(KeyCode.Alpha1)) ItemChangerStep(ItemType.Celebration, -1);
 			else if (Input.GetKeyDown(KeyCode.Alpha2)) ItemChangerStep(ItemType.Celebration, 1);

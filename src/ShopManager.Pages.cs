@@ -218,7 +218,7 @@ public partial class ShopManager : MonoBehaviour
 		}
 		bool sms = BASManager.instance.autoCC == "pl" || BASManager.instance.autoCC == "tr";
 		int pressed = sms ? EndShopPage("Pay by SMS", "Support", "Back") : EndShopPage("Support", "Back");
-		if (!sms) pressed++;
+		if (!sms && pressed >= 0) pressed++;
 		if (pressed == 0)
 			menuState = ShopMenuState.BuyCoinsSMS;
 		else if (pressed == 1)

@@ -11,10 +11,18 @@ using Xunit;
 
 // Issue 6: the account jobs, each from the start through the host and the game server stand-in
 // (tests/GameServerFixture.cs), then the rules they rest on.
-public class AccountTests
+public class AccountTests : IDisposable
 {
 	static int users;
 	static StringWriter log = new StringWriter(); // what the game wrote on stderr
+	static readonly TextWriter stderr = Console.Error;
+
+	// the next test starts from the settings it was given
+	public void Dispose()
+	{
+		Console.SetError(stderr);
+		Environment.SetEnvironmentVariable("STEAM_USER", null);
+	}
 
 	// ---- the game and its account client ----
 
@@ -503,6 +511,18 @@ public class AccountTests
 		}
 	}
 
+	// from the main menu: PLAY ONLINE, Create Room, Create
+	static void HostARoom()
+	{
+		Click("PLAY ONLINE");
+		Frames(10);
+		Click("Create Room");
+		Frames(5);
+		Click("Create");
+		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer, 20), "hosting\n" + log);
+		Wait(0.5);
+	}
+
 	[Fact]
 	public void TheHostChecksAJoiningPlayersAccount()
 	{
@@ -512,13 +532,7 @@ public class AccountTests
 		// a guest hosts a room
 		StartGame(NewSteamUser());
 		Click(WaitFor("Play as Guest").Contains("Play as Guest") ? "Play as Guest" : "OK");
-		Click("PLAY ONLINE");
-		Frames(10);
-		Click("Create Room");
-		Frames(5);
-		Click("Create");
-		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer, 20), "hosting\n" + log);
-		Wait(0.5);
+		HostARoom();
 		// the second game signs in with Steam at its start, then joins: the host asks the account script
 		using (SecondGame guest = new SecondGame(steam)) {
 			Assert.True(guest.WaitFor("logged in as", 30), "the joined game's sign-in");
@@ -607,8 +621,7 @@ public class AccountTests
 		string login = NewLogin();
 		Register(login);
 		StartAsAdmin();
-		string screen = SearchPlayer(login);
-		Assert.True(screen.Contains("| " + login), screen + "\n" + log);
+		Assert.Contains("| " + login, SearchPlayer(login));
 	}
 
 	[Fact]
@@ -658,6 +671,19 @@ public class AccountTests
 		// the banned player can't sign in
 		Run(Bas.LoginSteam(Ticket(steam)));
 		Assert.Equal(LoginFinishStatus.LoginBanned, Bas.loginFinishStatus);
+	}
+
+	[Fact]
+	public void AdminOpensTheConsoleInAMatch()
+	{
+		StartAsAdmin();
+		SignedInMenu();
+		HostARoom();
+		// the match's menu (Escape) has the Console button
+		GameHost.Program.Run(new StringReader("key Escape\nframes 5\n"), TextWriter.Null, false);
+		WaitFor("Console");
+		Click("Console");
+		Assert.Contains("Admin Console", ScreenText());
 	}
 
 	[Fact]

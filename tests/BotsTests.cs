@@ -128,12 +128,19 @@ public class BotsTests
 		Assert.Contains("Now get the ball", Room.Screen());
 		GameObject hero = GameManager.instance.localPlayer.@object;
 
-		// ASDW and Jump: the stadium's triggers, reached on foot
-		foreach (TutorialTrigger trigger in UnityEngine.Object.FindObjectsOfType<TutorialTrigger>().OrderBy(t => (int)t.currentPhase)) {
-			TutorialPhase next = trigger.nextPhase;
-			WalkTo(hero, trigger.transform.position);
-			Assert.True(Room.WaitUntil(() => GameManager.instance.tutorialPhase == next, 10), "phase " + next + " at " + hero.transform.position);
-		}
+		// ASDW: run into the stadium's first trigger (forward; else straight to it)
+		TutorialTrigger first = UnityEngine.Object.FindObjectsOfType<TutorialTrigger>().First(t => t.currentPhase == TutorialPhase.ASDW);
+		Room.Run("hold W\n");
+		bool ran = Room.WaitUntil(() => GameManager.instance.tutorialPhase == TutorialPhase.Jump, 3);
+		Room.Run("release W\nframes 2\n");
+		if (!ran)
+			WalkTo(hero, first.transform.position);
+		Assert.True(Room.WaitUntil(() => GameManager.instance.tutorialPhase == TutorialPhase.Jump, 5), "phase Jump at " + hero.transform.position);
+		Assert.Contains("Jump!", Room.Screen());
+		// Jump: up into the second
+		string jump = GlobalManager.instance.keys[(int)Keys.Jump].ToString();
+		for (int i = 0; i < 5 && GameManager.instance.tutorialPhase == TutorialPhase.Jump; i++)
+			Room.Run("frames 20\nkey " + jump + "\nframes 40\n");
 		Assert.Equal(TutorialPhase.Sprint, GameManager.instance.tutorialPhase);
 		// Sprint: hold the sprint key
 		Room.Run("hold W\nhold " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nframes 30\nrelease " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nrelease W\nframes 5\n");

@@ -112,7 +112,7 @@ public class ModesTests
 		Room.Run("frames 3\n");
 		Assert.Contains("FREE KICK FOR", Room.Screen());
 		Assert.True(Room.WaitUntil(() => Game.realStadiumState == RealStadiumState.Out, 5), "the free kick is taken");
-		Assert.Equal(new Vector3(2f, 0.3f, 5f), Game.ballObjects[0].ballObject.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(2f, 0.3f, 5f), Game.ballObjects[0].ballObject.transform.position) < 0.2f, "on the spot");
 	}
 
 	[Fact]

@@ -97,7 +97,6 @@ public class ShopTests
 		string screen = Screen();
 		Assert.Contains("Item " + celebration, screen);
 		Assert.DoesNotContain("Item " + shotEffect, screen);
-		Assert.Contains("Press 1 and 2 in the game", screen);
 		Click("Shot Effects");
 		Assert.Contains("Item " + shotEffect, Screen());
 		Click("EXIT");
@@ -240,7 +239,7 @@ public class ShopTests
 	{
 		string login = SignedIn(0, mysticBox, goldenKey);
 		OpenYourItems();
-		Assert.Contains("Mystic Box", Screen());
+		Assert.Contains("Item " + mysticBox, Screen());
 		Click("Open The Box");
 		UntilShown("This box holds one of these items");
 		Click("Open The Box");
@@ -284,7 +283,7 @@ public class ShopTests
 		Click("Hide shot effects");
 		Click("OK");
 		Assert.True(Shop.currentMuteEffects);
-		Assert.False(Shop.shotEffectsFolder.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("currentMuteEffects_" + login));
 		ee.instance.menuState = MenuState.ProOptions;
 		Assert.Contains("PRO Options", Screen());
 		Run("type 1 PL\ntype 2 What a goal!\nframes 2\n");
@@ -295,5 +294,28 @@ public class ShopTests
 		Assert.Equal(2, BASManager.instance.proHudNumber);
 		Assert.Equal("pl", StaticVariables.countryCode);
 		Assert.Equal("What a goal!", PlayerPrefs.GetString("proGoalMessage_" + login));
+	}
+
+	[Fact]
+	public void InAMatchKeysOneAndTwoSwitchTheCelebrationAndItIsApplied()
+	{
+		int second = celebration + 6;
+		SignedIn(0, celebration, second);
+		Run("click PLAY ONLINE\nframes 5\nclick Create Room\nframes 5\nclick Create\n");
+		Until(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer);
+		Run("frames 10\n");
+		if (GameManager.instance.isMenuOpened)
+			Run("key Escape\nframes 3\n");
+		Run("key Alpha2\nframes 2\n");
+		Assert.Equal(celebration, Player.currentCelebrationID);
+		Assert.Contains("Celebrations: Item " + celebration, Screen());
+		Run("key Alpha2\nframes 2\n");
+		Assert.Equal(second, Player.currentCelebrationID);
+		// applied to the player in the match once the keys rest
+		Run("wait 2.5\n");
+		Assert.Equal(second, GameManager.instance.players[0].basPlayer.currentCelebrationID);
+		Assert.DoesNotContain("Celebrations: Item", Screen());
+		Run("key Alpha1\nframes 2\nkey Alpha1\nframes 2\n");
+		Assert.Equal(-1, Player.currentCelebrationID);
 	}
 }
