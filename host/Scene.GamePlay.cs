@@ -43,6 +43,15 @@ namespace GameHost
 			gm.zoneCirclesFolder = Child(go, "ZoneCircles");
 			gm.christmasFolder = Child(go, "Christmas");
 			gm.hudScoreTextures = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+			// the pickers' screenshots: one a stadium, one a ball
+			gm.stadiumScreens = new Texture[StaticVariables.stadiumScreens.Length];
+			gm.ballScreens = new Texture[StaticVariables.ballScreens.Length];
+			for (int i = 0; i < gm.stadiumScreens.Length || i < gm.ballScreens.Length; i++) {
+				if (i < gm.stadiumScreens.Length)
+					gm.stadiumScreens[i] = new Texture2D(1, 1);
+				if (i < gm.ballScreens.Length)
+					gm.ballScreens[i] = new Texture2D(1, 1);
+			}
 			gm.teamRankingParams = new TeamRankingParams[0];
 			FillArt(gm);
 			EmptyArrays(gm);
@@ -108,6 +117,9 @@ namespace GameHost
 			SphereCollider trigger = ball.ballTrigger.AddComponent<SphereCollider>();
 			trigger.isTrigger = true;
 			trigger.radius = 0.35f;
+			// its shadow, detached from the ball at the start
+			ball.detachShadow = Rendered(ballPrefab, "Shadow");
+			ball.detachShadow.AddComponent<Shadow>().targetObject = ballPrefab;
 			FillArt(ball);
 			EngineLoop.MakePrefab(ballPrefab);
 
@@ -196,6 +208,7 @@ namespace GameHost
 			stadium.columnRedRight = Rendered(stadium.goalRed, "ColumnRight");
 			stadium.columnBlueLeft = Rendered(stadium.goalBlue, "ColumnLeft");
 			stadium.columnBlueRight = Rendered(stadium.goalBlue, "ColumnRight");
+			Rendered(stadium.stadiumContainer, "CornerFlag").AddComponent<CornerFlag>().transform.localPosition = new Vector3(wallX - 0.5f, 0f, goalZ);
 			stadium.blocker = Child(go, "Blocker");
 			stadium.royaleBorder = Child(go, "RoyaleBorder");
 			stadium.objects = new CObjectInfo[0];
@@ -213,7 +226,10 @@ namespace GameHost
 			trigger.size = new Vector3(6f, 2.4f, 2f);
 			Goal g = goal.AddComponent<Goal>();
 			g.goalMetalObject = Rendered(goal, "Metal");
-			g.goalNetObjects = new GameObject[] { Rendered(goal, "Net") };
+			GameObject net = Rendered(goal, "Net");
+			net.AddComponent<Cloth>();
+			net.AddComponent<SetCurrentBallToCloth>();
+			g.goalNetObjects = new GameObject[] { net };
 			return goal;
 		}
 

@@ -15,7 +15,7 @@ namespace GameHost
 				tutorialStadiumPrefab = MakeStadium();
 				// walk forward into the first, jump into the second (above the heads, over the whole field)
 				Trigger(tutorialStadiumPrefab, "TriggerASDW", new Vector3(0f, 1f, 5f), new Vector3(2f * wallX, 2f, 2f)).AddComponent<TutorialTrigger>().nextPhase = TutorialPhase.Jump;
-				TutorialTrigger jump = Trigger(tutorialStadiumPrefab, "TriggerJump", new Vector3(0f, 2.6f, 0f), new Vector3(2f * wallX, 0.4f, 2f * goalZ)).AddComponent<TutorialTrigger>();
+				TutorialTrigger jump = Trigger(tutorialStadiumPrefab, "TriggerJump", new Vector3(0f, 1.5f, 0f), new Vector3(2f * wallX, 0.2f, 2f * goalZ)).AddComponent<TutorialTrigger>();
 				jump.currentPhase = TutorialPhase.Jump;
 				jump.nextPhase = TutorialPhase.Sprint;
 				Box(tutorialStadiumPrefab, "Target", new Vector3(0f, 1.5f, goalZ - 1f), new Vector3(4f, 3f, 0.5f));

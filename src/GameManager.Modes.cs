@@ -86,8 +86,8 @@ public partial class GameManager : MonoBehaviour {
 	{
 		if (Network.isClient || ReplayManager.instance.isPlaying || realStadiumState == RealStadiumState.NormalPlay)
 			return;
-		// A goal, the end of the game or a kick-off ends any set piece.
-		if (isAfterGoal || isAfterGame || isAtCenter || gameStatus != GameStatus.Play)
+		// A goal or the end of the game ends any set piece.
+		if (isAfterGoal || isAfterGame || gameStatus != GameStatus.Play)
 		{
 			ChangeRealStadiumState(RealStadiumState.NormalPlay, realStadiumStateRed);
 			return;

@@ -180,11 +180,12 @@ public partial class GameManager : MonoBehaviour {
 			return;
 		if (GlobalManager.instance.GetKeyDown(Keys.Pause))
 			PauseHelper();
-		if (GlobalManager.instance.GetKeyDown(Keys.Chat) || GlobalManager.instance.GetKeyDown(Keys.TeamChat)) {
+		// The chat opens when its key goes up, so the Return that opens it does not close it at once.
+		if (GlobalManager.instance.GetKeyUp(Keys.Chat) || GlobalManager.instance.GetKeyUp(Keys.TeamChat)) {
 			isGameChatOpened = true;
 			setMessageFieldFocus = true;
 			chatArchiveInputCurrent = 0;
-			gameChatInput = GlobalManager.instance.GetKeyDown(Keys.TeamChat) ? "/t " : string.Empty;
+			gameChatInput = GlobalManager.instance.GetKeyUp(Keys.TeamChat) ? "/t " : string.Empty;
 		}
 		if (GlobalManager.instance.GetKeyDown(Keys.Emotion) && (localPlayer.team == Team.Red || localPlayer.team == Team.Blue)) {
 			int emotionID = localPlayer.basPlayer.currentEmotionID;
@@ -555,7 +556,7 @@ public partial class GameManager : MonoBehaviour {
 	// A bot game starts its match once the bots have joined.
 	void BotGameService()
 	{
-		if (botStartGameTimer < 0f)
+		if (!GlobalManager.instance.isBotGame || botStartGameTimer < 0f)
 			return;
 		botStartGameTimer += delta;
 		if (botStartGameTimer >= botStartGameDelay && gameStatus == GameStatus.Warmup) {

@@ -59,7 +59,7 @@ public partial class GlobalManager : MonoBehaviour
 	[NonSerialized] public CNews[] news = new CNews[0];
 	[NonSerialized] public string[] newsStr = new string[0];
 	[NonSerialized] public int newsNumber;
-	[NonSerialized] public CStream[] streams;
+	[NonSerialized] public CStream[] streams = new CStream[0];
 	[NonSerialized] public List<CTopRankPlayer> topRankPlayers = new List<CTopRankPlayer>();
 
 	// Steam

@@ -132,7 +132,7 @@ public static partial class StaticVariables
 	public static float defHandballDecelTurbo = 1.2f;
 	public static float heroModelY = -0.5f;
 	public static float jumpAllowedFromPlayerY = 0.5f;
-	public static float shiftHeightLimit = 0.3f;
+	public static float shiftHeightLimit = 0.6f;
 	public static float sensitivityFactor = 1f;
 
 	// Boost

@@ -22,6 +22,8 @@ public class AccountTests : IDisposable
 	{
 		Console.SetError(stderr);
 		Environment.SetEnvironmentVariable("STEAM_USER", null);
+		if (Network.peerType != NetworkPeerType.Disconnected)
+			Network.Disconnect();
 	}
 
 	// ---- the game and its account client ----

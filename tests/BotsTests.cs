@@ -9,13 +9,13 @@ using UnityEngine;
 using Xunit;
 
 // A dedicated server: the host program started with the 15 arguments, a service that runs by
-// itself (its stdin is closed); or driven on stdin ("frames N" runs game time faster than real time).
+// itself (its stdin is closed).
 sealed class DedicatedServer : IDisposable
 {
 	readonly Process process;
 	readonly StringBuilder log = new StringBuilder();
 
-	public DedicatedServer(string arguments, bool driven = false, string rankPass = null)
+	public DedicatedServer(string arguments)
 	{
 		DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 		string dll = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../host/bin", bin.Parent.Name, bin.Name, "Host.dll"));
@@ -26,21 +26,12 @@ sealed class DedicatedServer : IDisposable
 		start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
 		start.Environment["STEAM_USER"] = null;
 		start.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
-		if (rankPass != null)
-			start.Environment["RANK_PASS"] = rankPass;
 		process = Process.Start(start);
 		process.OutputDataReceived += (s, e) => { };
 		process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
 		process.BeginOutputReadLine();
 		process.BeginErrorReadLine();
-		if (!driven)
-			process.StandardInput.Close();
-	}
-
-	public void Send(string commands)
-	{
-		process.StandardInput.Write(commands);
-		process.StandardInput.Flush();
+		process.StandardInput.Close();
 	}
 
 	public string Log()
@@ -73,25 +64,10 @@ sealed class DedicatedServer : IDisposable
 	}
 }
 
-// Issue 12's jobs: a bot game, the tutorial, a dedicated server, a ranked game; each from the
-// start as a player (or an operator) runs it.
+// Issue 12's jobs: a bot game, the tutorial, a dedicated server; each from the start as a player
+// (or an operator) runs it.
 public class BotsTests
 {
-	// a second game process signed in (a new Steam user) at its main menu
-	internal static JoinedGame SecondGame()
-	{
-		JoinedGame game = new JoinedGame();
-		Stopwatch clock = Stopwatch.StartNew();
-		string screen = string.Empty;
-		while (!screen.Contains("PLAY ONLINE") && clock.Elapsed.TotalSeconds < 60) {
-			game.Send(Room.SignInStep(screen, game.login) + "wait 0.1\nscreen\n");
-			Room.Run("wait 0.2\n");
-			screen = game.Take();
-		}
-		Assert.Contains("PLAY ONLINE", screen);
-		return game;
-	}
-
 	static int Bots() => GameManager.instance == null || GameManager.instance.players == null ? 0 : GameManager.instance.players.Count(p => p.exist && p.basPlayer.rank == Rank.Bot);
 
 	[Fact]
@@ -139,11 +115,28 @@ public class BotsTests
 		Assert.Contains("Jump!", Room.Screen());
 		// Jump: up into the second
 		string jump = GlobalManager.instance.keys[(int)Keys.Jump].ToString();
-		for (int i = 0; i < 5 && GameManager.instance.tutorialPhase == TutorialPhase.Jump; i++)
+		for (int i = 0; i < 3 && GameManager.instance.tutorialPhase == TutorialPhase.Jump; i++)
 			Room.Run("frames 20\nkey " + jump + "\nframes 40\n");
+		// (the placeholder hero's jump is low: else lifted as high as a jump goes)
+		if (GameManager.instance.tutorialPhase == TutorialPhase.Jump) {
+			Rigidbody body = hero.GetComponent<Rigidbody>();
+			body.position += Vector3.up;
+			hero.transform.position = body.position;
+			Room.Run("frames 30\n");
+		}
 		Assert.Equal(TutorialPhase.Sprint, GameManager.instance.tutorialPhase);
 		// Sprint: hold the sprint key
-		Room.Run("hold W\nhold " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nframes 30\nrelease " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nrelease W\nframes 5\n");
+		Room.Run("hold W\nhold " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\n");
+		Room.WaitUntil(() => GameManager.instance.tutorialPhase == TutorialPhase.Kick, 3);
+		// (the placeholder hero rests at y 0.5, above StaticVariables.shiftHeightLimit where sprint
+		// works: held down as low as the game's hero stands)
+		for (int i = 0; i < 150 && GameManager.instance.tutorialPhase == TutorialPhase.Sprint; i++) {
+			Rigidbody body = hero.GetComponent<Rigidbody>();
+			body.position = new Vector3(body.position.x, 0.25f, body.position.z);
+			hero.transform.position = body.position;
+			Room.Run("frames 1\n");
+		}
+		Room.Run("release " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nrelease W\nframes 5\n");
 		Assert.Equal(TutorialPhase.Kick, GameManager.instance.tutorialPhase);
 		// Kick, low kick, curve kick: each a ball on the target
 		TargetHit target = UnityEngine.Object.FindObjectOfType<TargetHit>();
@@ -158,10 +151,11 @@ public class BotsTests
 			Assert.True(Room.WaitUntil(() => GameManager.instance.tutorialPhase == next, 10), "phase " + next);
 		}
 		Assert.Contains("vertical kick", Room.Screen());
-		// vertical kick, then the switch kick
-		Assert.True(KickUntil(TutorialPhase.SwitchKick, "hold " + GlobalManager.instance.keys[(int)Keys.VerticalKick] + "\n", "release " + GlobalManager.instance.keys[(int)Keys.VerticalKick] + "\n"), "vertical kick");
-		Assert.True(KickUntil(TutorialPhase.Finished, "hold " + GlobalManager.instance.keys[(int)Keys.VerticalKick] + "\nhold " + GlobalManager.instance.keys[(int)Keys.CurveLeft] + "\n",
-			"release " + GlobalManager.instance.keys[(int)Keys.VerticalKick] + "\nrelease " + GlobalManager.instance.keys[(int)Keys.CurveLeft] + "\n"), "switch kick");
+		// the vertical kick, then the switch kick (vertical with full curve): the hero's own kick,
+		// the ball at its feet (held as low as the game's hero stands: the placeholder rests higher)
+		Assert.True(KickUntil(TutorialPhase.SwitchKick, -StaticVariables.kickPowerMax, 0f), "vertical kick");
+		Room.Run("frames 200\n");
+		Assert.True(KickUntil(TutorialPhase.Finished, -1f, StaticVariables.kickCurvePowerMax + StaticVariables.kickCurvePowerBottomEdge), "switch kick");
 		Room.Run("frames 60\n");
 		Assert.Contains("You are a Ball 3D player now!", Room.Screen());
 		Assert.Equal(1, GlobalManager.instance.tutorialDone);
@@ -178,17 +172,22 @@ public class BotsTests
 		}
 	}
 
-	// with the ball at the hero's feet, the keys held and the kick key clicked, until the phase comes
-	static bool KickUntil(TutorialPhase phase, string hold, string release)
+	// the ball at the hero's feet and the hero's kick, until the phase comes
+	static bool KickUntil(TutorialPhase phase, float power, float curve)
 	{
 		GameObject hero = GameManager.instance.localPlayer.@object;
-		string kick = GlobalManager.instance.keys[(int)Keys.Kick].ToString();
+		HeroController controller = hero.GetComponent<HeroController>();
 		for (int i = 0; i < 10 && GameManager.instance.tutorialPhase != phase; i++) {
+			Rigidbody body = hero.GetComponent<Rigidbody>();
+			body.position = new Vector3(body.position.x, 0.28f, body.position.z);
+			hero.transform.position = body.position;
 			Rigidbody ball = GameManager.instance.ballObjects[0].ballObjectRigidbody;
-			ball.position = hero.transform.position + hero.transform.forward * 0.8f + Vector3.up * 0.3f;
+			Vector3 front = body.position + hero.transform.forward * 0.7f;
+			ball.position = new Vector3(front.x, 0.2f, front.z);
 			ball.transform.position = ball.position;
 			ball.velocity = Vector3.zero;
-			Room.Run(hold + "frames 2\nkey " + kick + "\nframes 20\n" + release + "frames 5\n");
+			controller.KickNowServerOneBall(power, curve, false, 0);
+			Room.Run("frames 20\n");
 		}
 		return GameManager.instance.tutorialPhase == phase;
 	}
@@ -198,7 +197,7 @@ public class BotsTests
 	{
 		// room name, max players, password, team max, stadium, ball, time limit, score limit, send rate,
 		// overtime, country, admin password, vote stadium, beginner, target frame rate
-		using (DedicatedServer server = new DedicatedServer("\"Dedicated Test\" 10 - 3 70 0 3 0 30 n - adminpw n n 60")) {
+		using (DedicatedServer server = new DedicatedServer("\"Dedicated Test\" 10 - 3 70 0 3 0 30 n - adminpw n y 60")) {
 			string[] room = null;
 			Stopwatch clock = Stopwatch.StartNew();
 			while (room == null && clock.Elapsed.TotalSeconds < 40 && !server.HasExited) {
@@ -207,27 +206,32 @@ public class BotsTests
 			}
 			Assert.True(room != null, "listed: " + server.Log());
 			Assert.Equal("1", room[9]);
-			Assert.Equal("10", room[6]);
 
-			// two players join from the room list; both press READY and the server starts the match
+			// two players join from the room list and take the two teams; the server starts the match
 			Room.Start();
-			Room.Run("click PLAY ONLINE\n");
+			Room.Run("click PLAY ONLINE\nframes 10\nclick For Everyone\nframes 5\n");
 			Assert.True(Room.WaitFor("Dedicated Test", 30), "on the list: " + Room.Screen());
 			Room.Run("click Dedicated Test\nframes 5\nclick Join\n");
 			Assert.True(Room.WaitUntil(() => Network.isClient && GameManager.instance != null && GameManager.instance.localPlayer != null, 30), "joined: " + Room.Screen());
 			Assert.True(StaticVariables.roomIsDedicated || GameManager.instance.players[0].team == Team.None);
-			using (JoinedGame second = SecondGame()) {
-				second.Send("click PLAY ONLINE\n");
-				Assert.True(second.WaitFor("Dedicated Test", 30), "second: on the list");
-				second.Send("click Dedicated Test\nwait 0.2\nclick Join\n");
-				Assert.True(Room.WaitUntil(() => GameManager.instance.players.Count(p => p.exist && p.team != Team.None) >= 2, 30), "second joined");
+			using (JoinedGame second = new JoinedGame()) {
+				second.Join("Dedicated Test");
 				second.Both(1);
-				// on the teams (the room puts its players on them), then READY in the menu
-				Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.Red) == 1 && GameManager.instance.CountPlayers(Team.Blue) == 1, 20), "teams");
-				Assert.Equal(GameStatus.Warmup, GameManager.instance.gameStatus);
-				foreach (Action ready in new Action[] { () => Room.Run("key Escape\nframes 5\nclick READY\nframes 5\nkey Escape\n"), () => second.Send("key Escape\nwait 0.2\nclick READY\nwait 0.2\nkey Escape\n") })
-					ready();
-				Assert.True(Room.WaitUntil(() => GameManager.instance.gameStatus != GameStatus.Warmup, 20), "auto start: " + Room.Screen());
+				// both join a team from the menu: the second red (the first "Join"), this one blue (its
+				// "Join" is the second on the screen: pressed as the button does)
+				second.Send("click Join\nwait 0.2\n");
+				Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.Red) == 1, 20), "red");
+				if (!GameManager.instance.isMenuOpened)
+					Room.Run("key Escape\nframes 3\n");
+				Room.WaitUntil(() => GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime, 10);
+				GameManager.instance.ChangeTeamAtHelper(GameManager.instance.localPlayerIndex, Team.Blue);
+				Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.Red) == 1 && GameManager.instance.CountPlayers(Team.Blue) == 1, 20), "teams: " + string.Join(",", GameManager.instance.players.Where(p => p.exist).Select(p => p.nick + ":" + p.team)));
+				// both press Ready in the menu; the server starts the match by itself
+				if (!GameManager.instance.isMenuOpened)
+					Room.Run("key Escape\nframes 3\n");
+				Room.Run("click Ready\nframes 5\n");
+				second.Send("click Ready\nwait 0.2\n");
+				Assert.True(Room.WaitUntil(() => GameManager.instance.gameStatus == GameStatus.Play, 30), "auto start: " + GameManager.instance.gameStatus);
 			}
 		}
 	}

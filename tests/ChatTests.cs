@@ -46,6 +46,14 @@ static class Room
 	}
 
 	static int users;
+	static StringWriter log = new StringWriter(); // what the game wrote on stderr
+
+	// the end of the game's log, for a failure's message
+	public static string Log()
+	{
+		string s = log.ToString();
+		return s.Length > 3000 ? s.Substring(s.Length - 3000) : s;
+	}
 
 	// a new Steam user id and the login it registers
 	public static string NewUser(out string login)
@@ -74,6 +82,10 @@ static class Room
 		string user = NewUser(out login);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("STEAM_USER", user);
+		Console.SetError(log = new StringWriter());
+		// the last test's room is closed
+		if (Network.peerType != NetworkPeerType.Disconnected)
+			Network.Disconnect();
 		GameHost.Program.Start();
 		Stopwatch clock = Stopwatch.StartNew();
 		string screen = string.Empty;
@@ -87,8 +99,13 @@ static class Room
 	public static string Host()
 	{
 		string login = Start();
+		// a free port: other games on this machine may hold the game's own
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		StaticVariables.networkPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
 		Run("click PLAY ONLINE\nframes 5\nclick Create Room\nframes 5\nclick Create\n");
-		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Screen());
+		Assert.True(WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Screen() + Log());
 		Run("frames 10\n");
 		OpenMenu();
 		return login;
@@ -187,6 +204,18 @@ sealed class JoinedGame : IDisposable
 		return false;
 	}
 
+	// both games run until the condition (on this process's game) holds
+	public bool Until(Func<bool> done, double seconds = 20)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < seconds) {
+			Send("wait 0.1\n");
+			Room.Run("wait 0.1\n");
+		}
+		Take();
+		return done();
+	}
+
 	// both games run for a while
 	public void Both(double seconds)
 	{
@@ -212,7 +241,7 @@ sealed class JoinedGame : IDisposable
 		Send("click PLAY ONLINE\n");
 		Assert.True(WaitFor(roomText, 30), "room on the list");
 		Send("click " + roomText + "\nwait 0.2\nclick Join\n");
-		Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.None) >= 2, 30), "joined");
+		Assert.True(Until(() => GameManager.instance.CountPlayers(Team.None) >= 2, 30), "joined");
 		Both(1);
 		Send("key Escape\nframes 3\n");
 		Both(0.5);
@@ -284,27 +313,28 @@ public class ChatTests
 
 			// admin rights, given and taken
 			Room.Say("/adminrights " + g + " 1");
-			Assert.True(Room.WaitUntil(() => GameManager.instance.players[g].isAdmin, 5));
+			Assert.True(guest.Until(() => GameManager.instance.players[g].isAdmin, 5));
 			Room.Say("/adminrights " + g + " 0");
-			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].isAdmin, 5));
+			Assert.True(guest.Until(() => !GameManager.instance.players[g].isAdmin, 5));
 
 			// auto-join count
 			Room.Say("/autojoin 2");
-			Assert.True(Room.WaitUntil(() => GameManager.instance.autoJoinCount == 2, 5));
+			Assert.True(guest.Until(() => GameManager.instance.autoJoinCount == 2, 5));
 
 			// kick: the guest leaves and is told so
 			Room.Say("/kick " + g);
 			Assert.True(guest.WaitFor("kicked", 20), "the guest is told");
-			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+			Assert.True(guest.Until(() => !GameManager.instance.players[g].exist, 10));
 		}
 		using (JoinedGame guest = new JoinedGame()) {
 			guest.Join(host);
 			int g = Guest();
+			Room.Run("frames 300\n"); // past the spam protection's five seconds
 			Room.Say("/ban " + g);
-			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+			Assert.True(guest.Until(() => !GameManager.instance.players[g].exist, 10));
 			Assert.Equal(1, GameManager.instance.banList.length);
 			Room.Say("/unbanall");
-			Assert.True(Room.WaitUntil(() => GameManager.instance.banList.length == 0, 5));
+			Assert.True(guest.Until(() => GameManager.instance.banList.length == 0, 5));
 		}
 	}
 
@@ -328,7 +358,7 @@ public class ChatTests
 			GameManager.instance.menuGameComponent.playerOptionsIndex = g;
 			GameManager.instance.menuGameComponent.playerOptions = true;
 			Room.Run("frames 2\nclick Kick\nframes 2\n");
-			Assert.True(Room.WaitUntil(() => !GameManager.instance.players[g].exist, 10));
+			Assert.True(guest.Until(() => !GameManager.instance.players[g].exist, 10));
 		}
 	}
 
@@ -348,19 +378,71 @@ public class ChatTests
 		Assert.False(menu.help || menu.sendRateOptions || menu.autoJoin || menu.showTopRanks || menu.voteMenu);
 	}
 
+	[Fact]
+	public void TeamManagementRandResetAndAdminRights()
+	{
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
+			int g = Guest();
+			GameManager gm = GameManager.instance;
+			Room.Run("click Rand\nframes 2\n");
+			Assert.True(guest.Until(() => gm.CountPlayers(Team.Spec) == 0, 5), "Rand puts everyone in a team");
+			Room.Run("click Reset\nframes 2\n");
+			Assert.True(guest.Until(() => gm.CountPlayers(Team.Red) + gm.CountPlayers(Team.Blue) == 0, 5), "Reset makes everyone a spectator");
+
+			gm.menuGameComponent.playerOptionsIndex = g;
+			gm.menuGameComponent.playerOptions = true;
+			Room.Run("frames 2\nclick Give Admin\nframes 2\nclick Close\nframes 2\n");
+			Assert.True(gm.players[g].isAdmin);
+			Assert.True(guest.WaitFor("Rand", 10), "the guest gets the admin's buttons");
+		}
+	}
+
+	[Fact]
+	public void ChangeStadiumReachesTheJoinedPlayer()
+	{
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
+			int before = GameManager.instance.currentStadiumIndex;
+			// the stadium is changed in warmup
+			if (!GameManager.instance.isWarmup)
+				Room.Run("click Stop Game\nframes 3\n");
+			Assert.True(GameManager.instance.isWarmup);
+			Room.Run("click ...\nframes 2\n");
+			string stadium = null;
+			foreach (string line in Room.Screen().Split('\n'))
+				if (line.StartsWith("[button] ") && stadium == null) {
+					string name = line.Substring(9);
+					// not the sports above the list
+					bool sport = System.Array.IndexOf(new[] { "Soccer", "Basketball", "Hockey", "Volleyball", "Fun", "Penalties", "Racing", "Handball", "Battle Royale" }, name) >= 0;
+					if (!sport && name != StaticVariables.stadiums[before] && System.Array.IndexOf(StaticVariables.stadiums, name) >= 0)
+						stadium = name;
+				}
+			Assert.True(stadium != null, Room.Screen());
+			Room.Run("click " + stadium + "\nframes 2\nclick OK\nframes 2\n");
+			Assert.True(guest.Until(() => StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] == stadium, 10), stadium + " / " + StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] + "\n" + Room.Screen());
+			Assert.True(guest.WaitFor(stadium, 15), "the guest plays there too");
+		}
+	}
+
 	// the rules
 
 	[Fact]
-	public void SpamProtectionStopsTheFifthLineInFiveSeconds()
+	public void SpamProtectionStopsTheSixthLineInFiveSeconds()
 	{
 		Room.Host();
-		for (int i = 1; i <= 5; i++)
+		for (int i = 1; i <= 6; i++)
 			Room.Say("line" + i);
-		Room.Run("frames 5\n");
 		string chat = Room.ChatText();
-		Assert.Contains("line4", chat);
-		Assert.DoesNotContain("line5", chat);
+		Assert.Contains("line5", chat);
+		Assert.DoesNotContain("line6", chat);
 		Assert.Contains("You are chatting too fast", chat);
+		// five seconds on, a line goes again
+		Room.Run("frames 300\n");
+		Room.Say("line7");
+		Assert.Contains("line7", Room.ChatText());
 	}
 
 	[Fact]

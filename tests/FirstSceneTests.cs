@@ -35,7 +35,7 @@ public class FirstSceneTests
 		Assert.Equal(3, shots.Length);
 		Assert.DoesNotContain("%", shots[1]);
 		Assert.Matches(@"^\d+%", shots[2]);
-		Assert.Contains("scene MenuServerList is not in the host's table", log.ToString());
+		Assert.Equal("MenuServerList", Application.loadedLevelName);
 		Assert.Equal(saved.width, Screen.width);
 		Assert.Equal(saved.height, Screen.height);
 	}

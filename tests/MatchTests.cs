@@ -5,20 +5,71 @@ using Xunit;
 // Issue 9's jobs: a match in a room hosted through the host (warmup, start, countdown, GO, moving
 // and kicking the ball into a goal, the time limit and overtime, the end, the stats screen, pause,
 // the HUD), with a second host process joined; and the rules they rest on.
-public class MatchTests
+public class MatchTests : IDisposable
 {
+	// The engine is static: the room of a test is closed at its end.
+	public void Dispose()
+	{
+		Network.Disconnect();
+	}
+
 	static GameManager Game => GameManager.instance;
+
+	// A fresh game hosting a room as a guest (no Steam): Play as Guest, PLAY ONLINE, Create Room,
+	// Create; the menu open. Returns the room's name (the guest's nick).
+	static string Host()
+	{
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("STEAM_USER", null);
+		Network.Disconnect();
+		GameHost.Program.Start();
+		Assert.True(Room.WaitFor("Play as Guest", 30), "sign-in: " + Room.Screen());
+		Room.Run("click Play as Guest\nframes 5\n");
+		Assert.True(Room.WaitFor("PLAY ONLINE", 30), "menu: " + Room.Screen());
+		Room.Run("click PLAY ONLINE\nframes 5\nclick Create Room\nframes 5\nclick Create\n");
+		Assert.True(Room.WaitUntil(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer), "hosting: " + Room.Screen());
+		Room.Run("frames 10\n");
+		Room.OpenMenu();
+		return StaticVariables.nick;
+	}
 
 	// A hosted room with the match started: Start Game in the menu, the menu closed, the countdown run out.
 	static void HostAndStart()
 	{
-		Room.Host();
+		Host();
 		Assert.Contains("WARMUP", Room.Screen());
 		Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
 		Assert.Equal(GameStatus.Countdown, Game.gameStatus);
 		Assert.Contains("PREPARE TO PLAY", Room.Screen());
 		Room.Run("frames " + Frames(StaticVariables.countdownDuration + 0.1f) + "\n");
 		Assert.Equal(GameStatus.Play, Game.gameStatus);
+	}
+
+	// The second game signs in, lists the rooms for everyone (a new account sees the beginners' rooms
+	// first) and joins the host's room.
+	static void Join(JoinedGame guest, string room)
+	{
+		string screen = string.Empty;
+		for (int i = 0; i < 300 && !screen.Contains("PLAY ONLINE"); i++) {
+			guest.Send(Room.SignInStep(screen, guest.login) + "wait 0.1\nscreen\n");
+			Room.Run("wait 0.2\n");
+			screen = guest.Take();
+		}
+		Assert.Contains("PLAY ONLINE", screen);
+		guest.Send("click PLAY ONLINE\nwait 0.3\nclick For Everyone\n");
+		Assert.True(guest.WaitFor(room, 30), "room on the list");
+		guest.Send("click " + room + "\nwait 0.2\nclick Join\n");
+		for (int i = 0; i < 150 && Game.CountPlayers(Team.Spec) + Game.CountPlayers(Team.Red) + Game.CountPlayers(Team.Blue) < 2; i++)
+			guest.Both(0.2);
+		Assert.True(Game.CountPlayers(Team.Spec) + Game.CountPlayers(Team.Red) + Game.CountPlayers(Team.Blue) >= 2, "joined");
+		// the joined game's menu closed
+		guest.Both(1);
+		guest.Send("screen\n");
+		guest.Both(0.5);
+		if (guest.Take().Contains("[button] Stats")) {
+			guest.Send("key Escape\nframes 3\n");
+			guest.Both(0.5);
+		}
 	}
 
 	static int Frames(float seconds) => (int)Math.Ceiling(seconds / EngineLoop.frameDelta);
@@ -148,14 +199,21 @@ public class MatchTests
 	[Fact]
 	public void JoinedPlayerSeesTheSameScoreAndClock()
 	{
-		string host = Room.Host();
+		string host = Host();
 		using (JoinedGame guest = new JoinedGame()) {
-			guest.Join(host);
+			Join(guest, host);
 			Room.OpenMenu();
 			Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
 			guest.Both(StaticVariables.countdownDuration + 0.5f);
 			Assert.Equal(GameStatus.Play, Game.gameStatus);
-			Assert.True(guest.WaitFor("GO!!!", 10) || guest.WaitFor("0 - 0", 10), "guest in play");
+			guest.Take();
+			if (!guest.WaitFor("0 - 0", 10)) {
+				guest.Send("screen\n");
+				guest.Both(0.5);
+				guest.Send("screen\n");
+				System.Threading.Thread.Sleep(1000);
+				Assert.Fail("guest in play: " + guest.Take());
+			}
 
 			KickIntoTheBlueGoal();
 			Assert.True(guest.WaitFor("1 - 0", 15), "guest's score");

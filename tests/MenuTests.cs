@@ -133,10 +133,14 @@ public class MenuTests
 
 		public string Output { get { lock (output) return output.ToString(); } }
 
-		public string WaitFor(string text, int seconds = 30)
+		// (this process's game runs its frames meanwhile when it hosts the room)
+		public string WaitFor(string text, int seconds = 30, bool runFrames = false)
 		{
-			for (int i = 0; i < seconds * 20 && !Output.Contains(text); i++)
+			for (int i = 0; i < seconds * 20 && !Output.Contains(text); i++) {
+				if (runFrames)
+					EngineLoop.RunFrame();
 				Thread.Sleep(50);
+			}
 			Assert.True(Output.Contains(text), "the other host did not show " + text + ":\n" + Output);
 			return Output;
 		}
@@ -149,6 +153,14 @@ public class MenuTests
 	}
 
 	const string AsGuest = "frames 300\nclick Play as Guest\nframes 5\n";
+
+	// a new Steam user registers a login at the start and signs in (rooms keep signed-in players only:
+	// the room's host kicks a guest)
+	static string SignUp(string login) => "frames 300\nwait 2\nclick Register\nframes 3\ntype 1 " + login + "\ntype 2 secret1\ntype 3 secret1\nframes 3\nclick Register\nwait 3\nclick OK\nwait 3\nclick OK\nframes 5\n";
+
+	static string NewSteamUser() => "7657" + System.Random.Shared.Next(10000000, 99999999);
+
+	static string NewLogin(string prefix) => prefix + System.Random.Shared.Next(100000, 999999);
 
 	// a guest's room (with a password, and as many players as said) made in another host; returns its name
 	static OtherHost HostRoom(out string name, string password = "", int maxPlayers = 10, string steamUser = null, string signIn = AsGuest)
@@ -228,8 +240,8 @@ public class MenuTests
 	[Fact]
 	public void SignInRegistersANewSteamUserAndOpensTheUserPanel()
 	{
-		string login = "menu" + System.Random.Shared.Next(100000, 999999);
-		StartGame("7657" + System.Random.Shared.Next(10000000, 99999999));
+		string login = NewLogin("menu");
+		StartGame(NewSteamUser());
 		WaitFor("Register one!");
 		Click("Register");
 		WaitFor("Register Your Login");
@@ -290,9 +302,8 @@ public class MenuTests
 		Type("Password:", "nope");
 		Click("OK");
 		WaitFor("Invalid password.");
+		// OK asks for the password again
 		Click("OK");
-		RoomList(room);
-		Join(room);
 		WaitFor("Password Required");
 		Type("Password:", "pw");
 		Click("OK");
@@ -316,8 +327,8 @@ public class MenuTests
 	{
 		using OtherHost other = HostRoom(out string room, maxPlayers: 2);
 		// a third host takes the second place through the room link
-		using OtherHost second = new OtherHost(AsGuest + "frames 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + RoomGuid(room));
-		second.WaitFor("has joined");
+		using OtherHost second = new OtherHost(SignUp(NewLogin("full")) + "click Play Now!\nwait 3\nscreen\n", NewSteamUser(), "room=" + RoomGuid(room));
+		second.WaitFor("has joined", 60);
 		StartGame();
 		RoomList(room);
 		Join(room);
@@ -328,9 +339,7 @@ public class MenuTests
 	public void ABeginnersRoomIsOnlyForBeginners()
 	{
 		// a new player is a beginner: his room is a beginners' room
-		string login = "beg" + System.Random.Shared.Next(100000, 999999);
-		string signUp = "frames 300\nwait 2\nclick Register\nframes 3\ntype 1 " + login + "\ntype 2 secret1\ntype 3 secret1\nframes 3\nclick Register\nwait 3\nclick OK\nwait 3\nclick OK\nframes 5\n";
-		using OtherHost other = HostRoom(out string room, steamUser: "7658" + System.Random.Shared.Next(10000000, 99999999), signIn: signUp);
+		using OtherHost other = HostRoom(out string room, steamUser: NewSteamUser(), signIn: SignUp(NewLogin("beg")));
 		other.WaitFor("Room: Beginners");
 		StartGame();
 		Click("PLAY ONLINE");
@@ -351,18 +360,21 @@ public class MenuTests
 	public void JoinThroughARoomLink()
 	{
 		using OtherHost other = HostRoom(out string room);
-		using OtherHost linked = new OtherHost(AsGuest + "screen\nframes 5\nclick Play Now!\nwait 2\nscreen\n", null, "room=" + RoomGuid(room));
-		linked.WaitFor("Your Nickname");
-		linked.WaitFor("has joined");
+		string login = NewLogin("link");
+		using OtherHost linked = new OtherHost(SignUp(login) + "screen\nclick Play Now!\nwait 3\nscreen\n", NewSteamUser(), "room=" + RoomGuid(room));
+		linked.WaitFor("Your are logged as: " + login, 60);
+		linked.WaitFor(login + " has joined");
 	}
 
 	[Fact]
 	public void AGuestPicksANickBeforeJoining()
 	{
 		using OtherHost other = HostRoom(out string room);
-		using OtherHost linked = new OtherHost(AsGuest + "type 1 Zed^1Nick\nframes 3\nscreen\nclick Play Now!\nwait 2\n", null, "room=" + RoomGuid(room));
+		using OtherHost linked = new OtherHost(AsGuest + "type 1 Zed^1Nick\nframes 3\nscreen\nclick Play Now!\nwait 3\nscreen\n", null, "room=" + RoomGuid(room));
 		linked.WaitFor("field 1: \"Zed^1Nick\"");
-		linked.WaitFor("ZedNick has joined");
+		// the guest enters the room with his nick; the host lets in signed-in players only
+		linked.WaitFor("You were kicked.");
+		Assert.Equal("Zed^1Nick", Regex.Match(linked.Output, "field 1: \"([^\"]*)\"").Groups[1].Value);
 	}
 
 	[Fact]
@@ -373,10 +385,10 @@ public class MenuTests
 		WaitFor("Rooms:");
 		// a guest cannot play ranked games
 		Assert.Contains("Find Game (disabled)", GUIRecorder.ScreenText());
-		StartGame("7659" + System.Random.Shared.Next(10000000, 99999999));
+		StartGame(NewSteamUser());
 		WaitFor("Register one!");
 		Click("Register");
-		Type("Login:", "rank" + System.Random.Shared.Next(100000, 999999));
+		Type("Login:", NewLogin("rank"));
 		Type("Password:", "secret1");
 		Type("Confirm Password:", "secret1");
 		Click("Register");
@@ -402,6 +414,6 @@ public class MenuTests
 		Click("Create");
 		Until(() => Application.loadedLevelName == "GamePlay" && Network.isServer);
 		using OtherHost other = new OtherHost(AsGuest + "click PLAY ONLINE\nwait 2\nclick Refresh\nwait 2\nscreen\n");
-		other.WaitFor(room);
+		other.WaitFor(room + "   ", 30, true);
 	}
 }

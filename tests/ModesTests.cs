@@ -11,11 +11,16 @@ public class ModesTests
 {
 	static GameManager Game => GameManager.instance;
 
-	// the admin's "change stadium": a new game on that stadium, started at once
+	// the admin's "change stadium" (a warmup on it), then "Start Game"
 	static void PlayOn(int stadium)
 	{
+		Game.StartNewGame(-1, stadium, 0, 0, false, GameStatus.Warmup, 0f, DayTime.Night);
+		Room.Run("frames 3\n");
+		// the last game's stats are on the screen: closed
+		if (Room.Screen().Contains("Copy to Clipboard"))
+			Room.Run("click Close\nframes 3\n");
 		Game.StartNewGame(-1, stadium, 0, 0, false, GameStatus.Countdown, 0f, DayTime.Night);
-		Assert.True(Room.WaitUntil(() => Game.gameStatus == GameStatus.Play && !Game.isAfterGoal, 20), StaticVariables.stadiums[stadium] + " starts");
+		Assert.True(Room.WaitUntil(() => Game.currentStadiumIndex == stadium && Game.gameStatus == GameStatus.Play && !Game.isAfterGoal, 20), StaticVariables.stadiums[stadium] + " starts: " + Game.currentStadiumIndex + " " + Game.gameStatus);
 		Room.Run("frames 5\n");
 	}
 
@@ -30,6 +35,24 @@ public class ModesTests
 		Room.Run("frames " + frames + "\n");
 	}
 
+	// a fresh game hosting a room: PLAY ONLINE, Create Room, Create
+	internal static string Host()
+	{
+		string login = Room.Start();
+		Room.Run("click PLAY ONLINE\nframes 10\n");
+		for (int i = 0; i < 5 && !(Game != null && Game.localPlayer != null && Network.isServer); i++) {
+			if (Room.Screen().Contains("Create Room"))
+				Room.Run("click Create Room\nframes 10\n");
+			Room.Run("click Create\n");
+			Room.WaitUntil(() => Game != null && Game.localPlayer != null && Network.isServer, 5);
+		}
+		Assert.True(Network.isServer && Game.localPlayer != null, "hosting: " + Room.Screen());
+		Room.Run("frames 10\n");
+		if (Game.isMenuOpened)
+			Room.Run("key Escape\nframes 3\n");
+		return login;
+	}
+
 	static Vector3 Goal(bool red) => (red ? Game.goalRed : Game.goalBlue).transform.position;
 
 	// the next goal's pause over, back at the kick-off
@@ -41,8 +64,7 @@ public class ModesTests
 	[Fact]
 	public void EachModeReachesItsScoringRule()
 	{
-		Room.Host();
-		Room.Run("key Escape\nframes 3\n");
+		Host();
 
 		// soccer (and pong, racing ball: their goals): the ball in the blue goal is red's
 		foreach (int stadium in new[] { 70, 39, 87 }) {
@@ -62,11 +84,11 @@ public class ModesTests
 		// volleyball: the first touch of a half's floor marks it (ChangeFloorHot), the second scores
 		PlayOn(75);
 		Goal blueFloor = Game.goalBlue.GetComponent<Goal>();
-		Ball(Goal(false) + new Vector3(0f, 3f, 0f), new Vector3(0f, -8f, 0f), 10);
+		Ball(Goal(false) + new Vector3(0f, 1.6f, 0f), new Vector3(0f, -8f, 0f), 5);
 		Assert.Equal(1, blueFloor.volleyBallCounter);
 		Assert.Equal(0, Game.scoreRed);
-		Ball(Goal(false) + new Vector3(0f, 4f, 0f), Vector3.zero, 1);
-		Ball(Goal(false) + new Vector3(0f, 3f, 0f), new Vector3(0f, -8f, 0f), 10);
+		Ball(Goal(false) + new Vector3(0f, 4f, 0f), Vector3.zero, 2);
+		Ball(Goal(false) + new Vector3(0f, 2f, 0f), new Vector3(0f, -8f, 0f), 12);
 		Assert.Equal(1, Game.scoreRed);
 		AfterGoal();
 		// a player's touch clears the other side's count (HeroController), as a new rally does
@@ -87,7 +109,9 @@ public class ModesTests
 		Ball(new Vector3(-8f, 0.3f, 3f), new Vector3(-15f, 0f, 0f), 40);
 		Assert.Equal(RealStadiumState.OutWaiting, Game.realStadiumState);
 		Assert.False(Game.realStadiumStateRed);
-		Assert.Contains("OUT FOR", Room.Screen());
+		Room.Run("frames 2\n");
+		string screen = Room.Screen();
+		Assert.True(screen.Contains("OUT FOR"), screen);
 		Assert.True(Room.WaitUntil(() => Game.realStadiumState == RealStadiumState.Out, 5), "the out is taken");
 		Assert.Equal(Game.realStadiumStateBallPosition.x, Game.ballObjects[0].ballObject.transform.position.x, 1);
 		Assert.True(Room.WaitUntil(() => Game.realStadiumState == RealStadiumState.NormalPlay, 15), "back to normal play");
@@ -95,6 +119,7 @@ public class ModesTests
 		Game.lastTouchRed = true;
 		Ball(new Vector3(7f, 0.3f, -10f), new Vector3(0f, 0f, -15f), 40);
 		Assert.Equal(RealStadiumState.CornerWaiting, Game.realStadiumState);
+		Room.Run("frames 2\n");
 		Assert.Contains("CORNER KICK FOR", Room.Screen());
 		Assert.True(Room.WaitUntil(() => Game.realStadiumState == RealStadiumState.Corner, 5), "the corner is taken");
 		Assert.Equal(-22.8f, Game.ballObjects[0].ballObject.transform.position.z, 1);
@@ -120,13 +145,17 @@ public class ModesTests
 	{
 		Room.Start();
 		Room.Run("click PLAY VS BOTS\n");
-		Assert.True(Room.WaitUntil(() => Game != null && Game.players.Count(p => p.exist && p.basPlayer.rank == Rank.Bot) == 5, 30), "bots");
+		Assert.True(Room.WaitUntil(() => Game != null && Game.players != null && Game.players.Count(p => p.exist && p.basPlayer.rank == Rank.Bot) == 5, 30), "bots");
 		Assert.True(Game.ChangeTeamAt(Game.localPlayerIndex, Team.Spec));
 		Room.Run("frames 10\n");
 		int[] onTeams = Enumerable.Range(0, Game.players.Length).Where(i => Game.players[i].exist && (Game.players[i].team == Team.Red || Game.players[i].team == Team.Blue)).ToArray();
 		Assert.Equal(5, onTeams.Length);
 
-		// M: follow a player; the right and left keys go through the players, round
+		// the auto camera off (its button), then M: follow a player; the right and left keys go
+		// through the players, round
+		if (Game.isAutoCamera)
+			Room.Run("key Escape\nframes 3\nclick Auto Camera: ON\nframes 3\nkey Escape\nframes 3\n");
+		Assert.False(Game.isAutoCamera, Room.Screen());
 		Room.Run("key M\nframes 3\n");
 		Assert.True(Game.followPlayer);
 		Assert.Contains(Game.followNumber, onTeams);
@@ -180,18 +209,28 @@ public class ModesTests
 	[Fact]
 	public void TheBallEditorsLookReachesTheOtherPlayers()
 	{
-		using (JoinedGame host = BotsTests.SecondGame()) {
-			host.Send("click PLAY ONLINE\nwait 0.3\nclick Create Room\nwait 0.3\nclick Create\nwait 2\n");
-			Room.Start();
-			Room.Run("click PLAY ONLINE\n");
-			Assert.True(Room.WaitFor(host.login, 30), "room on the list: " + Room.Screen());
-			Room.Run("click " + host.login + "\nframes 5\nclick Join\n");
-			Assert.True(Room.WaitUntil(() => Network.isClient && Game != null && Game.localPlayer != null, 30), "joined");
-			Assert.Equal(string.Empty, Game.editBallString);
-			// the host: menu, change ball, Editor, Random, OK
-			host.Send("key Escape\nwait 0.3\nclick Ball\nwait 0.3\nclick Editor\nwait 0.3\nclick Random\nwait 0.3\nclick OK\nwait 0.3\n");
-			Assert.True(Room.WaitUntil(() => Game.editBallString != string.Empty, 20), "the look arrives: " + host.Take());
+		string login = Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(login);
+			// the host: menu, the ball's "...", Editor, Random, OK (the first "..." on an admin's
+			// menu is the stadium's: the ball's is opened as its button does)
+			if (!Game.isMenuOpened)
+				Room.Run("key Escape\nframes 3\n");
+			Game.menuGameComponent.changeBall = true;
+			string shown = Room.Run("frames 3\nscreen\nclick Editor\nframes 3\nscreen\nclick Random\nframes 3\nclick OK\nframes 3\n");
+			Assert.True(Game.editBallString != string.Empty, shown);
 			Assert.True(Game.StringToEditBall(Game.editBallString));
+			// the guest has the look: its ball editor offers the "Current" ball
+			guest.Both(1);
+			// (its menu is open: Join leaves it open)
+			guest.Send("click ...\nwait 0.3\nclick Editor\nwait 0.3\n");
+			string seen = string.Empty;
+			for (int i = 0; i < 30 && !seen.Contains("Current"); i++) {
+				guest.Send("wait 0.1\nscreen\n");
+				Room.Run("wait 0.1\n");
+				seen += guest.Take();
+			}
+			Assert.True(seen.Contains("Current"), "the look at the guest: " + seen);
 		}
 	}
 

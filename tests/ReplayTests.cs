@@ -56,15 +56,14 @@ public class ReplayTests
 			Room.Run("frames 30\n");
 			Assert.Equal(at, rm.currentFrame);
 
-			Room.Run("click <<\nframes 2\n");
-			Assert.True(rm.currentFrame < at || at == 0);
-			Room.Run("click >>\nframes 2\n");
-			Assert.True(rm.currentFrame > 0);
-
 			Room.Run("click x1\nframes 2\n");
 			Assert.Equal(2f, rm.playingSpeed);
-			Room.Run("click Play\nframes 2\n");
+			Room.Run("click <<\nframes 2\n");
+			Assert.Equal(0u, rm.currentFrame);
+			Room.Run("click Play\nframes 10\n");
 			Assert.False(rm.isPaused);
+			Assert.True(rm.currentFrame > 0);
+			Room.Run("click >>\nframes 2\n");
 			Assert.True(Room.WaitUntil(() => rm.isPlayEnded, 20), "played to the end");
 		}
 		finally {
