@@ -18,6 +18,7 @@ public class SharedTests
 		const string user = "76561190000000555";
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("STEAM_USER", user);
+		Network.Disconnect();
 		try {
 			GameHost.Program.Start();
 			Assert.True(Room.WaitUntil(() => GlobalManager.instance != null && GlobalManager.instance.steamTicketString != string.Empty, 30), Room.Screen());
@@ -60,6 +61,7 @@ public class SharedTests
 		finally {
 			Environment.SetEnvironmentVariable("STEAM_USER", null);
 			Room.Run("quit\n");
+			Network.Disconnect();
 		}
 	}
 

@@ -62,6 +62,7 @@ public class ShopTests
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("STEAM_USER", "7659" + n + "0" + System.Random.Shared.Next(100000, 999999));
 		Console.SetError(log = new StringWriter());
+		Network.Disconnect();
 		GameHost.Program.Start();
 		UntilShown("Register one!", 30);
 		Click("Register");
