@@ -32,6 +32,8 @@ public class SharedTests
 			// the news and top ranks as the game server's pages give them
 			HttpClient http = new HttpClient();
 			string[] newsLines = http.GetStringAsync("http://" + GameServerFixture.Address + "/tools/news.txt").Result.Split('\n');
+			// a guest's start-up waits for a sign-in before it loads the news: the news page as the game reads it
+			GlobalManager.instance.StartCoroutine(GlobalManager.instance.LoadNews());
 			Assert.True(Room.WaitUntil(() => GlobalManager.instance.newsNumber == int.Parse(newsLines[0]), 10));
 			Assert.Equal(newsLines.Length - 1, GlobalManager.instance.news.Length);
 			GlobalManager.instance.StartCoroutine(GlobalManager.instance.LoadTopRank());
