@@ -173,8 +173,8 @@ public partial class BASManager : MonoBehaviour
 		buyCoinsFinishStatus = BuyCoinsFinishStatus.Null;
 		ShopManager.instance.coins = 0;
 		StaticVariables.nick = StaticVariables.prevGuestNick;
-		PlayerPrefs.SetString("BAS_login", string.Empty);
-		PlayerPrefs.SetString("BAS_password", string.Empty);
+		PlayerPrefs.DeleteKey("BAS_login");
+		PlayerPrefs.DeleteKey("BAS_password");
 		PlayerPrefs.Save();
 	}
 

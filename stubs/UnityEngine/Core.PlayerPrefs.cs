@@ -72,6 +72,7 @@ namespace UnityEngine
 			return true;
 		}
 
+		public static void DeleteKey(string key) { if (key != null && Prefs.Remove(key)) Save(); }
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, 's', value); }
