@@ -82,19 +82,6 @@ namespace UnityEngine
 			var p = new Vector3((position.x - r.x - r.width * 0.5f) * k, (position.y - r.y - r.height * 0.5f) * k, position.z);
 			return t.position + t.rotation * p;
 		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			var r = pixelRect;
-			return ScreenToWorldPoint(new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z));
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			var t = transform;
-			var far = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
-			return new Ray(t.position, (far - t.position).normalized);
-		}
 	}
 
 	public class Light : Behaviour

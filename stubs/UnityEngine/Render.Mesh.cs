@@ -59,25 +59,6 @@ namespace UnityEngine
 			bounds = new Bounds((min + max) * 0.5f, max - min);
 		}
 
-		// Each vertex normal is the normalised sum of the normals of the triangles that use it.
-		public void RecalculateNormals()
-		{
-			var n = new Vector3[_vertices.Length];
-			for (int t = 0; t + 2 < _triangles.Length; t += 3)
-			{
-				int a = _triangles[t], b = _triangles[t + 1], c = _triangles[t + 2];
-				if (a >= n.Length || b >= n.Length || c >= n.Length)
-					continue;
-				var face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			_normals = n;
-		}
-
 		// Appends every mesh, its vertices moved by its matrix when useMatrices; one submesh either way.
 		public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true);

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: textures (blank placeholders that keep their size, pixels and bytes; nothing is drawn).
 using System;
 using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -106,31 +105,6 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-		public bool Resize(int width, int height)
-		{
-			w = Math.Max(0, width);
-			h = Math.Max(0, height);
-			pixels = null;
-			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			this.format = format;
-			mipmap = hasMipMap;
-			return Resize(width, height);
-		}
-
-		// Copies the given screen rectangle; nothing is rendered here, so the pixels read are blank.
-		public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-		{
-			for (int j = 0; j < (int)source.height; j++)
-				for (int i = 0; i < (int)source.width; i++)
-					SetPixel(destX + i, destY + j, new Color(0f, 0f, 0f, 1f));
-		}
-
 		// Reads the size from a PNG (IHDR) or JPEG (SOF) header and keeps the bytes; the pixels stay blank.
 		public bool LoadImage(byte[] data) => LoadImage(data, false);
 
@@ -178,85 +152,6 @@ namespace UnityEngine
 				}
 			}
 			return false;
-		}
-
-		// A valid 8-bit RGBA PNG of the current pixels (blank when none were set).
-		public byte[] EncodeToPNG()
-		{
-			var raw = new byte[(w * 4 + 1) * h];
-			int k = 0;
-			for (int y = h - 1; y >= 0; y--) // PNG rows run top-down, texture rows bottom-up
-			{
-				raw[k++] = 0; // filter: none
-				for (int x = 0; x < w; x++)
-				{
-					Color c = pixels != null ? pixels[y * w + x] : new Color(0f, 0f, 0f, 0f);
-					raw[k++] = Byte(c.r);
-					raw[k++] = Byte(c.g);
-					raw[k++] = Byte(c.b);
-					raw[k++] = Byte(c.a);
-				}
-			}
-			var ms = new MemoryStream();
-			ms.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-			var ihdr = new byte[13];
-			PutInt(ihdr, 0, w);
-			PutInt(ihdr, 4, h);
-			ihdr[8] = 8; // bit depth
-			ihdr[9] = 6; // colour type RGBA
-			WriteChunk(ms, "IHDR", ihdr);
-			var z = new MemoryStream();
-			using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true))
-				zs.Write(raw, 0, raw.Length);
-			WriteChunk(ms, "IDAT", z.ToArray());
-			WriteChunk(ms, "IEND", Array.Empty<byte>());
-			return ms.ToArray();
-		}
-
-		static byte Byte(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
-
-		static void PutInt(byte[] b, int at, int v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
-		static void WriteChunk(Stream s, string type, byte[] data)
-		{
-			var head = new byte[8];
-			PutInt(head, 0, data.Length);
-			for (int i = 0; i < 4; i++)
-				head[4 + i] = (byte)type[i];
-			s.Write(head, 0, 8);
-			s.Write(data, 0, data.Length);
-			uint crc = Crc(0xFFFFFFFFu, head, 4, 4);
-			crc = Crc(crc, data, 0, data.Length) ^ 0xFFFFFFFFu;
-			var tail = new byte[4];
-			PutInt(tail, 0, (int)crc);
-			s.Write(tail, 0, 4);
-		}
-
-		static uint[] crcTable;
-
-		static uint Crc(uint crc, byte[] b, int start, int count)
-		{
-			if (crcTable == null)
-			{
-				var t = new uint[256];
-				for (uint n = 0; n < 256; n++)
-				{
-					uint c = n;
-					for (int k = 0; k < 8; k++)
-						c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-					t[n] = c;
-				}
-				crcTable = t;
-			}
-			for (int i = start; i < start + count; i++)
-				crc = crcTable[(crc ^ b[i]) & 0xFF] ^ (crc >> 8);
-			return crc;
 		}
 	}
 
