@@ -105,6 +105,7 @@ namespace GameHost
 			// The ball: a sphere with a rigidbody and its kick trigger.
 			ballPrefab = new GameObject("Ball");
 			ballPrefab.SetActive(false);
+			ballPrefab.layer = 8;	// the balls' layer (the cannon's and the penalties' portals take it)
 			ballPrefab.AddComponent<MeshRenderer>();
 			ballPrefab.AddComponent<MeshFilter>();
 			ballPrefab.AddComponent<SphereCollider>().radius = 0.3f;

@@ -61,13 +61,23 @@ public class ModesTests
 		Assert.True(Room.WaitUntil(() => !Game.isAfterGoal && Game.gameStatus == GameStatus.Play, 30), "after the goal");
 	}
 
+	// the local player goes to a point (and stays there a few frames)
+	static void Go(Vector3 position, int frames = 3)
+	{
+		Rigidbody body = Game.localPlayer.cacheRigidbody;
+		body.position = position;
+		body.transform.position = position;
+		body.velocity = Vector3.zero;
+		Room.Run("frames " + frames + "\n");
+	}
+
 	[Fact]
 	public void EachModeReachesItsScoringRule()
 	{
 		Host();
 
-		// soccer (and pong, racing ball: their goals): the ball in the blue goal is red's
-		foreach (int stadium in new[] { 70, 39, 87 }) {
+		// soccer (and pong, racing ball, fire: their goals): the ball in the blue goal is red's
+		foreach (int stadium in new[] { 70, 39, 87, 86 }) {
 			PlayOn(stadium);
 			Ball(Goal(false) + new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 10f));
 			Assert.Equal(1, Game.scoreRed);
@@ -138,6 +148,95 @@ public class ModesTests
 		Assert.Contains("FREE KICK FOR", Room.Screen());
 		Assert.True(Room.WaitUntil(() => Game.realStadiumState == RealStadiumState.Out, 5), "the free kick is taken");
 		Assert.True(Vector3.Distance(new Vector3(2f, 0.3f, 5f), Game.ballObjects[0].ballObject.transform.position) < 0.2f, "on the spot");
+
+		// zones: a player's zone is set when the player lands; a goal counts and clears the zones
+		PlayOn(38);
+		Assert.True(Game.isZones);
+		Assert.True(Room.WaitUntil(() => Game.localPlayer.isZoneOn, 10), "the zone on landing");
+		Ball(Goal(false) + new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 10f));
+		Assert.Equal(1, Game.scoreRed);
+		Assert.False(Game.localPlayer.isZoneOn);
+		AfterGoal();
+
+		// last man standing: a goal counts, the score goes back to 0:0, and nobody joins a team
+		// while playing
+		PlayOn(82);
+		Assert.True(Game.isLMS);
+		Ball(Goal(false) + new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 10f));
+		Assert.True(Game.isAfterGoal);
+		Assert.Equal(0, Game.scoreRed);
+		Game.ChangeTeamAtHelper(Game.localPlayerIndex, Team.Blue);
+		Assert.Equal(Team.Red, Game.localPlayer.team);
+		AfterGoal();
+
+		// basketball: the ball down through a hoop's three checkers is worth 2 from inside the
+		// circle, 3 from beyond it (where the shot was taken), to the other team
+		PlayOn(69);
+		Assert.True(Game.isBasketball);
+		Vector3 blueHoop = new Vector3(0f, 3f, 13f), redHoop = new Vector3(0f, 3f, -13f);
+		Game.lastBallHeroPosition = blueHoop + new Vector3(0f, -3f, -3f);
+		Ball(blueHoop + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -2f, 0f), 40);
+		Assert.Equal(2, Game.scoreRed);
+		AfterGoal();
+		Game.lastBallHeroPosition = Vector3.zero;
+		Ball(redHoop + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -2f, 0f), 40);
+		Assert.Equal(3, Game.scoreBlue);
+		AfterGoal();
+
+		// penalties: the ball on the spot, back on it when it stops elsewhere; in the blue goal it
+		// is red's
+		PlayOn(37);
+		Vector3 spot = new Vector3(0f, 0.3f, 25.37f);
+		Assert.True(Vector3.Distance(spot, Game.ballObjects[0].ballObject.transform.position) < 0.5f, "on the spot");
+		Ball(new Vector3(3f, 0.3f, 20f), Vector3.zero, 5);
+		Assert.True(Vector3.Distance(spot, Game.ballObjects[0].ballObject.transform.position) < 0.5f, "back on the spot");
+		Ball(spot, new Vector3(0f, 2f, 15f), 60);
+		Assert.Equal(1, Game.scoreRed);
+		AfterGoal();
+
+
+		// one goal: the first touch gives the ball to the other team (a red touch: blue's); out of
+		// the fence before the goal it changes hands; the goal is its owner's
+		PlayOn(81);
+		Assert.True(Game.isOneGoal);
+		Assert.Same(Game.goalRed, Game.goalBlue);
+		Assert.Equal(Team.None, Game.oneGoalBallOwner);
+		Vector3 me = Game.localPlayer.cacheTransform.position;
+		Ball(new Vector3(me.x, 0.3f, me.z + 0.6f), Vector3.zero, 5);
+		Assert.False(Game.isAtCenter);
+		Assert.Equal(Team.Blue, Game.oneGoalBallOwner);
+		Ball(new Vector3(0f, 0.3f, 0f), Vector3.zero, 5);
+		Assert.Equal(Team.Red, Game.oneGoalBallOwner);
+		Ball(Goal(true) + new Vector3(0f, 0f, 3f), new Vector3(0f, 0f, -10f));
+		Assert.Equal(1, Game.scoreRed);
+		AfterGoal();
+
+		// the cannon fires the ball at the red goal until it scores for blue
+		PlayOn(89);
+		Assert.True(Room.WaitUntil(() => Game.scoreBlue >= 1, 30), "the cannon scores");
+		AfterGoal();
+		// racing: a lap (finish, 2, 3, checkpoint, 2, 3, finish) is the racer's goal; at the score
+		// limit the racer has finished, goes to the spectators and the race ends
+		PlayOn(46);
+		Assert.True(Game.isRacing);
+		foreach (float z in new[] { 0f, 10f, 20f, 30f, 10f, 20f, 0f })
+			Go(new Vector3(87.75f, 0.6f, z));
+		Assert.True(Game.localPlayer.afterFinishTimer >= 0f, "the racer has finished");
+		Assert.True(Room.WaitUntil(() => Game.isAfterGame, 10), "the race ends");
+		Assert.Equal(Team.Spec, Game.localPlayer.team);
+
+		// battle royale: the ball knocks out whoever it touches; the last one standing wins
+		Game.ChangeTeamAt(Game.localPlayerIndex, Team.Red);
+		Game.StartCoroutine(Game.AddBot(Team.Blue, "Joe", FieldPosition.DF, 7, 29, 161));
+		Assert.True(Room.WaitUntil(() => Game.players.Count(p => p.exist) == 2, 10), "the bot");
+		PlayOn(85);
+		Assert.True(Game.isRoyale);
+		CPlayer bot = Game.players.First(p => p.exist && p.basPlayer.rank == Rank.Bot);
+		Vector3 at = bot.cacheTransform.position;
+		Ball(new Vector3(at.x - 1.5f, 0.3f, at.z), new Vector3(7f, 0f, 0f), 20);
+		Assert.Equal(Team.Spec, bot.team);
+		Assert.True(Room.WaitUntil(() => Game.isAfterGame, 10), "the royale ends");
+		Assert.Equal(Game.localPlayer.nick, Game.royaleWinnerName);
 	}
 
 	[Fact]
