@@ -86,6 +86,11 @@ namespace GameHost
 				penaltiesStadiumPrefab.transform.Find("Container/WallBlue").localPosition = new Vector3(0f, 2f, 40f);
 				Box(penaltiesStadiumPrefab, "PenaltyField", new Vector3(0f, -0.5f, 29f), new Vector3(2f * wallX, 1f, 22f));
 				penaltiesStadiumPrefab.AddComponent<PenaltiesBallLowVelocity>();
+				// a ball that leaves the field (over the blue wall or off the floor) comes back to the spot
+				GameObject spot = Child(penaltiesStadiumPrefab, "Spot");
+				spot.transform.localPosition = new Vector3(0f, 0.3f, 25.37f);
+				Trigger(penaltiesStadiumPrefab, "PortalBehind", new Vector3(0f, 10f, 52f), new Vector3(60f, 40f, 22f)).AddComponent<PenaltiesPortalBall>().target = spot;
+				Trigger(penaltiesStadiumPrefab, "PortalBelow", new Vector3(0f, -20f, 0f), new Vector3(200f, 10f, 200f)).AddComponent<PenaltiesPortalBall>().target = spot;
 
 				// the cannon: it fires the stopped ball at the red goal, and again when the ball
 				// leaves the field (over the red wall or off the floor)

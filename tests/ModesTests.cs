@@ -190,6 +190,9 @@ public class ModesTests
 		Assert.True(Vector3.Distance(spot, Game.ballObjects[0].ballObject.transform.position) < 0.5f, "on the spot");
 		Ball(new Vector3(3f, 0.3f, 20f), Vector3.zero, 5);
 		Assert.True(Vector3.Distance(spot, Game.ballObjects[0].ballObject.transform.position) < 0.5f, "back on the spot");
+		// (and when it flies over the wall behind the goal)
+		Ball(spot, new Vector3(0f, 12f, 15f), 90);
+		Assert.True(Vector3.Distance(spot, Game.ballObjects[0].ballObject.transform.position) < 0.5f, "back from behind the wall: " + Game.ballObjects[0].ballObject.transform.position);
 		Ball(spot, new Vector3(0f, 2f, 15f), 60);
 		Assert.Equal(1, Game.scoreRed);
 		AfterGoal();
