@@ -197,7 +197,6 @@ public class ModesTests
 		Assert.Equal(1, Game.scoreRed);
 		AfterGoal();
 
-
 		// one goal: the first touch gives the ball to the other team (a red touch: blue's); out of
 		// the fence before the goal it changes hands; the goal is its owner's
 		PlayOn(81);
@@ -218,6 +217,7 @@ public class ModesTests
 		PlayOn(89);
 		Assert.True(Room.WaitUntil(() => Game.scoreBlue >= 1, 30), "the cannon scores");
 		AfterGoal();
+
 		// racing: a lap (finish, 2, 3, checkpoint, 2, 3, finish) is the racer's goal; at the score
 		// limit the racer has finished, goes to the spectators and the race ends
 		PlayOn(46);
