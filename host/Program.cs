@@ -164,7 +164,7 @@ namespace GameHost
 					if (f.FieldType.IsArray && IsArt(f.FieldType.GetElementType()) && value == null)
 						f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (IsArt(f.FieldType) && (value == null || (value is UnityEngine.Object o && o == null)))
-						f.SetValue(target, Blank(f.FieldType));
+						f.SetValue(target, Blank(f.FieldType, f.Name));
 				}
 			}
 		}
@@ -174,8 +174,9 @@ namespace GameHost
 			return t.Assembly == typeof(GameObject).Assembly && Array.IndexOf(artTypes, t.Name) >= 0;
 		}
 
-		// A blank instance through the constructor with the fewest parameters (sizes 1, no texts).
-		static object Blank(Type t)
+		// A blank instance through the constructor with the fewest parameters (sizes 1, no texts),
+		// named after the field it fills (an image-only button shows it on the screen).
+		static object Blank(Type t, string name)
 		{
 			if (t.IsAbstract)
 				t = t.Assembly.GetType("UnityEngine.Texture2D");
@@ -187,7 +188,7 @@ namespace GameHost
 				: p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : (object)null);
 			object blank = best.Invoke(args);
 			if (blank is UnityEngine.Object o)
-				o.name = "placeholder";
+				o.name = name;
 			return blank;
 		}
 	}

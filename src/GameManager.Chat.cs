@@ -5,7 +5,7 @@ public partial class GameManager : MonoBehaviour
 	/// <summary>
 	/// Takes a line typed in chat. A plain line goes to the server ("/t " sends it to the own team
 	/// only); a line starting with "/" is a command: the admin commands are sent to the server's
-	/// Request* handlers, which check the rights, and the rest open the menu's dialogs.
+	/// Request* handlers, which check the rights, and the rest open the menu's dialogs that no button opens.
 	/// </summary>
 	public virtual void ParseChatService(string text)
 	{
@@ -42,7 +42,7 @@ public partial class GameManager : MonoBehaviour
 				AddToChat("^4/dadminpass PASSWORD|none^0, ^4/droompass PASSWORD|none^0 - dedicated server passwords", string.Empty, false, false, false);
 				AddToChat("^4/editball BALL^0 - set the edited ball", string.Empty, false, false, false);
 				AddToChat("^4/autojoin [COUNT]^0 - players auto-joining each team", string.Empty, false, false, false);
-				AddToChat("^4/mute^0, ^4/vote^0, ^4/sendrate^0, ^4/top^0, ^4/keys^0 - open those windows", string.Empty, false, false, false);
+				AddToChat("^4/sendrate^0, ^4/top^0, ^4/keys^0 - open those windows", string.Empty, false, false, false);
 				AddToChat("^0PLAYER is a player's number or nick.", string.Empty, false, false, false);
 				break;
 			case "/t":
@@ -90,13 +90,6 @@ public partial class GameManager : MonoBehaviour
 					NetworkManager.instance.networkView1.RPC("RequestSetAutoJoinCount", RPCMode.Server, number);
 				else
 					AddToChat("^0Usage: /autojoin COUNT", string.Empty, false, false, false);
-				break;
-			case "/mute":
-				menuGameComponent.changeMute = true;
-				break;
-			case "/vote":
-				menuGameComponent.voteMenu = true;
-				menuGameComponent.InitVoteMenu();
 				break;
 			case "/sendrate":
 				menuGameComponent.sendRateOptions = true;

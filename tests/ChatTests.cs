@@ -75,12 +75,16 @@ static class Room
 		return string.Empty;
 	}
 
-	// a fresh game signed in as a new Steam user, in the main menu
-	public static string Start()
+	// PlayerPrefs of a game installed eight days ago: its player is no longer a beginner
+	public static string OldInstall() => "i\tfirstRunTime\t" + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 8 * 86400) + "\n";
+
+	// a fresh game signed in as a new Steam user, in the main menu (prefs: the PlayerPrefs file it starts with)
+	public static string Start(string prefs = "")
 	{
 		string login;
 		string user = NewUser(out login);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N")));
+		File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE"), prefs);
 		Environment.SetEnvironmentVariable("STEAM_USER", user);
 		Console.SetError(log = new StringWriter());
 		// the last test's room is closed
@@ -154,7 +158,7 @@ sealed class JoinedGame : IDisposable
 
 	public readonly string login;
 
-	public JoinedGame()
+	public JoinedGame(string prefs = "")
 	{
 		string user = Room.NewUser(out login);
 		DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
@@ -164,6 +168,7 @@ sealed class JoinedGame : IDisposable
 			WorkingDirectory = Path.GetDirectoryName(dll)
 		};
 		start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+		File.WriteAllText(start.Environment["PLAYERPREFS_FILE"], prefs);
 		start.Environment["STEAM_USER"] = user;
 		start.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
 		process = Process.Start(start);
@@ -347,8 +352,8 @@ public class ChatTests
 			int g = Guest();
 
 			// mute: his lines no longer show here
-			Room.Say("/mute");
-			Assert.Contains("Mute", Room.Screen());
+			Room.Run("click Mute\nframes 2\n");
+			Assert.Contains("Spectators", Room.Screen());
 			Room.Run("click Spectators\nframes 2\nclick OK\nframes 2\n");
 			Assert.True(GameManager.instance.muteSpec);
 			guest.Say("muted words");
@@ -368,14 +373,14 @@ public class ChatTests
 		Room.Host();
 		foreach (string[] d in new[] {
 			new[] { "/keys", "Help", "OK" }, new[] { "/sendrate", "Send Rate", "OK" }, new[] { "/autojoin", "Auto Join", "OK" },
-			new[] { "/top", "Top 100", "OK" }, new[] { "/vote", "Vote", "Cancel" } }) {
+			new[] { "/top", "Top 100", "OK" } }) {
 			Room.Say(d[0]);
 			Room.Run("frames 2\n");
 			Assert.Contains(d[1], Room.Screen());
 			Room.Run("click " + d[2] + "\nframes 2\n");
 		}
 		MenuGame menu = GameManager.instance.menuGameComponent;
-		Assert.False(menu.help || menu.sendRateOptions || menu.autoJoin || menu.showTopRanks || menu.voteMenu);
+		Assert.False(menu.help || menu.sendRateOptions || menu.autoJoin || menu.showTopRanks);
 	}
 
 	[Fact]
@@ -426,6 +431,96 @@ public class ChatTests
 			Assert.True(guest.WaitFor(stadium, 15), "the guest plays there too");
 		}
 	}
+
+	[Fact]
+	public void LimitsSetInTheMenuReachTheJoinedPlayer()
+	{
+		string host = Room.Host();
+		using (JoinedGame guest = new JoinedGame()) {
+			guest.Join(host);
+			Assert.True(GameManager.instance.isWarmup);
+			// the score limit's arrows come first, the time limit's second
+			Room.Run("click [image arrowRight]\nframes 1\nclick [image arrowRight]\nframes 1\n");
+			for (int i = 0; i < 3; i++)
+				Room.Run("click [image arrowRight] #2\nframes 1\n");
+			Room.Run("click [image arrowLeft] #2\nframes 1\nclick Start Game\nframes 3\n");
+			Assert.Equal(2, GameManager.instance.scoreLimit);
+			Assert.Equal(2, GameManager.instance.timeLimit);
+			Assert.True(guest.WaitFor("label: Score limit: \nlabel: 2\n", 15), "the guest plays to 2 goals");
+			Assert.True(guest.WaitFor("label: 2 mins", 5), "and 2 minutes");
+		}
+	}
+
+	[Fact]
+	public void VotesOnStadiumAndKickPassAndFailInADedicatedRoom()
+	{
+		// room name, max players, password, team max, stadium, ball, time limit, score limit, send rate,
+		// overtime, country, admin password, vote stadium, beginner, target frame rate; an expert room
+		// carries out a passed kick
+		using (DedicatedServer server = new DedicatedServer("\"EXPERT Votes\" 10 - 3 70 0 3 0 30 n - adminpw y n 60")) {
+			Room.Start(Room.OldInstall());
+			Room.Run("click PLAY ONLINE\nframes 10\nclick For Everyone\nframes 5\n");
+			Assert.True(Room.WaitFor("EXPERT Votes", 40), "on the list: " + Room.Screen() + server.Log());
+			// (pressed again while the list's refresh drops the selection)
+			Assert.True(Room.WaitUntil(() => {
+				if (Network.peerType == NetworkPeerType.Disconnected)
+					Room.Run("click EXPERT Votes\nframes 5\nclick Join\nframes 10\n");
+				return Network.isClient && GameManager.instance != null && GameManager.instance.localPlayer != null;
+			}, 30), "joined: " + Room.Screen());
+			GameManager gm = GameManager.instance;
+			using (JoinedGame guest = new JoinedGame(Room.OldInstall())) {
+				guest.Join("EXPERT Votes");
+				int g = Array.FindIndex(gm.players, p => p.exist && p.nick == guest.login), me = gm.localPlayerIndex;
+				// the guest joins red, this player blue (its menu's second "Join")
+				guest.Send("click Join\nwait 0.2\n");
+				Room.OpenMenu();
+				Room.Run("click Join #2\nframes 3\n");
+				Assert.True(guest.Until(() => gm.players[g].team == Team.Red && gm.players[me].team == Team.Blue, 10), "teams: " + gm.players[g].team + " " + gm.players[me].team + "\n" + Room.Screen());
+				int stadium = gm.currentStadiumIndex;
+				string other = StaticVariables.stadiums[stadium == 94 ? 72 : 94];
+
+				// a stadium vote: this player calls it in the vote menu, the guest says No; it fails
+				Room.Run("click Vote\nframes 2\nclick Change stadium\nframes 2\nclick " + other + "\nframes 2\nclick Vote\nframes 3\n");
+				Assert.True(guest.WaitFor("[button] No", 10), "the guest is asked");
+				guest.Send("click No\n");
+				Assert.True(guest.Until(() => Room.ChatText().Contains("Vote failed."), 10), "failed: " + Room.ChatText());
+				Assert.Equal(stadium, gm.currentStadiumIndex);
+
+				// the guest calls it, this player says Yes: both play there
+				guest.Send("click Vote\nwait 0.1\nclick Change stadium\nwait 0.1\nclick " + other + "\nwait 0.1\nclick Vote\nwait 0.1\n");
+				Assert.True(Room.WaitFor("[button] Yes", 10), "asked: " + Room.Screen());
+				Room.Run("click Yes\nframes 3\n");
+				Assert.True(guest.Until(() => StaticVariables.stadiums[gm.currentStadiumIndex] == other, 10), "passed: " + Room.ChatText());
+				Assert.True(guest.WaitFor(other, 10), "the guest plays there too");
+
+				// both are ready: the match starts, which ends each caller's wait for his next vote
+				guest.Send("click Ready\n");
+				Room.Run("click Ready\nframes 3\n");
+				Assert.True(guest.Until(() => gm.gameStatus == GameStatus.Play, 20), "play: " + gm.gameStatus);
+				guest.Send("screen\n");
+				Room.Run("wait 0.3\n");
+				if (!guest.Take().Contains("[button] Vote"))
+					guest.Send("key Escape\nframes 3\n");
+				Room.OpenMenu();
+
+				// a kick vote against this player: the guest calls it, this player says No
+				guest.Send("click Vote\nwait 0.1\nclick Kick a player\nwait 0.1\nclick Kick\nwait 0.1\n");
+				Assert.True(Room.WaitFor("[button] No", 10), "asked: " + Room.Screen());
+				Room.Run("click No\nframes 3\n");
+				Assert.True(guest.Until(() => Room.ChatText().Split("Vote failed.").Length == 3, 10), "failed: " + Room.ChatText());
+				Assert.True(gm.players[me].exist);
+
+				// a kick vote against the guest, who says Yes: he is kicked
+				Room.Run("click Vote\nframes 2\nclick Kick a player\nframes 2\nclick Kick\nframes 3\n");
+				Assert.True(guest.WaitFor("[button] Yes", 10), "the guest is asked");
+				guest.Send("click Yes\n");
+				Assert.True(guest.WaitFor("kicked", 15), "the guest is told");
+				Assert.True(guest.Until(() => !gm.players[g].exist, 10));
+			}
+		}
+	}
+
+	// the rules
 
 	// the rules
 

@@ -165,7 +165,7 @@ public class MenuTests
 	// a guest's room (with a password, and as many players as said) made in another host; returns its name
 	static OtherHost HostRoom(out string name, string password = "", int maxPlayers = 10, string steamUser = null, string signIn = AsGuest)
 	{
-		string arrows = string.Concat(Enumerable.Repeat("click [image placeholder]\nframes 2\n", Math.Max(0, 10 - maxPlayers)));
+		string arrows = string.Concat(Enumerable.Repeat("click [image arrowLeft]\nframes 2\n", Math.Max(0, 10 - maxPlayers)));
 		OtherHost other = new OtherHost(signIn + "click PLAY ONLINE\nframes 5\nclick Create Room\nframes 3\n"
 			+ (password != string.Empty ? "type 1 " + password + "\nframes 2\n" : string.Empty) + arrows + "screen\nclick Create\nframes 10\n", steamUser);
 		string screen = other.WaitFor("Room Name: ");

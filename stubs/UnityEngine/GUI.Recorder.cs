@@ -42,8 +42,8 @@ namespace UnityEngine
 		// What the last complete OnGUI frame drew, one control a line.
 		public static string ScreenText() => string.Join("\n", lastScreen);
 
-		// On the next frame, the button/toggle/grid cell showing text (exactly, else containing it) is pressed.
-		// Returns whether such an enabled control is on the current screen.
+		// On the next frame, the button/toggle/grid cell showing text (exactly, else containing it) is pressed
+		// ("text #N": the N-th of those showing it). Returns whether such an enabled control is on the current screen.
 		public static bool Click(string text)
 		{
 			clickQueue.Add(text ?? "");
@@ -152,10 +152,15 @@ namespace UnityEngine
 			}
 		}
 
-		// Finds the control the host means on the last screen: exact text first, then one containing it.
+		// Finds the control the host means on the last screen: exact text first, then one containing it;
+		// "TEXT #N" is the N-th control showing exactly TEXT when several show it.
 		static ClickRequest Resolve(string text)
 		{
 			string want = PlainText(text).Trim();
+			Match nth = Regex.Match(want, @"^(.+) #([1-9][0-9]*)$");
+			if (nth.Success && !lastClickables.Exists(c => c.text == want))
+				return lastClickables.FindAll(c => c.text == nth.Groups[1].Value).Count >= int.Parse(nth.Groups[2].Value)
+					? new ClickRequest { text = nth.Groups[1].Value, occurrence = int.Parse(nth.Groups[2].Value) - 1 } : null;
 			int found = -1;
 			foreach (Func<string, bool> match in new Func<string, bool>[] {
 				t => t == want,
