@@ -174,8 +174,8 @@ namespace GameHost
 			return t.Assembly == typeof(GameObject).Assembly && Array.IndexOf(artTypes, t.Name) >= 0;
 		}
 
-		// A blank instance through the constructor with the fewest parameters (sizes 1, no texts),
-		// named after the field it fills (an image-only button shows it on the screen).
+		// A blank instance through the constructor with the fewest parameters (sizes 1, no texts); a
+		// texture is named after the field it fills (an image-only button shows it on the screen).
 		static object Blank(Type t, string name)
 		{
 			if (t.IsAbstract)
@@ -188,7 +188,7 @@ namespace GameHost
 				: p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : (object)null);
 			object blank = best.Invoke(args);
 			if (blank is UnityEngine.Object o)
-				o.name = name;
+				o.name = o is Texture ? name : "placeholder";
 			return blank;
 		}
 	}
