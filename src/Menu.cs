@@ -115,6 +115,8 @@ public partial class ee : MonoBehaviour {
 		roomShowOnList = false;
 		roomIsBeginner = false;
 		StaticVariables.isConnectedServerUsingPassword = false;
+		// an offline game: a dedicated room joined before leaves none of its rules behind
+		StaticVariables.roomIsDedicated = false;
 		roomPassword = string.Empty;
 		StaticVariables.connectedServerName = roomName;
 		BASManager.instance.isRanking = false;
