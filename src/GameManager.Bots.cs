@@ -7,8 +7,9 @@ using System.Collections;
 public partial class GameManager : MonoBehaviour {
 
 	/// <summary>
-	/// AddBot's request: a client's goes to the server; the server's own (or an offline bot game's,
-	/// with no server at all) goes straight to this game's handler.
+	/// AddBot's request: a client's goes to the server on networkView1, where the clients' requests
+	/// go (the server takes nothing from them on networkView2's group 2); the server's own (or an
+	/// offline bot game's, with no server at all) goes straight to this game's handler.
 	/// </summary>
 	public virtual void SendAddBot(string nick, Team team, FieldPosition fieldPosition, int shirtNumber, string tagColors, Rank rank, LoginStatus loginStatus,
 		int currentVisualID, int currentShirtNumber, int currentBadgeID, int proLevel, int rankPoints, int rankGames, string countryCode, bool isAdmin,
@@ -18,7 +19,7 @@ public partial class GameManager : MonoBehaviour {
 			AI(nick, (int)team, (int)fieldPosition, shirtNumber, tagColors, (int)rank, (int)loginStatus, currentVisualID, currentShirtNumber, currentBadgeID, proLevel,
 				rankPoints, rankGames, countryCode, isAdmin, (int)status, shirtGrass, shirtNet, botDifficulty, shotEffectID, celebrationID, botNumber, new NetworkMessageInfo());
 		else
-			NetworkManager.instance.networkView2.RPC("AI", RPCMode.Server, nick, team, fieldPosition, shirtNumber,
+			NetworkManager.instance.networkView1.RPC("AI", RPCMode.Server, nick, team, fieldPosition, shirtNumber,
 				tagColors, rank, loginStatus, currentVisualID, currentShirtNumber, currentBadgeID, proLevel, rankPoints, rankGames, countryCode, isAdmin,
 				status, shirtGrass, shirtNet, botDifficulty, shotEffectID, celebrationID, botNumber);
 	}
@@ -26,9 +27,8 @@ public partial class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Adds a bot (Rank.Bot, no connection of its own) with its registered profile, its field position,
 	/// shirt number, shot effect and celebration; HeroBot then drives it. Only the server (or an
-	/// offline game) adds bots, and a remote request counts only from an admin.
+	/// offline game) adds bots, and a remote request (NetworkManager's RPC "AI") counts only from an admin.
 	/// </summary>
-	[RPC]
 	public virtual void AI(string nick, int team, int fieldPosition, int shirtNumber, string tagColors, int rank, int loginStatus,
 		int currentVisualID, int currentShirtNumber, int currentBadgeID, int proLevel, int rankPoints, int rankGames, string countryCode, bool isAdmin,
 		int status, bool shirtGrass, bool shirtNet, int botDifficulty, int shotEffectID, int celebrationID, int botNumber, NetworkMessageInfo info)

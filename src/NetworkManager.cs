@@ -1263,6 +1263,16 @@ public class NetworkManager : MonoBehaviour
                     instance.networkView2.RPC("O", RPCMode.Others, index, UnityBuiltins.parseInt(team));
     }
 
+    // AddBot's request from a client (sent on networkView2): GameManager adds the bot
+    [RPC]
+    public virtual void AI(string nick, int team, int fieldPosition, int shirtNumber, string tagColors, int rank, int loginStatus,
+        int currentVisualID, int currentShirtNumber, int currentBadgeID, int proLevel, int rankPoints, int rankGames, string countryCode, bool isAdmin,
+        int status, bool shirtGrass, bool shirtNet, int botDifficulty, int shotEffectID, int celebrationID, int botNumber, NetworkMessageInfo info)
+    {
+        GameManager.instance.AI(nick, team, fieldPosition, shirtNumber, tagColors, rank, loginStatus, currentVisualID, currentShirtNumber, currentBadgeID,
+            proLevel, rankPoints, rankGames, countryCode, isAdmin, status, shirtGrass, shirtNet, botDifficulty, shotEffectID, celebrationID, botNumber, info);
+    }
+
     [RPC]
     public virtual void Q(int index, bool isAdmin, NetworkMessageInfo info)
     {

@@ -136,7 +136,8 @@ public partial class ee : MonoBehaviour
 	}
 
 	// The list's filters: sport, password, beginners, dedicated or player rooms, empty rooms and
-	// the search words; a linked room is always listed.
+	// the search words; a linked room is always listed. The ranked search (StartRankedSearch)
+	// sees the rooms for everyone too.
 	public virtual bool RoomPassesFilters(int i)
 	{
 		HostData h = hostData[i];
@@ -149,7 +150,7 @@ public partial class ee : MonoBehaviour
 			return false;
 		if (h.passwordProtected && !filterPassword)
 			return false;
-		if (beginners ? !filterBeginners : filterPlayerType == 0)
+		if (beginners ? !filterBeginners : filterPlayerType == 0 && !isMatchmaking)
 			return false;
 		if ((dedicated && !filterDedicated) || (!dedicated && !filterNormal))
 			return false;

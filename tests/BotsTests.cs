@@ -26,6 +26,7 @@ sealed class DedicatedServer : IDisposable
 		start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
 		start.Environment["STEAM_USER"] = null;
 		start.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
+		start.Environment["RANK_PASS"] = GameServerFixture.RankPass;
 		process = Process.Start(start);
 		process.OutputDataReceived += (s, e) => { };
 		process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
@@ -234,5 +235,131 @@ public class BotsTests
 				Assert.True(Room.WaitUntil(() => GameManager.instance.gameStatus == GameStatus.Play, 30), "auto start: " + GameManager.instance.gameStatus);
 			}
 		}
+	}
+
+	[Fact]
+	public void RankedGameFoundByMatchmakingOpenedAtTheGameServer()
+	{
+		// a ranked room: stadium 83 on a dedicated server; max players 7 is six players and the
+		// server's own slot, listed as 6
+		using (DedicatedServer server = new DedicatedServer("\"Ranked Test\" 7 - 3 83 0 5 0 30 n - adminpw n n 60")) {
+			string[] room = null;
+			Stopwatch clock = Stopwatch.StartNew();
+			while (room == null && clock.Elapsed.TotalSeconds < 40 && !server.HasExited) {
+				room = DedicatedServer.MasterList().Select(l => l.Split('\t')).FirstOrDefault(f => f[3] == "Ranked Test");
+				Thread.Sleep(200);
+			}
+			Assert.True(room != null, "listed: " + server.Log());
+			Assert.Equal("6", room[6]);
+			int opened = GameServerFixture.RankGames().opened;
+
+			// six signed-in players (this game and five host processes) press Find Game: the menu's
+			// ranked matchmaking finds the room and joins it
+			// (a ranked room takes one player an address: each game connects from its own loopback address)
+			JoinedGame[] others = Enumerable.Range(0, 5).Select(i => {
+				Environment.SetEnvironmentVariable("NET_LOCAL_IP", "127.0.0." + (i + 2));
+				return new JoinedGame();
+			}).ToArray();
+			Environment.SetEnvironmentVariable("NET_LOCAL_IP", null);
+			try {
+				Room.Start();
+				Room.Run("click PLAY ONLINE\nframes 10\nclick Find Game\nframes 5\n");
+				string[] screens = Enumerable.Repeat(string.Empty, others.Length).ToArray();
+				bool[] searching = new bool[others.Length];
+				clock.Restart();
+				while (searching.Contains(false) && clock.Elapsed.TotalSeconds < 60) {
+					for (int i = 0; i < others.Length; i++)
+						if (!searching[i]) {
+							searching[i] = screens[i].Contains("PLAY ONLINE") && screens[i].Contains("label: " + others[i].login);
+							others[i].Send(searching[i] ? "click PLAY ONLINE\nwait 0.2\nclick Find Game\nwait 90\n" : Room.SignInStep(screens[i], others[i].login) + "wait 0.1\nscreen\n");
+						}
+					Room.Run("wait 0.2\n");
+					for (int i = 0; i < others.Length; i++)
+						screens[i] = others[i].Take();
+				}
+				Assert.True(Room.WaitUntil(() => Network.isClient && GameManager.instance != null && GameManager.instance.localPlayer != null, 40), "found: " + Room.Screen());
+				Assert.True(GameManager.instance.isRanking && BASManager.instance.isRanking);
+				Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.None) == 6, 40), "six players: " + GameManager.instance.CountPlayers(Team.None) + server.Log());
+
+				// the server makes the teams, three a side, starts the match and opens the game at the account server
+				Assert.True(Room.WaitUntil(() => GameManager.instance.CountPlayers(Team.Red) == 3 && GameManager.instance.CountPlayers(Team.Blue) == 3, 20), "3v3");
+				Assert.True(Room.WaitUntil(() => GameManager.instance.gameStatus == GameStatus.Play, 30), "started: " + GameManager.instance.gameStatus);
+				Assert.True(Room.WaitUntil(() => GameServerFixture.RankGames().opened == opened + 1, 10), "opened: " + server.Log());
+				Assert.Equal(5, GameManager.instance.timeLimit);
+			}
+			finally {
+				foreach (JoinedGame other in others)
+					other.Dispose();
+			}
+		}
+	}
+
+	// The ranked report (SendRankGame, o=25) of a game opened as a dedicated server opens it (o=27),
+	// at the end of a ranked room's match: the rules it checks (nick hashes, 70% signed in, 3 a
+	// team), then the account server's answer and the players' new points.
+	[Fact]
+	public void RankedReportRulesAndTheAccountServersAnswer()
+	{
+		string login = Room.Host();
+		int me = GameManager.instance.localPlayerIndex;
+		string[] opened;
+		using (HttpClient http = new HttpClient()) {
+			MultipartFormDataContent form = new MultipartFormDataContent();
+			form.Add(new StringContent("dedicated_sv"), "login");
+			form.Add(new StringContent(StaticVariables.Sha1Sum(GameServerFixture.RankPass)), "password_sha1");
+			opened = http.PostAsync("http://" + GameServerFixture.Address + "/bas/bas.php?o=27", form).Result.Content.ReadAsStringAsync().Result.Split('\n');
+		}
+		Assert.Equal("0", opened[0]);
+		BASManager.instance.rankGameID = opened[1];
+		BASManager.instance.rankGamePassword = opened[2];
+		// the room's ranked state (a dedicated server's stadium 83)
+		GameManager.instance.isRanking = true;
+		int reported = GameServerFixture.RankGames().reported;
+
+		// this player (red) and five others
+		Func<bool, string> report = (bool wait) => {
+			BASManager.instance.StartCoroutine(BASManager.instance.SendRankGame());
+			Room.WaitUntil(() => GameServerFixture.RankGames().reported > reported, wait ? 10 : 1);
+			return Room.ChatText();
+		};
+		CStatPlayer[] six = new CStatPlayer[6];
+		for (int i = 0; i < six.Length; i++) {
+			string nick = i == 0 ? GameManager.instance.players[me].nick : "ranked" + i;
+			six[i] = new CStatPlayer { nick = nick, team = i < 3 ? Team.Red : Team.Blue, loginStatus = LoginStatus.Logged, isPlaying = false, time = 300f,
+				loginSha1 = StaticVariables.Sha1Sum(BASManager.instance.sw + StaticVariables.NickToLogin(nick) + BASManager.instance.sw) };
+		}
+		Action<CStatPlayer[]> players = list => {
+			StatsManager.instance.statPlayers.Clear();
+			foreach (CStatPlayer p in list)
+				StatsManager.instance.statPlayers.Add(p);
+		};
+
+		// a nick whose hash is not its login's
+		string hash = six[5].loginSha1;
+		six[5].loginSha1 = StaticVariables.Sha1Sum("other");
+		players(six);
+		Assert.Contains("nick mismatch", report(false));
+		six[5].loginSha1 = hash;
+		// two guests of six: under 70% signed in
+		six[4].loginStatus = six[5].loginStatus = LoginStatus.Guest;
+		Assert.Contains("too many guests", report(false));
+		six[4].loginStatus = six[5].loginStatus = LoginStatus.Logged;
+		// four red and two blue: fewer than 3 a team
+		six[3].team = Team.Red;
+		Assert.Contains("not enough players", report(false));
+		six[3].team = Team.Blue;
+		Assert.Equal(reported, GameServerFixture.RankGames().reported);
+
+		// a qualified game: the red side won 2:1; the account server takes it and answers with the
+		// signed-in players' points and games, which reach this player
+		StatsManager.instance.redScore = 2;
+		StatsManager.instance.blueScore = 1;
+		report(true);
+		Assert.True(Room.WaitUntil(() => GameManager.instance.players[me].basPlayer.rankGames == 1, 10), "the answer");
+		Assert.Equal(reported + 1, GameServerFixture.RankGames().reported);
+		Assert.Equal(1, (int)GameServerFixture.Account(login, "RankGames"));
+		int points = (int)GameServerFixture.Account(login, "RankPoints");
+		Assert.True(points > 1000, "won: " + points);
+		Assert.Equal(points, GameManager.instance.players[me].basPlayer.rankPoints);
 	}
 }

@@ -61,4 +61,12 @@ public static class GameServerFixture
 				return a.GetType().GetField(field).GetValue(a);
 		return null;
 	}
+
+	// the ranked games the stand-in opened (o=27), and how many of them were reported (o=25)
+	public static (int opened, int reported) RankGames()
+	{
+		IDictionary games = (IDictionary)State.GetField("RankGames").GetValue(null);
+		lock (games)
+			return (games.Count, games.Values.Cast<object>().Count(g => (bool)g.GetType().GetField("Reported").GetValue(g)));
+	}
 }

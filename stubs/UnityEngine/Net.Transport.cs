@@ -278,7 +278,10 @@ namespace UnityEngine
 			{
 				try
 				{
-					var client = new TcpClient();
+					// NET_LOCAL_IP (e.g. 127.0.0.2): the loopback address this game connects from, so games
+					// on one machine count as players on different addresses
+					string local = Environment.GetEnvironmentVariable("NET_LOCAL_IP");
+					var client = string.IsNullOrEmpty(local) ? new TcpClient() : new TcpClient(new IPEndPoint(IPAddress.Parse(local), 0));
 					if (!client.ConnectAsync(host, port).Wait(5000)) throw new TimeoutException();
 					client.NoDelay = true;
 					var c = new Conn { client = client, stream = client.GetStream(), session = s, player = 0 };
