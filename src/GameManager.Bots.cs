@@ -63,4 +63,22 @@ public partial class GameManager : MonoBehaviour {
 				bot.basPlayer.shirtGrass, bot.basPlayer.shirtNet, default(NetworkPlayer));
 		}
 	}
+
+	/// <summary>
+	/// The players closest to the first ball: of all, of each team and of each team without its
+	/// keepers, with each team's distance (HeroBot decides by them; the audience and the missed-shot
+	/// sound read them). lastClosestTeam keeps the team of the last player who was closest.
+	/// </summary>
+	public virtual void ClosestService()
+	{
+		closestIndex = FindPlayerClosestToBall();
+		closestIndexRed = FindPlayerClosestToBall(Team.Red);
+		closestIndexBlue = FindPlayerClosestToBall(Team.Blue);
+		closestNonGKIndexRed = FindPlayerClosestToBall(Team.Red, FieldPosition.GK);
+		closestNonGKIndexBlue = FindPlayerClosestToBall(Team.Blue, FieldPosition.GK);
+		closestRedBallDistance = closestIndexRed < 0 ? 999999f : Vector3.Distance(ballObjects[0].ballObjectTransform.position, players[closestIndexRed].cacheTransform.position);
+		closestBlueBallDistance = closestIndexBlue < 0 ? 999999f : Vector3.Distance(ballObjects[0].ballObjectTransform.position, players[closestIndexBlue].cacheTransform.position);
+		if (closestIndex >= 0)
+			lastClosestTeam = players[closestIndex].team;
+	}
 }

@@ -62,6 +62,7 @@ public partial class GameManager : MonoBehaviour {
 		float gameDelta = isPaused ? 0f : delta;
 
 		UpdateTimers(gameDelta);
+		ClosestService();
 		if (!GlobalManager.instance.isDedicated) {
 			GameChatOutputService();
 			LocalKeys();
