@@ -686,6 +686,8 @@ public partial class ee : MonoBehaviour
 			StaticVariables.filterNumber = 8;
 			mmStatus = MMStatus.Connecting;
 			StaticVariables.roomIsBeginner = false;
+			// the search picks dedicated rooms only
+			StaticVariables.roomIsDedicated = true;
 			StaticVariables.connectedServerName = hostDataVisible[bestServerIndex].gameName;
 			StaticVariables.isConnectedServerUsingPassword = false;
 			StaticVariables.connectedServerGUID = string.Empty;
