@@ -181,7 +181,7 @@ namespace GameHost
 			}
 			NetworkInputExchange exchange = hero.AddComponent<NetworkInputExchange>();
 			exchange.heroControllerScript = controller;
-			view.observed = input ? (Component)exchange : hero.transform;
+			view.observed = exchange;
 			if (!input && server)
 				hero.AddComponent<HeroBot>().heroControllerScript = controller;
 			foreach (MonoBehaviour b in hero.GetComponents<MonoBehaviour>())

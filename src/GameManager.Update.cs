@@ -234,8 +234,10 @@ public partial class GameManager : MonoBehaviour {
 			if (horizontal != 0 || vertical != 0 || jump != ButtonState.Up)
 				localPlayer.afkTimer = 0f;
 		}
-		float rotationY = hero.rotationY + GlobalManager.instance.mouseSpeed * mouseX * StaticVariables.sensitivityFactor;
+		// The yaw goes on from the last one (the spawn's at a reset: CPlayer, StartNewGame).
+		float rotationY = PredictionManager.instance.lastRotationY + GlobalManager.instance.mouseSpeed * mouseX * StaticVariables.sensitivityFactor;
 		rotationY = Mathf.Repeat(rotationY, 360f);
+		PredictionManager.instance.lastRotationY = rotationY;
 
 		// The kick bar.
 		float kick = 0f;
@@ -277,13 +279,14 @@ public partial class GameManager : MonoBehaviour {
 				exchange.kickIncrease = showKickBar;
 			hero.inputMouseY = mouseY;
 			hero.rotationY = rotationY;
-			PredictionManager.instance.lastRotationY = rotationY;
 			Vector3[] balls = new Vector3[StaticVariables.ballObjectsMax];
 			for (int i = 0; i < currentBallsCount && i < balls.Length; i++)
 				if (ballObjects[i].ballObject)
 					balls[i] = ballObjects[i].ballObjectTransform.position;
 			bool spectating = !PredictionManager.instance.usePrediction;
-			PredictionManager.instance.AddLocalPlayerInput(horizontal, vertical, rotationY, jump, boost, kick, curve, false, balls, kick != 0f && !spectating, localPlayer.cacheTransform.position, 100);
+			PredictionManager.instance.AddLocalPlayerInput(horizontal, vertical, rotationY, jump, boost, kick, curve, false, balls, kick != 0f && !spectating, localPlayer.cacheTransform.position, 0);
+			// a new input is ready: NetworkInputExchange sends it once
+			PredictionManager.instance.inputSent = false;
 			if (spectating) {
 				hero.inputHorizontal = horizontal;
 				hero.inputVertical = vertical;

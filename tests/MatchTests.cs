@@ -45,33 +45,6 @@ public class MatchTests : IDisposable
 		Assert.Equal(GameStatus.Play, Game.gameStatus);
 	}
 
-	// The second game signs in, lists the rooms for everyone (a new account sees the beginners' rooms
-	// first) and joins the host's room.
-	static void Join(JoinedGame guest, string room)
-	{
-		string screen = string.Empty;
-		for (int i = 0; i < 300 && !screen.Contains("PLAY ONLINE"); i++) {
-			guest.Send(Room.SignInStep(screen, guest.login) + "wait 0.1\nscreen\n");
-			Room.Run("wait 0.2\n");
-			screen = guest.Take();
-		}
-		Assert.Contains("PLAY ONLINE", screen);
-		guest.Send("click PLAY ONLINE\nwait 0.3\nclick For Everyone\n");
-		Assert.True(guest.WaitFor(room, 30), "room on the list");
-		guest.Send("click " + room + "\nwait 0.2\nclick Join\n");
-		for (int i = 0; i < 150 && Game.CountPlayers(Team.Spec) + Game.CountPlayers(Team.Red) + Game.CountPlayers(Team.Blue) < 2; i++)
-			guest.Both(0.2);
-		Assert.True(Game.CountPlayers(Team.Spec) + Game.CountPlayers(Team.Red) + Game.CountPlayers(Team.Blue) >= 2, "joined");
-		// the joined game's menu closed
-		guest.Both(1);
-		guest.Send("screen\n");
-		guest.Both(0.5);
-		if (guest.Take().Contains("[button] Stats")) {
-			guest.Send("key Escape\nframes 3\n");
-			guest.Both(0.5);
-		}
-	}
-
 	static int Frames(float seconds) => (int)Math.Ceiling(seconds / EngineLoop.frameDelta);
 
 	// The local hero right behind the ball, facing the blue goal (+z).
@@ -196,28 +169,96 @@ public class MatchTests : IDisposable
 		Assert.True(Game.localPlayer.heroControllerComponent.boostTimer < boost);
 	}
 
-	[Fact]
-	public void JoinedPlayerSeesTheSameScoreAndClock()
+	// A room with a second game joined: the host red, the guest blue (the menu's Rand until so),
+	// the match started. Returns the guest's player index here.
+	static int JoinedAndStarted(JoinedGame guest, string host)
 	{
-		string host = Host();
-		using (JoinedGame guest = new JoinedGame()) {
-			Join(guest, host);
-			Room.OpenMenu();
-			Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
-			guest.Both(StaticVariables.countdownDuration + 0.5f);
-			Assert.Equal(GameStatus.Play, Game.gameStatus);
-			guest.Take();
-			if (!guest.WaitFor("0 - 0", 10)) {
-				guest.Send("screen\n");
+		guest.Join(host);
+		Room.OpenMenu();
+		int g = -1;
+		for (int i = 0; i < Game.players.Length; i++)
+			if (Game.players[i].exist && i != Game.localPlayerIndex)
+				g = i;
+		for (int i = 0; i < 20 && (Game.localPlayer.team != Team.Red || Game.players[g].team != Team.Blue); i++) {
+			Room.Run("click Rand\nframes 2\n");
+			guest.Both(0.3);
+		}
+		Assert.Equal(Team.Blue, Game.players[g].team);
+		Room.Run("click Start Game\nframes 3\nkey Escape\nframes 3\n");
+		guest.Both(StaticVariables.countdownDuration + 0.5f);
+		Assert.Equal(GameStatus.Play, Game.gameStatus);
+		// the guest's menu (opened by the team change) closed: the HUD shows
+		string screen = string.Empty;
+		for (int i = 0; i < 50 && !screen.Contains("0 - 0"); i++) {
+			guest.Send("screen\n");
+			Room.Run("wait 0.2\n");
+			screen = guest.Take();
+			if (screen.Contains("[button] Stats"))
+				guest.Send("key Escape\nframes 3\n");
+		}
+		Assert.Contains("0 - 0", screen);
+		return g;
+	}
+
+	[Fact]
+	public void JoinedPlayerPlaysAndSeesTheSameScoreAndPositions()
+	{
+		string host = Room.Host();
+		string replay = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".b3r");
+		try {
+			Vector3 me, him, ball;
+			using (JoinedGame guest = new JoinedGame()) {
+				int g = JoinedAndStarted(guest, host);
+				// the guest records what his game shows
+				guest.Send("key Escape\nframes 3\nclick Rec\nframes 3\nkey Escape\nframes 3\n");
 				guest.Both(0.5);
-				guest.Send("screen\n");
+
+				// the guest runs forward, toward the red goal: the host sees him go
+				GameObject hero = Game.players[g].@object;
+				float z = hero.transform.position.z;
+				guest.Send("hold W\n");
+				guest.Both(1);
+				guest.Send("release W\n");
+				guest.Both(1);
+				Assert.True(hero.transform.position.z < z - 2f, "guest's hero at " + hero.transform.position + " from z " + z);
+
+				// the host scores: the guest sees the score
+				KickIntoTheBlueGoal();
+				Assert.True(guest.WaitFor("1 - 0", 15), "guest's score");
+				Assert.True(Room.WaitUntil(() => !Game.isAfterGoal, 15));
+				guest.Both(1);
+				me = Game.localPlayer.@object.transform.position;
+				him = hero.transform.position;
+				ball = Game.ballObjects[0].ballObjectTransform.position;
+
+				// the guest saves his replay
+				guest.Send("key Escape\nframes 3\nclick Rec\nframes 3\nclick Save\nframes 3\nscreen\n");
 				System.Threading.Thread.Sleep(1000);
-				Assert.Fail("guest in play: " + guest.Take());
+				int field = 0;
+				foreach (string line in guest.Take().Split('\n'))
+					if (line.StartsWith("field ") && line.Contains(".b3r"))
+						field = Room.FieldNumber(line);
+				Assert.True(field > 0, "the guest's save dialog");
+				guest.Send("type " + field + " " + replay + "\nframes 1\nclick OK\nframes 3\n");
+				guest.Both(1);
+				Assert.True(System.IO.File.Exists(replay), "the guest's replay");
 			}
 
-			KickIntoTheBlueGoal();
-			Assert.True(guest.WaitFor("1 - 0", 15), "guest's score");
-			Assert.True(guest.WaitFor("SCORES!!!", 5) || Game.scoreRed == 1);
+			// the guest's last frame: the heroes and the ball where the host had them
+			Network.Disconnect();
+			ReplayManager rm = ReplayManager.instance;
+			rm.StartCoroutine(rm.LoadReplay(replay, System.IO.File.ReadAllBytes(replay)));
+			Assert.True(Room.WaitUntil(() => rm.isPlaying && GameManager.instance != null && rm.currentFrame > 0, 20), "playing");
+			Room.Run("click >>\nframes 2\n");
+			Assert.True(Room.WaitUntil(() => rm.isPlayEnded, 20), "played to the end");
+			foreach (CPlayer p in Game.players)
+				if (p.exist && p.@object)
+					Assert.True(Vector3.Distance(p.team == Team.Red ? me : him, p.@object.transform.position) < 0.5f, p.team + " at " + p.@object.transform.position + " on the host " + (p.team == Team.Red ? me : him));
+			Assert.True(Vector3.Distance(ball, Game.ballObjects[0].ballObjectTransform.position) < 0.5f, "ball at " + Game.ballObjects[0].ballObjectTransform.position + " on the host " + ball);
+		}
+		finally {
+			System.IO.File.Delete(replay);
+			ReplayManager.instance.isPlaying = false;
 		}
 	}
 

@@ -6,13 +6,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		static float frameTime, frameDeltaTime, unscaledT, unscaledDelta, fixedT, levelLoadTime, smoothDelta = 1f / 60f;
-		static float scale = 1f, fixedDelta = 0.02f;
+		static float scale = 1f, fixedDelta = 0.02f, stepDelta = 0.02f;
 		static bool inFixedStep;
 		static int frames;
 
-		// inside FixedUpdate, time and deltaTime are the fixed step's
+		// inside FixedUpdate, time and deltaTime are the fixed step's (as it began: a script that sets
+		// fixedDeltaTime changes the next step)
 		public static float time => inFixedStep ? fixedT : frameTime;
-		public static float deltaTime => inFixedStep ? fixedDelta : frameDeltaTime;
+		public static float deltaTime => inFixedStep ? stepDelta : frameDeltaTime;
 		public static float fixedTime => fixedT;
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = Math.Max(value, 0.0001f); } }
 		public static float unscaledDeltaTime => unscaledDelta;
@@ -35,7 +36,7 @@ namespace UnityEngine
 			frameTime += frameDeltaTime;
 			smoothDelta += (frameDeltaTime - smoothDelta) * 0.2f;
 		}
-		internal static void BeginFixedStep() { fixedT += fixedDelta; inFixedStep = true; }
+		internal static void BeginFixedStep() { stepDelta = fixedDelta; fixedT += fixedDelta; inFixedStep = true; }
 		internal static void EndFixedStep() { inFixedStep = false; }
 		internal static void Reset()
 		{

@@ -162,7 +162,7 @@ namespace UnityEngine
 		[ModuleInitializer]
 		internal static void Register()
 		{
-			EngineLoop.FixedStepHook += () => Step(Time.fixedDeltaTime);
+			EngineLoop.FixedStepHook += () => Step(Time.deltaTime);
 		}
 
 		internal static void Add(Collider c) { if (!colliders.Contains(c)) colliders.Add(c); }
