@@ -115,15 +115,7 @@ public class BotsTests
 		Assert.Contains("Jump!", Room.Screen());
 		// Jump: up into the second
 		string jump = GlobalManager.instance.keys[(int)Keys.Jump].ToString();
-		for (int i = 0; i < 3 && GameManager.instance.tutorialPhase == TutorialPhase.Jump; i++)
-			Room.Run("frames 20\nkey " + jump + "\nframes 40\n");
-		// (the placeholder hero's jump is low: else lifted as high as a jump goes)
-		if (GameManager.instance.tutorialPhase == TutorialPhase.Jump) {
-			Rigidbody body = hero.GetComponent<Rigidbody>();
-			body.position += Vector3.up;
-			hero.transform.position = body.position;
-			Room.Run("frames 30\n");
-		}
+		Room.Run("frames 20\nhold " + jump + "\nframes 30\nrelease " + jump + "\nframes 40\n");
 		Assert.Equal(TutorialPhase.Sprint, GameManager.instance.tutorialPhase);
 		// Sprint: hold the sprint key
 		Room.Run("hold W\nhold " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\n");

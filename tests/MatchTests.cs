@@ -79,6 +79,12 @@ public class MatchTests : IDisposable
 		Room.Run("hold W\nframes 30\nrelease W\nframes 1\n");
 		Assert.True(Game.localPlayer.@object.transform.position.z > z + 1f);
 
+		// jumping: the held key lifts the hero past the powered part of the jump (0.45)
+		float y = Game.localPlayer.@object.transform.position.y;
+		Room.Run("hold Space\nframes 25\n");
+		Assert.True(Game.localPlayer.@object.transform.position.y > y + 0.45f, "jump to " + Game.localPlayer.@object.transform.position.y);
+		Room.Run("release Space\nframes 60\n");
+
 		KickIntoTheBlueGoal();
 		screen = Room.Screen();
 		Assert.Contains("SCORES!!!", screen);
@@ -209,24 +215,26 @@ public class MatchTests : IDisposable
 			Vector3 me, him, ball;
 			using (JoinedGame guest = new JoinedGame()) {
 				int g = JoinedAndStarted(guest, host);
-				// the guest records what his game shows
-				guest.Send("key Escape\nframes 3\nclick Rec\nframes 3\nkey Escape\nframes 3\n");
-				guest.Both(0.5);
-
-				// the guest runs forward, toward the red goal: the host sees him go
-				GameObject hero = Game.players[g].@object;
-				float z = hero.transform.position.z;
-				guest.Send("hold W\n");
-				guest.Both(1);
-				guest.Send("release W\n");
-				guest.Both(1);
-				Assert.True(hero.transform.position.z < z - 2f, "guest's hero at " + hero.transform.position + " from z " + z);
-
 				// the host scores: the guest sees the score
 				KickIntoTheBlueGoal();
 				Assert.True(guest.WaitFor("1 - 0", 15), "guest's score");
 				Assert.True(Room.WaitUntil(() => !Game.isAfterGoal, 15));
 				guest.Both(1);
+
+				// the guest records what his game shows
+				guest.Send("key Escape\nframes 3\nclick Rec\nframes 3\nkey Escape\nframes 3\n");
+				guest.Both(0.5);
+
+				// both run forward (the guest toward the red goal): the host sees the guest go
+				GameObject hero = Game.players[g].@object;
+				float z = hero.transform.position.z;
+				guest.Send("hold W\n");
+				Room.Run("hold W\n");
+				guest.Both(1);
+				guest.Send("release W\n");
+				Room.Run("release W\n");
+				guest.Both(1);
+				Assert.True(hero.transform.position.z < z - 2f, "guest's hero at " + hero.transform.position + " from z " + z);
 				me = Game.localPlayer.@object.transform.position;
 				him = hero.transform.position;
 				ball = Game.ballObjects[0].ballObjectTransform.position;
