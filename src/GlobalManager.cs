@@ -45,7 +45,8 @@ public partial class GlobalManager : MonoBehaviour
 	[NonSerialized] public int localBasketBallIndex = 50;
 	[NonSerialized] public BotLevel botLevel = BotLevel.Normal;
 	[NonSerialized] public int botDifficulty = 1;
-	[NonSerialized] public string teamShirtsCode = string.Empty;
+	// the shirts of the team whose tag the player shows (the account's sign-in and user panel set it)
+	public string teamShirtsCode { get { return BASManager.instance.basPlayer.currentTagColors; } }
 	[NonSerialized] public float timeSinceTheLastRankGame = 9999f;
 	[NonSerialized] public float secondRefreshTimer = -1f;
 	[NonSerialized] public int displayedClientSendRate;

@@ -448,6 +448,12 @@ public class ChatTests
 			Assert.Equal(2, GameManager.instance.timeLimit);
 			Assert.True(guest.WaitFor("label: Score limit: \nlabel: 2\n", 15), "the guest plays to 2 goals");
 			Assert.True(guest.WaitFor("label: 2 mins", 5), "and 2 minutes");
+
+			// the ball is each player's own: the ball's "..." (the stadium's is gone in play), a ball, OK
+			Room.OpenMenu();
+			Room.Run("click ...\nframes 2\nclick Golden Ball\nframes 1\nclick OK\nframes 2\n");
+			Assert.Equal(5, GameManager.instance.currentBallIndex);
+			Assert.Equal(5, GlobalManager.instance.localBallIndex);
 		}
 	}
 

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -285,11 +283,14 @@ public class ModesTests
 	[Fact]
 	public void TeamShirtsAreDownloadedWhenATeamSharesAShirtCode()
 	{
-		string tag = "mdt";
-		AddTeam(tag);
 		Room.Start();
-		// the player's team (the account's sign-in gives it)
-		GlobalManager.instance.teamShirtsCode = tag;
+		// the player founds a team and shows its tag (the account's team and user panel calls)
+		BASManager bas = BASManager.instance;
+		string tag = "m" + System.Random.Shared.Next(1000, 9999);
+		bas.StartCoroutine(bas.CreateTeam(tag, tag, "Team " + tag));
+		Assert.True(Room.WaitUntil(() => bas.createTeamFinishStatus == CreateTeamFinishStatus.OK, 10), "team: " + bas.createTeamFinishStatus);
+		bas.StartCoroutine(bas.UpdateUserPanelInfo(bas.basPlayer.nickColors, tag));
+		Assert.True(Room.WaitUntil(() => bas.basPlayer.currentTagColors == tag, 10), "tag: " + bas.updateUserPanelInfoFinishStatus);
 		Room.Run("click PLAY ONLINE\nframes 10\nclick Create Room\nframes 5\nclick Create\n");
 		Assert.True(Room.WaitUntil(() => Game != null && Game.localPlayer != null && Network.isServer), "hosting");
 		string code = StaticVariables.CipherCode(tag);
@@ -334,19 +335,5 @@ public class ModesTests
 			}
 			Assert.True(seen.Contains("Current"), "the look at the guest: " + seen);
 		}
-	}
-
-	// a team at the game server stand-in (its shirts and colours are served from its tag)
-	static void AddTeam(string tag)
-	{
-		Assembly server = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "GameServer");
-		Type teamType = server.GetType("GameServer.Team");
-		object team = Activator.CreateInstance(teamType, true);
-		teamType.GetField("Tag").SetValue(team, tag);
-		teamType.GetField("TagColors").SetValue(team, tag);
-		teamType.GetField("Name").SetValue(team, "Team " + tag);
-		IList teams = (IList)server.GetType("GameServer.State").GetField("Teams").GetValue(null);
-		lock (teams)
-			teams.Add(team);
 	}
 }
