@@ -1263,7 +1263,7 @@ public class NetworkManager : MonoBehaviour
                     instance.networkView2.RPC("O", RPCMode.Others, index, UnityBuiltins.parseInt(team));
     }
 
-    // AddBot's request from a client (sent on networkView2): GameManager adds the bot
+    // AddBot's request from a client (sent on networkView1): GameManager adds the bot
     [RPC]
     public virtual void AI(string nick, int team, int fieldPosition, int shirtNumber, string tagColors, int rank, int loginStatus,
         int currentVisualID, int currentShirtNumber, int currentBadgeID, int proLevel, int rankPoints, int rankGames, string countryCode, bool isAdmin,
