@@ -9,13 +9,17 @@ using UnityEngine;
 using Xunit;
 
 // A dedicated server: the host program started with the 15 arguments, a service that runs by
-// itself (its stdin is closed).
+// itself (its stdin is closed). Kept on commands, it runs in real time (short waits) until the
+// test runs its own commands on it.
 sealed class DedicatedServer : IDisposable
 {
 	readonly Process process;
 	readonly StringBuilder log = new StringBuilder();
+	readonly AutoResetEvent screen = new AutoResetEvent(false);
+	volatile bool paced;
+	Thread pacer;
 
-	public DedicatedServer(string arguments)
+	public DedicatedServer(string arguments, bool commands = false)
 	{
 		DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 		string dll = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../host/bin", bin.Parent.Name, bin.Name, "Host.dll"));
@@ -28,11 +32,41 @@ sealed class DedicatedServer : IDisposable
 		start.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
 		start.Environment["RANK_PASS"] = GameServerFixture.RankPass;
 		process = Process.Start(start);
-		process.OutputDataReceived += (s, e) => { };
+		process.OutputDataReceived += (s, e) => screen.Set();
 		process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
 		process.BeginOutputReadLine();
 		process.BeginErrorReadLine();
-		process.StandardInput.Close();
+		if (!commands) {
+			process.StandardInput.Close();
+			return;
+		}
+		// real time in short waits, each answered by its screen before the next
+		paced = true;
+		pacer = new Thread(() => {
+			try {
+				while (paced && !process.HasExited) {
+					process.StandardInput.Write("wait 0.1\nscreen\n");
+					process.StandardInput.Flush();
+					screen.WaitOne(5000);
+				}
+			}
+			catch (IOException) {
+			}
+		}) { IsBackground = true };
+		pacer.Start();
+	}
+
+	// the commands run on the server (e.g. `frames N`, faster than real time); the pacer stops
+	public void Run(string commands)
+	{
+		if (paced) {
+			paced = false;
+			pacer.Join();
+		}
+		screen.Reset();
+		process.StandardInput.Write(commands + "screen\n");
+		process.StandardInput.Flush();
+		screen.WaitOne(30000);
 	}
 
 	public string Log()
@@ -230,11 +264,11 @@ public class BotsTests
 	}
 
 	[Fact]
-	public void RankedGameFoundByMatchmakingOpenedAtTheGameServer()
+	public void RankedGameFoundByMatchmakingOpenedAndReportedAtTheGameServer()
 	{
 		// a ranked room: stadium 83 on a dedicated server; max players 7 is six players and the
 		// server's own slot, listed as 6
-		using (DedicatedServer server = new DedicatedServer("\"Ranked Test\" 7 - 3 83 0 5 0 30 n - adminpw n n 60")) {
+		using (DedicatedServer server = new DedicatedServer("\"Ranked Test\" 7 - 3 83 0 5 0 30 n - adminpw n n 60", true)) {
 			string[] room = null;
 			Stopwatch clock = Stopwatch.StartNew();
 			while (room == null && clock.Elapsed.TotalSeconds < 40 && !server.HasExited) {
@@ -243,7 +277,7 @@ public class BotsTests
 			}
 			Assert.True(room != null, "listed: " + server.Log());
 			Assert.Equal("6", room[6]);
-			int opened = GameServerFixture.RankGames().opened;
+			(int opened, int reported) = GameServerFixture.RankGames();
 
 			// six signed-in players (this game and five host processes) press Find Game: the menu's
 			// ranked matchmaking finds the room and joins it
@@ -254,7 +288,7 @@ public class BotsTests
 			}).ToArray();
 			Environment.SetEnvironmentVariable("NET_LOCAL_IP", null);
 			try {
-				Room.Start();
+				string login = Room.Start();
 				Room.Run("click PLAY ONLINE\nframes 10\nclick Find Game\nframes 5\n");
 				string[] screens = Enumerable.Repeat(string.Empty, others.Length).ToArray();
 				bool[] searching = new bool[others.Length];
@@ -263,7 +297,7 @@ public class BotsTests
 					for (int i = 0; i < others.Length; i++)
 						if (!searching[i]) {
 							searching[i] = screens[i].Contains("PLAY ONLINE") && screens[i].Contains("label: " + others[i].login);
-							others[i].Send(searching[i] ? "click PLAY ONLINE\nwait 0.2\nclick Find Game\nwait 90\n" : Room.SignInStep(screens[i], others[i].login) + "wait 0.1\nscreen\n");
+							others[i].Send(searching[i] ? "click PLAY ONLINE\nwait 0.2\nclick Find Game\nhold W\nwait 90\n" : Room.SignInStep(screens[i], others[i].login) + "wait 0.1\nscreen\n");
 						}
 					Room.Run("wait 0.2\n");
 					for (int i = 0; i < others.Length; i++)
@@ -278,6 +312,29 @@ public class BotsTests
 				Assert.True(Room.WaitUntil(() => GameManager.instance.gameStatus == GameStatus.Play, 30), "started: " + GameManager.instance.gameStatus);
 				Assert.True(Room.WaitUntil(() => GameServerFixture.RankGames().opened == opened + 1, 10), "opened: " + server.Log());
 				Assert.Equal(5, GameManager.instance.timeLimit);
+
+				// the 5 game minutes pass on the server faster than real time while the six play on (all
+				// run forward; this one runs to the ball at each kickoff, in real time: the clock runs
+				// from the first touch)
+				Room.Run("hold W\n");
+				clock.Restart();
+				while (GameManager.instance.localPlayer.basPlayer.rankGames == 0 && clock.Elapsed.TotalSeconds < 60) {
+					bool kickoff = GameManager.instance.isAtCenter && !GameManager.instance.isAfterGame;
+					if (kickoff)
+						TurnTo(GameManager.instance.ballObjects[0].ballObjectTransform.position);
+					server.Run(kickoff ? "wait 0.1\n" : "frames 600\n");
+					Room.Run("wait 0.1\n");
+				}
+				// the match ends and StatsManager reports it; the six stayed in it, each counted a ranked
+				// game at the account server, whose answer (the points, by the result) reaches the players
+				Assert.True(GameServerFixture.RankGames().reported == reported + 1, "reported: " + GameManager.instance.time + server.Log());
+				Assert.True(GameManager.instance.CountPlayers(Team.Red) == 3 && GameManager.instance.CountPlayers(Team.Blue) == 3, "stayed");
+				Assert.All(others.Select(o => o.login).Append(login), l => Assert.Equal(1, (int)GameServerFixture.Account(l, "RankGames")));
+				Assert.Equal(1, GameManager.instance.localPlayer.basPlayer.rankGames);
+				int points = (int)GameServerFixture.Account(login, "RankPoints");
+				Assert.Equal(points, GameManager.instance.localPlayer.basPlayer.rankPoints);
+				int won = Math.Sign(StatsManager.instance.redScore - StatsManager.instance.blueScore) * (GameManager.instance.localPlayer.team == Team.Red ? 1 : -1);
+				Assert.Equal(won, Math.Sign(points - 1000));
 			}
 			finally {
 				foreach (JoinedGame other in others)
@@ -286,32 +343,32 @@ public class BotsTests
 		}
 	}
 
-	// The ranked report (SendRankGame, o=25) of a game opened as a dedicated server opens it (o=27),
-	// at the end of a ranked room's match: the rules it checks (nick hashes, 70% signed in, 3 a
-	// team), then the account server's answer and the players' new points.
-	[Fact]
-	public void RankedReportRulesAndTheAccountServersAnswer()
+	// this player's hero turns toward a point (the mouse's yaw for one frame)
+	static void TurnTo(Vector3 point)
 	{
-		string login = Room.Host();
+		Vector3 from = GameManager.instance.localPlayer.@object.transform.position;
+		float yaw = Mathf.Atan2(point.x - from.x, point.z - from.z) * Mathf.Rad2Deg;
+		float turn = Mathf.DeltaAngle(PredictionManager.instance.lastRotationY, yaw) / (GlobalManager.instance.mouseSpeed * StaticVariables.sensitivityFactor);
+		Room.Run("mouse " + turn.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0\nframes 1\nmouse 0 0\n");
+	}
+
+	// The ranked report's rules (SendRankGame, o=25, sent from StatsManager.EndGame at the end of a
+	// ranked room's match; a qualified one runs in RankedGameFoundByMatchmakingOpenedAndReportedAtTheGameServer):
+	// a game with a nick whose hash is not its login's, under 70% signed in, or fewer than 3 a team is
+	// not reported.
+	[Fact]
+	public void RankedReportRules()
+	{
+		Room.Host();
 		int me = GameManager.instance.localPlayerIndex;
-		string[] opened;
-		using (HttpClient http = new HttpClient()) {
-			MultipartFormDataContent form = new MultipartFormDataContent();
-			form.Add(new StringContent("dedicated_sv"), "login");
-			form.Add(new StringContent(StaticVariables.Sha1Sum(GameServerFixture.RankPass)), "password_sha1");
-			opened = http.PostAsync("http://" + GameServerFixture.Address + "/bas/bas.php?o=27", form).Result.Content.ReadAsStringAsync().Result.Split('\n');
-		}
-		Assert.Equal("0", opened[0]);
-		BASManager.instance.rankGameID = opened[1];
-		BASManager.instance.rankGamePassword = opened[2];
 		// the room's ranked state (a dedicated server's stadium 83)
 		GameManager.instance.isRanking = true;
 		int reported = GameServerFixture.RankGames().reported;
 
 		// this player (red) and five others
-		Func<bool, string> report = (bool wait) => {
+		Func<string> report = () => {
 			BASManager.instance.StartCoroutine(BASManager.instance.SendRankGame());
-			Room.WaitUntil(() => GameServerFixture.RankGames().reported > reported, wait ? 10 : 1);
+			Room.Run("frames 5\n");
 			return Room.ChatText();
 		};
 		CStatPlayer[] six = new CStatPlayer[6];
@@ -320,38 +377,22 @@ public class BotsTests
 			six[i] = new CStatPlayer { nick = nick, team = i < 3 ? Team.Red : Team.Blue, loginStatus = LoginStatus.Logged, isPlaying = false, time = 300f,
 				loginSha1 = StaticVariables.Sha1Sum(BASManager.instance.sw + StaticVariables.NickToLogin(nick) + BASManager.instance.sw) };
 		}
-		Action<CStatPlayer[]> players = list => {
-			StatsManager.instance.statPlayers.Clear();
-			foreach (CStatPlayer p in list)
-				StatsManager.instance.statPlayers.Add(p);
-		};
+		StatsManager.instance.statPlayers.Clear();
+		foreach (CStatPlayer p in six)
+			StatsManager.instance.statPlayers.Add(p);
 
 		// a nick whose hash is not its login's
 		string hash = six[5].loginSha1;
 		six[5].loginSha1 = StaticVariables.Sha1Sum("other");
-		players(six);
-		Assert.Contains("nick mismatch", report(false));
+		Assert.Contains("nick mismatch", report());
 		six[5].loginSha1 = hash;
 		// two guests of six: under 70% signed in
 		six[4].loginStatus = six[5].loginStatus = LoginStatus.Guest;
-		Assert.Contains("too many guests", report(false));
+		Assert.Contains("too many guests", report());
 		six[4].loginStatus = six[5].loginStatus = LoginStatus.Logged;
 		// four red and two blue: fewer than 3 a team
 		six[3].team = Team.Red;
-		Assert.Contains("not enough players", report(false));
-		six[3].team = Team.Blue;
+		Assert.Contains("not enough players", report());
 		Assert.Equal(reported, GameServerFixture.RankGames().reported);
-
-		// a qualified game: the red side won 2:1; the account server takes it and answers with the
-		// signed-in players' points and games, which reach this player
-		StatsManager.instance.redScore = 2;
-		StatsManager.instance.blueScore = 1;
-		report(true);
-		Assert.True(Room.WaitUntil(() => GameManager.instance.players[me].basPlayer.rankGames == 1, 10), "the answer");
-		Assert.Equal(reported + 1, GameServerFixture.RankGames().reported);
-		Assert.Equal(1, (int)GameServerFixture.Account(login, "RankGames"));
-		int points = (int)GameServerFixture.Account(login, "RankPoints");
-		Assert.True(points > 1000, "won: " + points);
-		Assert.Equal(points, GameManager.instance.players[me].basPlayer.rankPoints);
 	}
 }
