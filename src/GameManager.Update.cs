@@ -98,14 +98,15 @@ public partial class GameManager : MonoBehaviour {
 		findNameTimer += delta;
 		if (findNameTimer >= 0.5f || string.IsNullOrEmpty(redNameInfo.name)) {
 			findNameTimer = 0f;
+			// the HUD's names are plain (its styles colour them); the *NameColors keep the colour codes
 			TeamNameInfo info = FindTeamName(Team.Red);
-			redNameInfo.name = info.name;
+			redNameInfo.name = StaticVariables.ColorsToHTML(info.name, true);
 			redNameInfo.isRealTag = info.isRealTag;
+			redNameColors = info.name;
 			info = FindTeamName(Team.Blue);
-			blueNameInfo.name = info.name;
+			blueNameInfo.name = StaticVariables.ColorsToHTML(info.name, true);
 			blueNameInfo.isRealTag = info.isRealTag;
-			redNameColors = redNameInfo.name;
-			blueNameColors = blueNameInfo.name;
+			blueNameColors = info.name;
 		}
 	}
 
