@@ -318,13 +318,20 @@ public class BotsTests
 				// from the first touch)
 				Room.Run("hold W\n");
 				clock.Restart();
+				// (the result is read as the match ends: the next match makes new teams; so the last
+				// seconds run a second a step, and from the end on the server runs in real time)
+				int won = 2;
 				while (GameManager.instance.localPlayer.basPlayer.rankGames == 0 && clock.Elapsed.TotalSeconds < 60) {
-					bool kickoff = GameManager.instance.isAtCenter && !GameManager.instance.isAfterGame;
+					GameManager game = GameManager.instance;
+					if (won == 2 && game.isAfterGame)
+						won = Math.Sign(game.scoreRed - game.scoreBlue) * (game.localPlayer.team == Team.Red ? 1 : -1);
+					bool kickoff = game.isAtCenter && !game.isAfterGame;
 					if (kickoff)
-						TurnTo(GameManager.instance.ballObjects[0].ballObjectTransform.position);
-					server.Run(kickoff ? "wait 0.1\n" : "frames 600\n");
+						TurnTo(game.ballObjects[0].ballObjectTransform.position);
+					server.Run(kickoff || won != 2 ? "wait 0.1\n" : game.time > game.timeLimit * 60f - 20f ? "frames 60\n" : "frames 600\n");
 					Room.Run("wait 0.1\n");
 				}
+				Assert.True(won != 2, "the end seen: " + GameManager.instance.time);
 				// the match ends and StatsManager reports it; the six stayed in it, each counted a ranked
 				// game at the account server, whose answer (the points, by the result) reaches the players
 				Assert.True(GameServerFixture.RankGames().reported == reported + 1, "reported: " + GameManager.instance.time + server.Log());
@@ -333,7 +340,6 @@ public class BotsTests
 				Assert.Equal(1, GameManager.instance.localPlayer.basPlayer.rankGames);
 				int points = (int)GameServerFixture.Account(login, "RankPoints");
 				Assert.Equal(points, GameManager.instance.localPlayer.basPlayer.rankPoints);
-				int won = Math.Sign(StatsManager.instance.redScore - StatsManager.instance.blueScore) * (GameManager.instance.localPlayer.team == Team.Red ? 1 : -1);
 				Assert.Equal(won, Math.Sign(points - 1000));
 			}
 			finally {
