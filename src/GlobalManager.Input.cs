@@ -228,6 +228,17 @@ public partial class GlobalManager : MonoBehaviour
 			GUILayout.EndHorizontal();
 		}
 		GUILayout.EndScrollView();
+		// the shop's dialogs for what applies to the player: Options closes (its changes kept) and
+		// the dialog opens; closing the dialog brings Options back (the tutorial's menu has no PRO dialog)
+		MenuState dialog = MenuState.Off;
+		GUILayout.BeginHorizontal();
+		if (ShopManager.instance.PlayerHasItem(-1, ShopManager.shirtNumberID) && GUILayout.Button("Shirt Number", GUILayout.Height(30)))
+			dialog = MenuState.ShirtNumberOptions;
+		if (!isTutorial && BASManager.instance.basPlayer.proLevel > 0 && BASManager.instance.basPlayer.proExpDateTime > BASManager.instance.serverTime && GUILayout.Button("PRO Options", GUILayout.Height(30)))
+			dialog = MenuState.ProOptions;
+		if (GUILayout.Button("Hide Shot Effects", GUILayout.Height(30)))
+			dialog = MenuState.HideShotEffectsOptions;
+		GUILayout.EndHorizontal();
 		GUILayout.FlexibleSpace();
 		bool closed = false;
 		GUILayout.BeginHorizontal();
@@ -258,6 +269,19 @@ public partial class GlobalManager : MonoBehaviour
 			closed = true;
 		GUILayout.EndHorizontal();
 		GUILayout.EndArea();
+		if (dialog != MenuState.Off)
+		{
+			if (inGame)
+			{
+				MenuGame menu = GameManager.instance.menuGameComponent;
+				menu.shirtNumberOptions = dialog == MenuState.ShirtNumberOptions;
+				menu.proOptions = dialog == MenuState.ProOptions;
+				menu.muteEffectsOptions = dialog == MenuState.HideShotEffectsOptions;
+			}
+			else
+				ee.instance.menuState = dialog;
+			return true;
+		}
 		if (closed)
 			optionsKeys = null;
 		return closed;

@@ -344,10 +344,11 @@ public partial class ee : MonoBehaviour
 		return StaticVariables.isBeginner || (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged && BASManager.instance.basPlayer.rank == Rank.Admin);
 	}
 
-	// The options dialog (GlobalManager.InitOptions was called when it opened).
+	// The options dialog (GlobalManager.InitOptions was called when it opened); it closes to the
+	// main menu, or to the shop's dialog that it opened.
 	public virtual void MenuOptions()
 	{
-		if (GlobalManager.instance.Options(false))
+		if (GlobalManager.instance.Options(false) && menuState == MenuState.Options)
 			menuState = MenuState.Main;
 	}
 

@@ -347,6 +347,7 @@ public partial class ee : MonoBehaviour
                 }
             }
             if (ReplayManager.instance.isWwwLoading) ShowReplayLoadingScreen();
+            if (ShopManager.instance.menuState == ShopMenuState.Off) ShopManager.instance.PromoPreviewControl();
             MatchMakingService();
         }
     }
@@ -357,8 +358,6 @@ public partial class ee : MonoBehaviour
         if (GlobalManager.instance.isDedicated) return;
         GUI.skin = skin;
         ShopManager.instance.OnGUIService();
-        // The promo panel draws controls, so it runs in the GUI passes of the main menu.
-        if (ShopManager.instance.menuState == ShopMenuState.Off && menuState == MenuState.Main) ShopManager.instance.PromoPreviewControl();
         if (setPasswordFieldFocus)
         {
             GUI.FocusControl("passwordField");

@@ -257,7 +257,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void TheFourOptionDialogsApplyTheirChoices()
+	public void TheFourOptionDialogsOpenAndApplyTheirChoices()
 	{
 		string login = SignedIn(0, ShopManager.fullscreenID, ShopManager.shirtNumberID, pro1);
 		// fullscreen: from the fullscreen item among the player's items
@@ -271,21 +271,23 @@ public class ShopTests
 		Assert.Equal(Shop.resWidth, PlayerPrefs.GetInt("resWidth"));
 		Click("EXIT");
 		UntilShown("PLAY ONLINE");
-		// the menu's dialogs: shirt number, shot effects, PRO
-		ee.instance.menuState = MenuState.ShirtNumberOptions;
+		// Options opens the shirt number, shot effects and PRO dialogs; each closes back to Options
+		Click("OPTIONS");
+		Click("Shirt Number");
 		Assert.Contains("Shirt Number Options", Screen());
 		Run("type 1 17\nframes 2\n");
 		Click("+");
 		Click("OK");
 		Assert.Equal(18, Player.currentShirtNumber);
 		Assert.Equal(18, PlayerPrefs.GetInt("currentShirtNumber_" + login));
-		ee.instance.menuState = MenuState.HideShotEffectsOptions;
+		Assert.Equal(MenuState.Options, ee.instance.menuState);
+		Click("Hide Shot Effects");
 		Assert.Contains("[ ] Hide shot effects", Screen());
 		Click("Hide shot effects");
 		Click("OK");
 		Assert.True(Shop.currentMuteEffects);
 		Assert.Equal(1, PlayerPrefs.GetInt("currentMuteEffects_" + login));
-		ee.instance.menuState = MenuState.ProOptions;
+		Click("PRO Options");
 		Assert.Contains("PRO Options", Screen());
 		Run("type 1 PL\ntype 2 What a goal!\nframes 2\n");
 		Click("Score Board 3");
@@ -295,6 +297,22 @@ public class ShopTests
 		Assert.Equal(2, BASManager.instance.proHudNumber);
 		Assert.Equal("pl", StaticVariables.countryCode);
 		Assert.Equal("What a goal!", PlayerPrefs.GetString("proGoalMessage_" + login));
+		Assert.Equal(MenuState.Options, ee.instance.menuState);
+		Click("Cancel");
+
+		// in a match, the same from the match menu's Options
+		Run("click PLAY ONLINE\nframes 5\nclick Create Room\nframes 5\nclick Create\n");
+		Until(() => GameManager.instance != null && GameManager.instance.localPlayer != null && Network.isServer);
+		Run("frames 10\n");
+		if (!GameManager.instance.isMenuOpened)
+			Run("key Escape\nframes 3\n");
+		Click("Options");
+		foreach (string dialog in new[] { "Shirt Number", "Hide Shot Effects", "PRO Options" }) {
+			Click(dialog);
+			Assert.False(GameManager.instance.menuGameComponent.options);
+			Click("Cancel");
+			Assert.True(GameManager.instance.menuGameComponent.options, dialog);
+		}
 	}
 
 	[Fact]
