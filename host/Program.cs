@@ -153,7 +153,9 @@ namespace GameHost
 			return go;
 		}
 
-		// Fills the art fields left unset (and arrays of art left null) with blank placeholders.
+		// Fills the art fields left unset with blank placeholders; an array of art left null is empty,
+		// and one made with its size (by the code, or the scene for the indexes the code reads) has a
+		// placeholder at each index.
 		static void FillArt(object target)
 		{
 			for (Type t = target.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
@@ -161,8 +163,13 @@ namespace GameHost
 					if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
 						continue;
 					object value = f.GetValue(target);
-					if (f.FieldType.IsArray && IsArt(f.FieldType.GetElementType()) && value == null)
-						f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					if (f.FieldType.IsArray && IsArt(f.FieldType.GetElementType())) {
+						Array art = (Array)value ?? Array.CreateInstance(f.FieldType.GetElementType(), 0);
+						for (int i = 0; i < art.Length; i++)
+							if (art.GetValue(i) == null)
+								art.SetValue(Blank(f.FieldType.GetElementType(), f.Name), i);
+						f.SetValue(target, art);
+					}
 					else if (IsArt(f.FieldType) && (value == null || (value is UnityEngine.Object o && o == null)))
 						f.SetValue(target, Blank(f.FieldType, f.Name));
 				}

@@ -43,6 +43,20 @@ namespace GameHost
 			gm.zoneCirclesFolder = Child(go, "ZoneCircles");
 			gm.christmasFolder = Child(go, "Christmas");
 			gm.hudScoreTextures = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+			// the art the code reads at fixed indexes (placeholders by FillArt): the tutorial's end
+			// picture (5), the 3D grass of ground types 0, 6 and 7, the ball editor's four types and
+			// its textures
+			gm.tutorialTextures = new Texture[6];
+			gm.grass3DTextures = new Texture[3];
+			gm.ballEditorMeshes = new Mesh[4];
+			gm.ballEditorTextures = new Texture[5];
+			// the ball editor's preview: a ball showing the editor's string
+			GameObject preview = Child(gm.ballEditorPreviewFolder, "PreviewBall");
+			preview.AddComponent<MeshFilter>();
+			preview.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
+			preview.AddComponent<Rigidbody>().useGravity = false;
+			gm.ballEditorBallComponent = preview.AddComponent<Ball>();
+			gm.ballEditorBallComponent.editBallPreview = true;
 			// the pickers' screenshots: one a stadium, one a ball
 			gm.stadiumScreens = new Texture[StaticVariables.stadiumScreens.Length];
 			gm.ballScreens = new Texture[StaticVariables.ballScreens.Length];
@@ -175,6 +189,11 @@ namespace GameHost
 			h.audioSource = hero.AddComponent<AudioSource>();
 			HeroController controller = hero.AddComponent<HeroController>();
 			controller.heroModelObject = model;
+			// the model's trigger tells the controller which balls are in reach (the bots' kicks, a held kick)
+			HeroModelTrigger reach = model.AddComponent<HeroModelTrigger>();
+			reach.heroObject = hero;
+			reach.heroModelObject = model;
+			reach.heroControllerScript = controller;
 			if (input) {
 				controller.cameraObject = Child(hero, "Camera");
 				controller.cameraObject.transform.localPosition = new Vector3(0f, 2f, -4f);
@@ -242,11 +261,13 @@ namespace GameHost
 			return go;
 		}
 
-		static void Box(GameObject parent, string name, Vector3 position, Vector3 size)
+		static BoxCollider Box(GameObject parent, string name, Vector3 position, Vector3 size)
 		{
 			GameObject box = Child(parent, name);
 			box.transform.localPosition = position;
-			box.AddComponent<BoxCollider>().size = size;
+			BoxCollider collider = box.AddComponent<BoxCollider>();
+			collider.size = size;
+			return collider;
 		}
 	}
 }

@@ -23,8 +23,15 @@ namespace GameHost
 				Make("ReplayManager", typeof(ReplayManager));
 			if (!AdsManager.instance)
 				Make("AdsManager", typeof(AdsManager));
-			if (!AdminManager.instance)
-				Make("AdminManager", typeof(AdminManager));
+			if (!AdminManager.instance) {
+				// the reasons an admin ticks for a ban or a mute (0 is the one a description without reasons reads)
+				Make("AdminManager", typeof(AdminManager)).GetComponent<AdminManager>().banReasons = new CBanReason[] {
+					new CBanReason { nameForAdmins = "Bad behaviour", userVisibleName = "Bad behaviour" },
+					new CBanReason { nameForAdmins = "Insults", userVisibleName = "Insulting other players", isMute = true, durationIncrease = 1 },
+					new CBanReason { nameForAdmins = "Chat spam", userVisibleName = "Spamming the chat", isMute = true, durationIncrease = 1 },
+					new CBanReason { nameForAdmins = "Cheating", userVisibleName = "Cheating", durationIncrease = 30 },
+				};
+			}
 
 			GameObject menu = Make("Menu", typeof(ee));
 			ee e = menu.GetComponent<ee>();

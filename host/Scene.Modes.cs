@@ -63,21 +63,27 @@ namespace GameHost
 					basket.basketTableObject = basket.basketProtectorObject = protector.gameObject;
 				}
 
-				// racing: the track beside the field where the racers start (x 87.75), its finish line,
-				// a checkpoint and lines 2 and 3 between them (a lap: finish, 2, 3, checkpoint, 2, 3, finish)
+				// racing: a loop beside the field, where the racers start facing +z (x 87.75): out on the
+				// start lane, round the island (turning right) and back along the other lane; a lap
+				// crosses finish, 2, 3, checkpoint, 2, 3, finish
 				raceStadiumPrefab = MakeStadium();
 				raceStadiumPrefab.GetComponent<Stadium>().stadiumType = StadiumType.Racing;
-				Box(raceStadiumPrefab, "Track", new Vector3(87.75f, -0.5f, 0f), new Vector3(20f, 1f, 80f));
-				RaceLine finish = Trigger(raceStadiumPrefab, "Finish", new Vector3(87.75f, 1f, 0f), new Vector3(20f, 2f, 1f)).AddComponent<RaceLine>();
-				finish.lineNumber = 1;
+				// (frictionless: the car's code drives it with a force smaller than a floor's friction)
+				Box(raceStadiumPrefab, "Track", new Vector3(107.75f, -0.5f, 0f), new Vector3(60f, 1f, 100f)).material = new PhysicMaterial { dynamicFriction = 0f, staticFriction = 0f, frictionCombine = PhysicMaterialCombine.Minimum };
+				Box(raceStadiumPrefab, "Island", new Vector3(107.75f, 1f, 0f), new Vector3(20f, 2f, 60f));
+				Box(raceStadiumPrefab, "FenceLeft", new Vector3(77.25f, 1f, 0f), new Vector3(1f, 2f, 100f));
+				Box(raceStadiumPrefab, "FenceRight", new Vector3(138.25f, 1f, 0f), new Vector3(1f, 2f, 100f));
+				Box(raceStadiumPrefab, "FenceFar", new Vector3(107.75f, 1f, 50.5f), new Vector3(60f, 2f, 1f));
+				Box(raceStadiumPrefab, "FenceNear", new Vector3(107.75f, 1f, -50.5f), new Vector3(60f, 2f, 1f));
+				RaceLine finish = RaceLineAt(raceStadiumPrefab, "Finish", 1, new Vector3(87.75f, 1f, 25f), new Vector3(20f, 2f, 1f));
 				finish.finishLine = true;
 				finish.raceObjectNumber = 2;
 				finish.lastNormalLineNumberBeforeFinish = 1;
-				Trigger(raceStadiumPrefab, "Line2", new Vector3(87.75f, 1f, 10f), new Vector3(20f, 2f, 1f)).AddComponent<RaceLine>().lineNumber = 2;
-				Trigger(raceStadiumPrefab, "Line3", new Vector3(87.75f, 1f, 20f), new Vector3(20f, 2f, 1f)).AddComponent<RaceLine>().lineNumber = 3;
-				RaceLine checkpoint = Trigger(raceStadiumPrefab, "Checkpoint", new Vector3(87.75f, 1f, 30f), new Vector3(20f, 2f, 1f)).AddComponent<RaceLine>();
-				checkpoint.lineNumber = 1;
-				checkpoint.raceObjectNumber = 1;
+				RaceLineAt(raceStadiumPrefab, "LineFar2", 2, new Vector3(107.75f, 1f, 40f), new Vector3(1f, 2f, 20f));
+				RaceLineAt(raceStadiumPrefab, "LineBack3", 3, new Vector3(127.75f, 1f, 25f), new Vector3(20f, 2f, 1f));
+				RaceLineAt(raceStadiumPrefab, "Checkpoint", 1, new Vector3(127.75f, 1f, -25f), new Vector3(20f, 2f, 1f)).raceObjectNumber = 1;
+				RaceLineAt(raceStadiumPrefab, "LineNear2", 2, new Vector3(107.75f, 1f, -40f), new Vector3(1f, 2f, 20f));
+				RaceLineAt(raceStadiumPrefab, "LineStart3", 3, new Vector3(87.75f, 1f, -25f), new Vector3(20f, 2f, 1f));
 
 				// penalties: the blue goal 11 beyond the spot (z 25.37), the field long enough, the
 				// stopped ball back on the spot
@@ -139,6 +145,13 @@ namespace GameHost
 				else if (i == 85)
 					stadiumPrefabs[i] = royaleStadiumPrefab;
 			}
+		}
+
+		static RaceLine RaceLineAt(GameObject stadium, string name, int lineNumber, Vector3 position, Vector3 size)
+		{
+			RaceLine line = Trigger(stadium, name, position, size).AddComponent<RaceLine>();
+			line.lineNumber = lineNumber;
+			return line;
 		}
 
 		static GameObject Trigger(GameObject parent, string name, Vector3 position, Vector3 size)

@@ -657,9 +657,11 @@ public class AccountTests : IDisposable
 		StartAsAdmin();
 		SearchPlayer(login);
 		BanForm("MUTE");
+		Press("[ ] Insults");
 		Press("3");
 		Press("MUTE NOW!");
 		Assert.Equal("MUTED", GameServerFixture.Account(login, "Status"));
+		Assert.Contains("Description (visible to player): Insults.", SearchPlayer(login));
 		Assert.Contains(login, Press("Ban/Mute List"));
 		SearchPlayer(login);
 		Press("Unban/Unmute");
@@ -667,12 +669,15 @@ public class AccountTests : IDisposable
 		Assert.Equal("ACTIVE", GameServerFixture.Account(login, "Status"));
 		SearchPlayer(login);
 		BanForm("BAN");
+		Press("[ ] Cheating");
 		Press("7");
 		Press("BAN NOW!");
 		Assert.Equal("BANNED", GameServerFixture.Account(login, "Status"));
-		// the banned player can't sign in
+		// the banned player can't sign in, and reads the reason and the end of the ban
 		Run(Bas.LoginSteam(Ticket(steam)));
 		Assert.Equal(LoginFinishStatus.LoginBanned, Bas.loginFinishStatus);
+		Assert.Equal("Cheating.", Bas.basPlayer.banDescription);
+		Assert.InRange(Bas.basPlayer.banEndDateTime - Bas.serverTime, 7 * 86400 - 60, 7 * 86400 + 60);
 	}
 
 	[Fact]

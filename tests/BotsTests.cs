@@ -123,8 +123,9 @@ public class BotsTests
 		// HeroBot drives them: they run, and to the ball
 		Assert.Contains(bots.Select((b, i) => Vector3.Distance(b.@object.transform.position, before[i])), d => d > 2f);
 		Assert.True(Vector3.Distance(ball, GameManager.instance.ballObjects[0].ballObject.transform.position) > 0.5f, "the ball was played");
-		// the match runs its time limit and ends
+		// the match runs its time limit and ends; the bots' kicks are counted
 		Assert.True(Room.WaitUntil(() => GameManager.instance.isAfterGame, 240), "the match ends: " + GameManager.instance.time);
+		Assert.True(StatsManager.instance.statPlayers.Cast<CStatPlayer>().Sum(p => p.kicks) > 0, "the bots kicked");
 	}
 
 	[Fact]
@@ -186,6 +187,9 @@ public class BotsTests
 		Room.Run("frames 60\n");
 		Assert.Contains("You are a Ball 3D player now!", Room.Screen());
 		Assert.Equal(1, GlobalManager.instance.tutorialDone);
+		// the tutorial's menu after its end
+		Room.Run("key Escape\nframes 3\n");
+		Assert.Contains("[button] Continue Tutorial", Room.Screen());
 	}
 
 	// the hero runs to a point (W forward, A/D to turn toward it)
@@ -341,6 +345,8 @@ public class BotsTests
 				int points = (int)GameServerFixture.Account(login, "RankPoints");
 				Assert.Equal(points, GameManager.instance.localPlayer.basPlayer.rankPoints);
 				Assert.Equal(won, Math.Sign(points - 1000));
+				// the ranking panel shows the change
+				Assert.Contains("Ranking: ", Room.Screen());
 			}
 			finally {
 				foreach (JoinedGame other in others)

@@ -59,16 +59,6 @@ public class ModesTests
 		Assert.True(Room.WaitUntil(() => !Game.isAfterGoal && Game.gameStatus == GameStatus.Play, 30), "after the goal");
 	}
 
-	// the local player goes to a point (and stays there a few frames)
-	static void Go(Vector3 position, int frames = 3)
-	{
-		Rigidbody body = Game.localPlayer.cacheRigidbody;
-		body.position = position;
-		body.transform.position = position;
-		body.velocity = Vector3.zero;
-		Room.Run("frames " + frames + "\n");
-	}
-
 	[Fact]
 	public void EachModeReachesItsScoringRule()
 	{
@@ -216,13 +206,26 @@ public class ModesTests
 		Assert.True(Room.WaitUntil(() => Game.scoreBlue >= 1, 30), "the cannon scores");
 		AfterGoal();
 
-		// racing: a lap (finish, 2, 3, checkpoint, 2, 3, finish) is the racer's goal; at the score
-		// limit the racer has finished, goes to the spectators and the race ends
+		// racing: a lap (finish, 2, 3, checkpoint, 2, 3, finish), driven with W and the mouse round the
+		// track's island, is the racer's goal; the speed shown follows the car; at the score limit the
+		// racer has finished, goes to the spectators and the race ends
 		PlayOn(46);
 		Assert.True(Game.isRacing);
-		foreach (float z in new[] { 0f, 10f, 20f, 30f, 10f, 20f, 0f })
-			Go(new Vector3(87.75f, 0.6f, z));
-		Assert.True(Game.localPlayer.afterFinishTimer >= 0f, "the racer has finished");
+		Room.Run("hold W\nframes 60\n");
+		Assert.Contains(Room.Screen().Split('\n'), l => l.EndsWith(" km/h") && !l.EndsWith(" 0 km/h"));
+		Vector2[] round = { new Vector2(87.75f, 40f), new Vector2(127.75f, 40f), new Vector2(127.75f, -40f), new Vector2(87.75f, -40f), new Vector2(87.75f, 40f) };
+		for (int i = 0, next = 0; i < 2000 && next < round.Length && Game.localPlayer.afterFinishTimer < 0f; i++) {
+			Vector3 car = Game.localPlayer.cacheTransform.position;
+			if (Vector2.Distance(new Vector2(car.x, car.z), round[next]) < 6f)
+				next++;
+			else {
+				float yaw = Mathf.Atan2(round[next].x - car.x, round[next].y - car.z) * Mathf.Rad2Deg;
+				float turn = Mathf.Clamp(Mathf.DeltaAngle(PredictionManager.instance.lastRotationY, yaw) / GlobalManager.instance.mouseSpeed, -1f, 1f);
+				Room.Run("mouse " + turn.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0\nframes 5\n");
+			}
+		}
+		Room.Run("release W\nmouse 0 0\n");
+		Assert.True(Game.localPlayer.afterFinishTimer >= 0f, "the racer has finished at " + Game.localPlayer.cacheTransform.position);
 		Assert.True(Room.WaitUntil(() => Game.isAfterGame, 10), "the race ends");
 		Assert.Equal(Team.Spec, Game.localPlayer.team);
 
@@ -320,8 +323,13 @@ public class ModesTests
 			if (!Game.isMenuOpened)
 				Room.Run("key Escape\nframes 3\n");
 			Game.menuGameComponent.changeBall = true;
-			string shown = Room.Run("frames 3\nscreen\nclick Editor\nframes 3\nscreen\nclick Random\nframes 3\nclick OK\nframes 3\n");
-			Assert.True(Game.editBallString != string.Empty, shown);
+			string shown = Room.Run("frames 3\nscreen\nclick Editor\nframes 3\nscreen\nclick Random\nframes 3\n");
+			// the preview ball shows the edited ball
+			Material[] preview = Game.ballEditorBallComponent.GetComponent<Renderer>().sharedMaterials;
+			Assert.Equal(Game.ballEditorColor1, preview[0].color);
+			Assert.Same(Game.ballEditorTextures[Game.ballEditorTextureIndex2], preview[1].mainTexture);
+			Room.Run("click OK\nframes 3\n");
+			Assert.True(Game.editBallString.Length == Game.ballStringLength, shown);
 			Assert.True(Game.StringToEditBall(Game.editBallString));
 			// the guest has the look: its ball editor offers the "Current" ball
 			guest.Both(1);
