@@ -337,6 +337,8 @@ public partial class GameManager : MonoBehaviour {
 		if (isAtCenter && !isRacing && !isRoyale)
 			return;
 		time += gameDelta;
+		// the players' time, possession and possessions run with the clock
+		StatsManager.instance.IncreasePlayersTime(gameDelta);
 		if (!authority || timeLimit <= 0 || isOvertime || time < timeLimit * 60f)
 			return;
 		if (scoreRed == scoreBlue && useOvertime && !isRacing) {

@@ -123,9 +123,10 @@ public class BotsTests
 		// HeroBot drives them: they run, and to the ball
 		Assert.Contains(bots.Select((b, i) => Vector3.Distance(b.@object.transform.position, before[i])), d => d > 2f);
 		Assert.True(Vector3.Distance(ball, GameManager.instance.ballObjects[0].ballObject.transform.position) > 0.5f, "the ball was played");
-		// the match runs its time limit and ends; the bots' kicks are counted
+		// the match runs its time limit and ends; the stats count the bots' kicks and the players' time
 		Assert.True(Room.WaitUntil(() => GameManager.instance.isAfterGame, 240), "the match ends: " + GameManager.instance.time);
 		Assert.True(StatsManager.instance.statPlayers.Cast<CStatPlayer>().Sum(p => p.kicks) > 0, "the bots kicked");
+		Assert.All(StatsManager.instance.statPlayers.Cast<CStatPlayer>(), p => Assert.True(p.time > 0f));
 	}
 
 	[Fact]
