@@ -326,7 +326,8 @@ public class BotsTests
 				// (the result is read as the match ends: the next match makes new teams; so the last
 				// seconds run a second a step, and from the end on the server runs in real time)
 				int won = 2;
-				while (GameManager.instance.localPlayer.basPlayer.rankGames == 0 && clock.Elapsed.TotalSeconds < 60) {
+				// (each kickoff runs in real time: a match with many goals takes minutes)
+				while (GameManager.instance.localPlayer.basPlayer.rankGames == 0 && clock.Elapsed.TotalSeconds < 180) {
 					GameManager game = GameManager.instance;
 					if (won == 2 && game.isAfterGame)
 						won = Math.Sign(game.scoreRed - game.scoreBlue) * (game.localPlayer.team == Team.Red ? 1 : -1);
