@@ -302,7 +302,7 @@ public class BotsTests
 					for (int i = 0; i < others.Length; i++)
 						if (!searching[i]) {
 							searching[i] = screens[i].Contains("PLAY ONLINE") && screens[i].Contains("label: " + others[i].login);
-							others[i].Send(searching[i] ? "click PLAY ONLINE\nwait 0.2\nclick Find Game\nhold W\nwait 90\n" : Room.SignInStep(screens[i], others[i].login) + "wait 0.1\nscreen\n");
+							others[i].Send(searching[i] ? "click PLAY ONLINE\nwait 0.2\nclick Find Game\nhold W\nwait 240\n" : Room.SignInStep(screens[i], others[i].login) + "wait 0.1\nscreen\n");
 						}
 					Room.Run("wait 0.2\n");
 					for (int i = 0; i < others.Length; i++)

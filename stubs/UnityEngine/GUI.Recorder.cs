@@ -16,7 +16,9 @@ namespace UnityEngine
 		struct Clickable { public string text; public bool enabled; }
 
 		// A click request: the occurrence-th clickable showing exactly text, or (fuzzy) the first one showing it.
-		class ClickRequest { public string text; public int occurrence; public bool fuzzy; public bool done; }
+		// A click found by part of its text (partial) presses the first clickable that shows that part,
+		// as a row whose text changes from one frame to the next (a ping) still shows it.
+		class ClickRequest { public string text; public int occurrence; public bool fuzzy; public bool partial; public bool done; }
 
 		static readonly Regex RichTag = new Regex(@"</?(b|i|color|size|material|quad)(=[^>]*)?( [^>]*)?>", RegexOptions.IgnoreCase);
 
@@ -161,7 +163,7 @@ namespace UnityEngine
 			if (nth.Success && !lastClickables.Exists(c => c.text == want))
 				return lastClickables.FindAll(c => c.text == nth.Groups[1].Value).Count >= int.Parse(nth.Groups[2].Value)
 					? new ClickRequest { text = nth.Groups[1].Value, occurrence = int.Parse(nth.Groups[2].Value) - 1 } : null;
-			int found = -1;
+			int found = -1, rule = 0;
 			foreach (Func<string, bool> match in new Func<string, bool>[] {
 				t => t == want,
 				t => string.Equals(t, want, StringComparison.OrdinalIgnoreCase),
@@ -171,8 +173,10 @@ namespace UnityEngine
 				for (int i = 0; i < lastClickables.Count && found < 0; i++)
 					if (lastClickables[i].enabled && match(lastClickables[i].text)) found = i;
 				if (found >= 0) break;
+				rule++;
 			}
 			if (found < 0) return null;
+			if (rule >= 2) return new ClickRequest { text = want, partial = true };
 			int occurrence = 0;
 			for (int i = 0; i < found; i++) if (lastClickables[i].text == lastClickables[found].text) occurrence++;
 			return new ClickRequest { text = lastClickables[found].text, occurrence = occurrence };
@@ -260,7 +264,7 @@ namespace UnityEngine
 			clickables.Add(new Clickable { text = shown, enabled = GUI.enabled });
 			ClickRequest r = activeClick;
 			if (r == null || r.done || !GUI.enabled || Event.current == null || Event.current.type != EventType.MouseUp) return false;
-			bool hit = r.fuzzy
+			bool hit = r.fuzzy || r.partial
 				? shown == r.text || (r.text.Length > 0 && shown.IndexOf(PlainText(r.text).Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
 				: shown == r.text && occ == r.occurrence;
 			if (!hit) return false;
