@@ -163,6 +163,10 @@ namespace GameHost
 			EngineLoop.MakePrefab(heroSpecPrefab);
 
 			stadiumPrefab = MakeStadium();
+			// the plain field ends at the goal lines, beside the goals (the mode variants keep their own ends)
+			foreach (float z in new[] { -goalZ - 0.5f, goalZ + 0.5f })
+				foreach (float x in new[] { -1f, 1f })
+					Box(stadiumPrefab.GetComponent<Stadium>().stadiumContainer, "GoalLine", new Vector3(x * (wallX + 3f) * 0.5f, 2f, z), new Vector3(wallX - 3f, 4f, 1f));
 		}
 
 		// A hero: a rigidbody with a capsule, its model (two materials: side and top) and its camera
