@@ -61,6 +61,8 @@ namespace GameHost
 					protector.isRed = isRed;
 					protector.maxPosition = 2f;
 					basket.basketTableObject = basket.basketProtectorObject = protector.gameObject;
+					// the court ends before its goal, whose trigger the end fills (only the hoops score)
+					Box(basketStadiumPrefab, isRed ? "EndRed" : "EndBlue", new Vector3(0f, 2f, (isRed ? -1f : 1f) * (goalZ + 1.5f)), new Vector3(2f * wallX, 4f, 4f));
 				}
 
 				// racing: a loop beside the field, where the racers start facing +z (x 87.75): out on the

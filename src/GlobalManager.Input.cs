@@ -229,9 +229,12 @@ public partial class GlobalManager : MonoBehaviour
 		}
 		GUILayout.EndScrollView();
 		// the shop's dialogs for what applies to the player: Options closes (its changes kept) and
-		// the dialog opens; closing the dialog brings Options back (the tutorial's menu has no PRO dialog)
+		// the dialog opens; closing the dialog brings Options back (the tutorial's menu has no PRO
+		// dialog; the main menu's fullscreen dialog returns to the screen it came from)
 		MenuState dialog = MenuState.Off;
 		GUILayout.BeginHorizontal();
+		if (inGame && ShopManager.instance.PlayerHasItem(-1, ShopManager.fullscreenID) && GUILayout.Button("Fullscreen Options", GUILayout.Height(30)))
+			dialog = MenuState.FullscreenOptions;
 		if (ShopManager.instance.PlayerHasItem(-1, ShopManager.shirtNumberID) && GUILayout.Button("Shirt Number", GUILayout.Height(30)))
 			dialog = MenuState.ShirtNumberOptions;
 		if (!isTutorial && BASManager.instance.basPlayer.proLevel > 0 && BASManager.instance.basPlayer.proExpDateTime > BASManager.instance.serverTime && GUILayout.Button("PRO Options", GUILayout.Height(30)))
@@ -274,6 +277,13 @@ public partial class GlobalManager : MonoBehaviour
 			if (inGame)
 			{
 				MenuGame menu = GameManager.instance.menuGameComponent;
+				menu.fullscreenOptions = dialog == MenuState.FullscreenOptions;
+				// (the fullscreen dialog starts from the applied settings, as the shop's does)
+				if (menu.fullscreenOptions)
+				{
+					ShopManager.instance.selectedResolution = ShopManager.instance.currentSelectedResolution;
+					ShopManager.instance.showFullscreenDialog = ShopManager.instance.currentShowFullscreenDialog;
+				}
 				menu.shirtNumberOptions = dialog == MenuState.ShirtNumberOptions;
 				menu.proOptions = dialog == MenuState.ProOptions;
 				menu.muteEffectsOptions = dialog == MenuState.HideShotEffectsOptions;

@@ -162,6 +162,10 @@ public class ModesTests
 		PlayOn(69);
 		Assert.True(Game.isBasketball);
 		Vector3 blueHoop = new Vector3(0f, 3f, 13f), redHoop = new Vector3(0f, 3f, -13f);
+		// (a ball rolled past a hoop to the court's end scores nothing: its goal is closed)
+		Ball(new Vector3(2f, 0.3f, 10f), new Vector3(0f, 0f, 12f), 40);
+		Assert.False(Game.isAfterGoal);
+		Assert.Equal(0, Game.scoreRed);
 		Game.lastBallHeroPosition = blueHoop + new Vector3(0f, -3f, -3f);
 		Ball(blueHoop + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -2f, 0f), 40);
 		Assert.Equal(2, Game.scoreRed);

@@ -307,6 +307,12 @@ public class ShopTests
 		if (!GameManager.instance.isMenuOpened)
 			Run("key Escape\nframes 3\n");
 		Click("Options");
+		// (the fullscreen item's dialog too: OK applies the chosen resolution and Options is back)
+		Click("Fullscreen Options");
+		Click(Shop.resolutionStrings[1]);
+		Click("OK");
+		Assert.Equal(UnityEngine.Screen.resolutions[Shop.resolutionIndexes[1]].width, UnityEngine.Screen.width);
+		Assert.True(GameManager.instance.menuGameComponent.options);
 		foreach (string dialog in new[] { "Shirt Number", "Hide Shot Effects", "PRO Options" }) {
 			Click(dialog);
 			Assert.False(GameManager.instance.menuGameComponent.options);
