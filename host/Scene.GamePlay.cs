@@ -140,6 +140,9 @@ namespace GameHost
 
 			puckPrefab = new GameObject("HockeyPuck");
 			puckPrefab.SetActive(false);
+			// a ball too; the copy on its holder's stick (Hero, layer 24) does not meet it
+			puckPrefab.layer = 8;
+			Physics.IgnoreLayerCollision(8, 24);
 			puckPrefab.AddComponent<MeshRenderer>();
 			puckPrefab.AddComponent<BoxCollider>();
 			puckPrefab.AddComponent<Rigidbody>();
@@ -169,7 +172,7 @@ namespace GameHost
 					Box(stadiumPrefab.GetComponent<Stadium>().stadiumContainer, "GoalLine", new Vector3(x * (wallX + 3f) * 0.5f, 2f, z), new Vector3(wallX - 3f, 4f, 1f));
 		}
 
-		// A hero: a rigidbody with a capsule, its model (two materials: side and top) and its camera
+		// A hero: a rigidbody with a box, its model (two materials: side and top) and its camera
 		// when it is the local player's; the models of the others carry the bot and the input exchange.
 		static GameObject MakeHero(string name, bool input, bool server)
 		{
@@ -178,10 +181,11 @@ namespace GameHost
 			Rigidbody body = hero.AddComponent<Rigidbody>();
 			body.mass = 1f;
 			body.constraints = RigidbodyConstraints.FreezeRotation;
-			CapsuleCollider capsule = hero.AddComponent<CapsuleCollider>();
-			// a little inside GameManager.playerRadius (0.5), so that a hero the ball rests against counts as touching it
-			capsule.radius = 0.45f;
-			capsule.height = 1f;
+			// the model's height around GameManager.playerBoundsCenter, the origin under it; a little
+			// inside GameManager.playerRadius (0.5), so that a hero the ball rests against counts as touching it
+			BoxCollider box = hero.AddComponent<BoxCollider>();
+			box.center = new Vector3(0f, StaticVariables.heroModelY + 0.115f, 0f);
+			box.size = new Vector3(0.9f, 0.23838f, 0.9f);
 			hero.AddComponent<HeroSimpleCollider>().heroObject = hero;
 			NetworkView view = hero.AddComponent<NetworkView>();
 			GameObject model = Child(hero, "HeroModel");
@@ -200,7 +204,7 @@ namespace GameHost
 			reach.heroControllerScript = controller;
 			if (input) {
 				controller.cameraObject = Child(hero, "Camera");
-				controller.cameraObject.transform.localPosition = new Vector3(0f, 2f, -4f);
+				controller.cameraObject.transform.localPosition = new Vector3(0f, 2.7f, -4f);
 				controller.cameraObject.AddComponent<Camera>();
 			}
 			NetworkInputExchange exchange = hero.AddComponent<NetworkInputExchange>();
@@ -214,7 +218,8 @@ namespace GameHost
 		}
 
 		// The one stadium: a floor, four walls, two goals (triggers with their metal and net), the
-		// kickoff blocker, the goal columns, the royale border and the container its code rotates.
+		// portal under it, the kickoff blocker, the goal columns, the royale border and the container
+		// its code rotates.
 		static GameObject MakeStadium()
 		{
 			GameObject go = new GameObject("Stadium");
@@ -233,6 +238,11 @@ namespace GameHost
 			stadium.columnBlueLeft = Rendered(stadium.goalBlue, "ColumnLeft");
 			stadium.columnBlueRight = Rendered(stadium.goalBlue, "ColumnRight");
 			Rendered(stadium.stadiumContainer, "CornerFlag").AddComponent<CornerFlag>().transform.localPosition = new Vector3(wallX - 0.5f, 0f, goalZ);
+			// a ball that leaves the field falls back onto its centre (the penalties' and the cannon's
+			// own portals are higher)
+			GameObject centre = Child(go, "Centre");
+			centre.transform.localPosition = new Vector3(0f, 0.3f, 0f);
+			Trigger(go, "PortalFar", new Vector3(0f, -40f, 0f), new Vector3(400f, 10f, 400f)).AddComponent<PenaltiesPortalBall>().target = centre;
 			stadium.blocker = Child(go, "Blocker");
 			stadium.royaleBorder = Child(go, "RoyaleBorder");
 			stadium.objects = new CObjectInfo[0];

@@ -130,9 +130,9 @@ public static partial class StaticVariables
 	public static float defHandballTurboTouch = 0.9f;
 	public static float defHandballAccelTurbo = 1.2f;
 	public static float defHandballDecelTurbo = 1.2f;
-	public static float heroModelY = -0.5f;
-	public static float jumpAllowedFromPlayerY = 0.5f;
-	public static float shiftHeightLimit = 0.6f;
+	public static float heroModelY = 0.2f;
+	public static float jumpAllowedFromPlayerY = 0f;
+	public static float shiftHeightLimit = -0.1f;
 	public static float sensitivityFactor = 1f;
 
 	// Boost
@@ -162,7 +162,7 @@ public static partial class StaticVariables
 	public static float switchKickDownFactor = 1f;
 
 	// Field and modes
-	public static Vector3 hockeyPuckStickPosition = new Vector3(0f, 0.1f, 1f);
+	public static Vector3 hockeyPuckStickPosition = new Vector3(0f, 0.7f, 0.9f);
 	public static float tutorialBallZOffset = 10f;
 	public static float maxRoyaleRadius = 30f;
 	public static float zoneCircleY = 0.02f;

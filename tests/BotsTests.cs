@@ -157,14 +157,6 @@ public class BotsTests
 		// Sprint: hold the sprint key
 		Room.Run("hold W\nhold " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\n");
 		Room.WaitUntil(() => GameManager.instance.tutorialPhase == TutorialPhase.Kick, 3);
-		// (the placeholder hero rests at y 0.5, above StaticVariables.shiftHeightLimit where sprint
-		// works: held down as low as the game's hero stands)
-		for (int i = 0; i < 150 && GameManager.instance.tutorialPhase == TutorialPhase.Sprint; i++) {
-			Rigidbody body = hero.GetComponent<Rigidbody>();
-			body.position = new Vector3(body.position.x, 0.25f, body.position.z);
-			hero.transform.position = body.position;
-			Room.Run("frames 1\n");
-		}
 		Room.Run("release " + GlobalManager.instance.keys[(int)Keys.Sprint] + "\nrelease W\nframes 5\n");
 		Assert.Equal(TutorialPhase.Kick, GameManager.instance.tutorialPhase);
 		// Kick, low kick, curve kick: each a ball on the target
@@ -181,7 +173,7 @@ public class BotsTests
 		}
 		Assert.Contains("vertical kick", Room.Screen());
 		// the vertical kick, then the switch kick (vertical with full curve): the hero's own kick,
-		// the ball at its feet (held as low as the game's hero stands: the placeholder rests higher)
+		// the ball at its feet
 		Assert.True(KickUntil(TutorialPhase.SwitchKick, -StaticVariables.kickPowerMax, 0f), "vertical kick");
 		Room.Run("frames 200\n");
 		Assert.True(KickUntil(TutorialPhase.Finished, -1f, StaticVariables.kickCurvePowerMax + StaticVariables.kickCurvePowerBottomEdge), "switch kick");
@@ -210,12 +202,9 @@ public class BotsTests
 		GameObject hero = GameManager.instance.localPlayer.@object;
 		HeroController controller = hero.GetComponent<HeroController>();
 		for (int i = 0; i < 10 && GameManager.instance.tutorialPhase != phase; i++) {
-			Rigidbody body = hero.GetComponent<Rigidbody>();
-			body.position = new Vector3(body.position.x, 0.28f, body.position.z);
-			hero.transform.position = body.position;
 			Rigidbody ball = GameManager.instance.ballObjects[0].ballObjectRigidbody;
-			Vector3 front = body.position + hero.transform.forward * 0.7f;
-			ball.position = new Vector3(front.x, 0.2f, front.z);
+			Vector3 front = hero.transform.position + hero.transform.forward * 0.7f;
+			ball.position = new Vector3(front.x, 0.3f, front.z);
 			ball.transform.position = ball.position;
 			ball.velocity = Vector3.zero;
 			controller.KickNowServerOneBall(power, curve, false, 0);

@@ -51,7 +51,7 @@ public class MatchTests : IDisposable
 	static void BehindTheBall()
 	{
 		GameObject hero = Game.localPlayer.@object;
-		hero.GetComponent<Rigidbody>().position = hero.transform.position = Game.ballObjects[0].ballObjectTransform.position + new Vector3(0f, 0.2f, -0.75f);
+		hero.GetComponent<Rigidbody>().position = hero.transform.position = Game.ballObjects[0].ballObjectTransform.position + new Vector3(0f, -0.5f, -0.75f);
 		hero.GetComponent<Rigidbody>().velocity = Vector3.zero;
 		Game.localPlayer.heroControllerComponent.rotationY = 0f;
 	}
@@ -60,7 +60,7 @@ public class MatchTests : IDisposable
 	static void KickIntoTheBlueGoal()
 	{
 		BehindTheBall();
-		Room.Run("hold Mouse0\nframes 60\n");
+		Room.Run("hold Mouse0\nframes 30\n");
 		Assert.True(Game.showKickBar);
 		Room.Run("release Mouse0\nframes 1\n");
 		Assert.True(Room.WaitUntil(() => Game.scoreRed == 1, 10), "goal: ball at " + Game.ballObjects[0].ballObjectTransform.position);

@@ -51,6 +51,22 @@ public class ModesTests
 		return login;
 	}
 
+	// the local player, facing the blue end at z, picks the ball up, holds the kick key for some
+	// frames and lets go: the carried ball leaves the hero, forward
+	static void Shoot(float z, int frames)
+	{
+		Rigidbody hero = Game.localPlayer.cacheRigidbody;
+		Vector3 at = new Vector3(0f, hero.position.y, z);
+		hero.position = at;
+		hero.transform.position = at;
+		hero.velocity = Vector3.zero;
+		Ball(at + new Vector3(0f, 0.5f, 0.7f), Vector3.zero, 10);
+		Assert.Equal(Game.localPlayerIndex, Game.lastTouchIndex);
+		Room.Run("hold Mouse0\nframes " + frames + "\nrelease Mouse0\nframes 3\n");
+		Assert.Equal(-1, Game.lastTouchIndex);
+		Assert.True(Game.ballObjects[0].ballObjectRigidbody.velocity.z > 10f, "shot: " + Game.ballObjects[0].ballObjectRigidbody.velocity);
+	}
+
 	static Vector3 Goal(bool red) => (red ? Game.goalRed : Game.goalBlue).transform.position;
 
 	// the next goal's pause over, back at the kick-off
@@ -71,10 +87,16 @@ public class ModesTests
 			Assert.Equal(1, Game.scoreRed);
 			AfterGoal();
 		}
+		// (a ball beyond the walls falls back onto the field's centre)
+		Ball(new Vector3(20f, 1f, 0f), Vector3.zero, 200);
+		Assert.True(new Vector2(Game.ballObjects[0].ballObjectTransform.position.x, Game.ballObjects[0].ballObjectTransform.position.z).magnitude < 1f, "back: " + Game.ballObjects[0].ballObjectTransform.position);
 
-		// hockey: the puck in the red goal is blue's
+		// hockey: the puck shot from the stick into the blue goal is red's, in the red goal blue's
 		PlayOn(77);
 		Assert.True(Game.isHockey);
+		Shoot(5f, 40);
+		Assert.True(Room.WaitUntil(() => Game.scoreRed == 1, 5), "the shot scores");
+		AfterGoal();
 		Ball(Goal(true) + new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, -10f));
 		Assert.Equal(1, Game.scoreBlue);
 		AfterGoal();
@@ -127,9 +149,10 @@ public class ModesTests
 		Assert.Equal(1, Game.scoreRed);
 		AfterGoal();
 
-		// handball: a foul is a free kick for the other team, the ball on its spot
+		// handball: the carried ball is thrown; a foul is a free kick for the other team, the ball on its spot
 		PlayOn(84);
 		Assert.True(Game.isHandball);
+		Shoot(5f, 40);
 		Game.SetHandballFoul(new Vector3(2f, 1f, 5f), false);
 		Assert.Equal(RealStadiumState.OutWaiting, Game.realStadiumState);
 		Room.Run("frames 3\n");
@@ -173,6 +196,10 @@ public class ModesTests
 		Game.lastBallHeroPosition = Vector3.zero;
 		Ball(redHoop + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -2f, 0f), 40);
 		Assert.Equal(3, Game.scoreBlue);
+		AfterGoal();
+		// a shot from the court, 8 before the blue hoop, with the kick key held a second
+		Shoot(5f, 60);
+		Assert.True(Room.WaitUntil(() => Game.scoreRed == 5, 5), "the shot scores 3: " + Game.scoreRed);
 		AfterGoal();
 
 		// penalties: the ball on the spot, back on it when it stops elsewhere; in the blue goal it
