@@ -601,7 +601,7 @@ public class AudienceManager : MonoBehaviour
         {
             // Render textures can lose their contents and report not created; they are rebuilt and
             // reassigned to their camera each Update.
-            if (!quadRenderTextures[i].IsCreated())
+            if (quadRenderTextures[i] && !quadRenderTextures[i].IsCreated())
             {
                 quadRenderTextures[i].Create();
                 audiencePersonsCamera[i].targetTexture = quadRenderTextures[i];
