@@ -20,12 +20,13 @@ public partial class BASManager : MonoBehaviour {
 			
 		int index = 0;
 		// This gathers the indexes of existing players on Red, Blue or Spec until
-		// mmPlayersIndexesTmp is full. If fewer are found, the slots left over keep whatever they
-		// held before.
+		// mmPlayersIndexesTmp is full. If fewer are found, no teams are created on this call.
 		for (int i = 0; i < StaticVariables.maxPlayersMax && index < mmPlayersIndexesTmp.Length; i++) {
 			if (GameManager.instance.players[i].exist && (GameManager.instance.players[i].team == Team.Red || GameManager.instance.players[i].team == Team.Blue || GameManager.instance.players[i].team == Team.Spec))
 				mmPlayersIndexesTmp[index++] = i;
 		}
+		if (index < mmPlayersIndexesTmp.Length)
+			return;
 		
 		int minRankPointsDiff = 999999;
 		int minRankPointsDiffTimes = 3000;
