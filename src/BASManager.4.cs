@@ -136,6 +136,7 @@ public partial class BASManager : MonoBehaviour
 					basPlayer.keyCount = 0;
 					int.TryParse (array [13], out basPlayer.keyCount);
 					basPlayer.boxCount = 0;
+					int.TryParse (array [14], out basPlayer.boxCount);
 					basPlayer.freeBoxDateTime = StaticVariables.StrDateTimeToTime (array [15]);
 					basPlayer.passwordSha1 = (array [16]);
 					basPlayer.status = BASPlayerStatus.Active;
