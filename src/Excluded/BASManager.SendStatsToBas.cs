@@ -10,9 +10,9 @@ public partial class BASManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator SendStatsToBas ()
 	{
-		// Runs when ranking is on or when no rank game id is set; otherwise the coroutine does
+		// Runs when ranking is on and a rank game id is set; otherwise the coroutine does
 		// nothing.
-		if (GameManager.instance.isRanking || rankGameID == string.Empty)
+		if (GameManager.instance.isRanking && rankGameID != string.Empty)
 		{
 			GameManager.instance.rankingBetweenGamesTimer = 0;
 			BAS_ErrorCode = BASErrorCode.None;
