@@ -12,7 +12,7 @@ public class BasketScoreChecker : MonoBehaviour
     {
         if (!Network.isClient)
         {
-            if (!ReplayManager.instance.isPlaying)
+            if ((ReplayManager.instance == null) || !ReplayManager.instance.isPlaying)
             {
                 if (GameManager.instance.gameStatus == GameStatus.Play)
                 {
