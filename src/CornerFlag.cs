@@ -45,7 +45,7 @@ public class CornerFlag : MonoBehaviour
 			}
 			else
 			{
-				if (Vector3.Distance(GameManager.instance.ballObjects[0].ballObject.transform.position, this.transform.position) > 10)
+				if (GameManager.instance.ballObjects[0].ballObject && (Vector3.Distance(GameManager.instance.ballObjects[0].ballObject.transform.position, this.transform.position) > 10))
 				{
 					this.rendererComponent.enabled = true;
 					if(this.colliderComponent)
