@@ -536,7 +536,7 @@ public partial class GameManager : MonoBehaviour {
 
 					// The chosen set is sent as 1 or 2, matching the forceShirtsSet values that
 					// the receiving side accepts.
-					args[2] = !firstSet ? 2 : 1;
+					args[2] = !(red ? self_.teamRedShirtFirstSet : self_.teamBlueShirtFirstSet) ? 2 : 1;
 
 					view.RPC("B", RPCMode.Others, args);
 				}
