@@ -134,12 +134,6 @@ public partial class GameManager : MonoBehaviour
 				this.ballObjects[0].ballObjectRigidbody.position = new Vector3(this.ballObjects[0].ballObjectRigidbody.position.x, 0.09300384f, this.ballObjects[0].ballObjectRigidbody.position.z);
 			}
 		}
-		// Recording the position here means LateUpdate only sees movement made after physics this
-		// frame; in racing mode that movement is what drops the kickoff blocker.
-		if (this.ballObjects[0].ballObject)
-		{
-			this.prevBallPosition = this.ballObjects[0].ballObject.transform.position;
-		}
 	}
 
 }
