@@ -552,9 +552,11 @@ public partial class GameManager : UnityEngine.MonoBehaviour
         // offline play applies it directly.
         if (UnityEngine.Network.isServer)
         {
-            instance.ChangeTeamAt(index, team);
-            NetworkManager.instance.networkView2.RPC("O", UnityEngine.RPCMode.Others,
-                new object[] {index, System.Convert.ToInt32(team)});
+            if (instance.ChangeTeamAt(index, team))
+            {
+                NetworkManager.instance.networkView2.RPC("O", UnityEngine.RPCMode.Others,
+                    new object[] {index, System.Convert.ToInt32(team)});
+            }
         }
         else if (UnityEngine.Network.isClient)
         {
