@@ -340,7 +340,7 @@ public partial class GameManager : MonoBehaviour
 												}
 												else if (!(playerCenter2.y - playerBoundsSize.y * 0.5f + 0.03f < playerCenter.y + playerBoundsSize.y * 0.5f))
 												{
-													if (position.y < StaticVariables.jumpAllowedFromPlayerY || players[p2].team != players[p1].team)
+													if (position.y < StaticVariables.jumpAllowedFromPlayerY || players[p2].team != players[p1].team || isBasketball)
 													{
 												        players[p2].heroControllerComponent.canJump = true;
 												        players[p2].canJump = true;
