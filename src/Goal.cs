@@ -64,10 +64,11 @@ public class Goal : MonoBehaviour
             {
                 // Scoring needs the Play state and must not be after a goal or after the game.
                 // This keeps repeated triggers during a celebration from adding points twice.
-                if (!Network.isClient &&
-                    !GameManager.instance.isAfterGame && !GameManager.instance.isAfterGoal
-                    && GameManager.instance.gameStatus == GameStatus.Play
+                if (Network.isClient ||
+                    GameManager.instance.isAfterGame || GameManager.instance.isAfterGoal
+                    || GameManager.instance.gameStatus != GameStatus.Play
                     )
+                    break;
 
                     if (StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] == "Volleyball"
                     || StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] == "Volleyball Night"
@@ -141,10 +142,11 @@ public class Goal : MonoBehaviour
                         && volleyballStayTimer > 0.2f
                         )
                         {
-                            if (!Network.isClient &&
-                                !GameManager.instance.isAfterGame && !GameManager.instance.isAfterGoal
-                                && GameManager.instance.gameStatus == GameStatus.Play
+                            if (Network.isClient ||
+                                GameManager.instance.isAfterGame || GameManager.instance.isAfterGoal
+                                || GameManager.instance.gameStatus != GameStatus.Play
                                 )
+                                return;
 
                                 if (StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] == "Volleyball"
                                     || StaticVariables.stadiums[GameManager.instance.currentStadiumIndex] == "Volleyball Night"
@@ -161,9 +163,9 @@ public class Goal : MonoBehaviour
                                         }
                                     }
 
-                            // Same scoring rules as on entry. Nothing resets the stay timer here,
-                            // so the ball can keep scoring on each stay callback while the game
-                            // stays in Play.
+                            // Same scoring rules as on entry. The stay timer is cleared first, so
+                            // a resting ball needs another 0.2 s of contact before it scores again.
+                            volleyballStayTimer = 0;
                             if (GameManager.instance.isOneGoal)
                             {
                                 if (GameManager.instance.oneGoalBallOwner == Team.Red)
