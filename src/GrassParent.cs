@@ -35,9 +35,9 @@ public class GrassParent : MonoBehaviour
             // Needs GrassManager.instance to be set already. The distance test in Update measures
             // from this cell corner, so the position has to be set here.
             combinedRenderers[i2].gameObject.transform.localPosition = GrassManager.instance.GetComponentPosition(i2); // need for correct renderer shutting down
-            // Every entry starts as false even though the renderer may still be enabled. The first
-            // Update only enables in-range renderers and leaves out-of-range ones as they were.
-            combinedRenderersEnabled[i2] = false;
+            // Every entry starts from the renderer's current state, so the first Update enables
+            // in-range renderers and disables out-of-range ones.
+            combinedRenderersEnabled[i2] = ((Renderer)combinedRenderers[i2]).enabled;
             combinedRenderersTransforms[i2] = combinedRenderers[i2].gameObject.transform;
         }
     }
