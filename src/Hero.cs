@@ -101,10 +101,9 @@ public virtual void FixedUpdate() {
                 if(GameManager.instance.isHockey) {
                     if(GameManager.instance.lastTouchIndex >= 0) {
                         int heroIndex = -1;
-                        // The puck is switched on only while it is inactive. Once it shows, this
-                        // branch no longer hides it while lastTouchIndex stays non-negative and
-                        // hockey, replay and manager state are unchanged.
-                        if(!this.puckObject.activeInHierarchy) {
+                        // The puck's visibility is re-evaluated every step, so it shows only on
+                        // the hero that touched it last.
+                        if(this.puckObject) {
                             for(int i = 0; (i < GameManager.instance.players.Length); i++) {
                                 if(GameManager.instance.players[i].@object && GameManager.instance.players[i].@object == this.gameObject) {
                                     // Only players on Red or Blue can hold the puck.
@@ -154,9 +153,8 @@ public virtual void LateUpdate() {
             }
             if(!GlobalManager.instance.isDedicated) {
                 if(this.isRacingCarSpawned && GameManager.instance.isRacingBall) {
-                    // When the index is negative, the stadium-change branch still reads players at
-                    // that index.
-                    if(((localRacingPlayerIndex >= 0) && (this.prevTeam != GameManager.instance.players[localRacingPlayerIndex].team)) || (this.prevStadiumIndex != GameManager.instance.currentStadiumIndex)) {
+                    // When the index is negative, players is not read and nothing is updated.
+                    if((localRacingPlayerIndex >= 0) && ((this.prevTeam != GameManager.instance.players[localRacingPlayerIndex].team) || (this.prevStadiumIndex != GameManager.instance.currentStadiumIndex))) {
                         this.prevTeam = GameManager.instance.players[localRacingPlayerIndex].team;
                         this.prevStadiumIndex = GameManager.instance.currentStadiumIndex;
                     }
