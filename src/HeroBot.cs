@@ -798,7 +798,7 @@ public class HeroBot : MonoBehaviour
 	/// </summary>
 	public virtual float TargetToCurvePower(Vector3 targetPosition)
 	{
-		var localTargetPosition = GameManager.instance.players[this.playerIndex].cacheTransform.InverseTransformDirection(targetPosition);
+		var localTargetPosition = GameManager.instance.players[this.playerIndex].cacheTransform.InverseTransformPoint(targetPosition);
 		var ballDirection = (this.ballPosition - this.botPosition).normalized;
 		var targetDirection = (targetPosition - this.botPosition).normalized;
 		var dot = Vector3.Dot(ballDirection, targetDirection);
