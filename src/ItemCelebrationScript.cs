@@ -707,6 +707,7 @@ public class ItemCelebrationScript : MonoBehaviour
                                     {
                                         particleSystemEffects[j].Clear();
                                         particleSystemEffects[j].Play();
+                                        particleSystemEffects[j].enableEmission = true;
                                     }
 
                                     //активировать все эмиттеры частиц
