@@ -53,26 +53,26 @@ public class ItemEmotion : MonoBehaviour
             }
         if (timer >= 0f)
             if (GlobalManager.instance && !GlobalManager.instance.isDedicated)
-                if (Camera.current)
+                if (Camera.main)
                     if (GameManager.instance)
                         if (playerIndex >= 0 && playerIndex != GameManager.instance.localPlayerIndex)
                             if (!ReplayManager.instance || !ReplayManager.instance.isPlaying)
                             {
-                                Vector3 screenPos = Camera.current.WorldToScreenPoint(cacheTransform.position);
+                                Vector3 screenPos = Camera.main.WorldToScreenPoint(cacheTransform.position);
                                 // Dividing by pixel size turns both points into 0..1 viewport
                                 // units so emojiScreenDistance holds at any resolution; z is
                                 // zeroed so depth does not count toward the distance.
-                                screenPos.x *= 1f / ((float)Camera.current.pixelWidth);
-                                screenPos.y *= 1f / ((float)Camera.current.pixelHeight);
+                                screenPos.x *= 1f / ((float)Camera.main.pixelWidth);
+                                screenPos.y *= 1f / ((float)Camera.main.pixelHeight);
                                 screenPos.z = 0;
                                 // A cheap world-distance test runs first; screen overlap is only
                                 // checked for balls already near the popup.
                                 for (var i = 0; i < GameManager.instance.currentBallsCount; i++)
                                     if (Vector3.Distance(cacheTransform.position, GameManager.instance.ballObjects[i].ballObject.transform.position) < StaticVariables.emojiWorldDistance)
                                     {
-                                        Vector3 ballScreenPos = Camera.current.WorldToScreenPoint(GameManager.instance.ballObjects[i].ballObject.transform.position);
-                                        ballScreenPos.x *= 1f / ((float)Camera.current.pixelWidth);
-                                        ballScreenPos.y *= 1f / ((float)Camera.current.pixelHeight);
+                                        Vector3 ballScreenPos = Camera.main.WorldToScreenPoint(GameManager.instance.ballObjects[i].ballObject.transform.position);
+                                        ballScreenPos.x *= 1f / ((float)Camera.main.pixelWidth);
+                                        ballScreenPos.y *= 1f / ((float)Camera.main.pixelHeight);
                                         ballScreenPos.z = 0;
                                         if (Vector3.Distance(screenPos, ballScreenPos) < StaticVariables.emojiScreenDistance)
                                         {
