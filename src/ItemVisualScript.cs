@@ -434,8 +434,8 @@ public class ItemVisualScript : MonoBehaviour
 			this.velocity = (this.velocity - (this.velocity * drag * newTimeStep));
 			{var _obj = this.velocity;
 				_obj.y = this.velocity.y + (Physics.gravity.y * newTimeStep);this.velocity = _obj;}
-			// The distance uses the full timeStep even for a shorter last step.
-			MoveForward(this.velocity.normalized, (this.velocity.magnitude * timeStep));
+			// The distance uses the actual step length, so a shorter last step moves less.
+			MoveForward(this.velocity.normalized, (this.velocity.magnitude * newTimeStep));
 			time = (time + newTimeStep);
 		}
 		this.lastPosition = ShopManager.instance.previewHeroObject.transform.position;
