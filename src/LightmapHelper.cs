@@ -130,10 +130,10 @@ public class LightmapHelper : MonoBehaviour
 		{
 			writeFile.WriteLine(childIndex);
 			writeFile.WriteLine(renderer.lightmapIndex);
-			writeFile.WriteLine(renderer.lightmapScaleOffset.x);
-			writeFile.WriteLine(renderer.lightmapScaleOffset.y);
-			writeFile.WriteLine(renderer.lightmapScaleOffset.z);
-			writeFile.WriteLine(renderer.lightmapScaleOffset.w);
+			writeFile.WriteLine(renderer.lightmapScaleOffset.x.ToString(CultureInfo.InvariantCulture));
+			writeFile.WriteLine(renderer.lightmapScaleOffset.y.ToString(CultureInfo.InvariantCulture));
+			writeFile.WriteLine(renderer.lightmapScaleOffset.z.ToString(CultureInfo.InvariantCulture));
+			writeFile.WriteLine(renderer.lightmapScaleOffset.w.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 	
