@@ -275,7 +275,7 @@ public partial class MenuGame : MonoBehaviour
             // player is not already on that team and teamJoinTimer has passed teamJoinTime.
             // Without the button, the name label is drawn wider and moved right so it stays
             // centred.
-            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Red && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
+            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Red && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
             {
                 GUI.Label(new Rect(50, 45, 70, 36), redName, "LabelRed");
                 if(GUI.Button(new Rect(140, 42, 100, 22), "Join", "ButtonRed2"))
@@ -286,7 +286,7 @@ public partial class MenuGame : MonoBehaviour
             GUI.Label(new Rect(220, 35, 40, 36), StaticVariables.ColorsToHTML(StaticVariables.PingToColorStr(GameManager.instance.avgPingRed) + GameManager.instance.avgPingRed, false), "LabelPing");
 
             // Joining spectators has no teamJoinTime wait, unlike joining red or blue.
-            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Spec && !ReplayManager.instance.isPlaying)
+            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Spec && !ReplayManager.instance.isPlaying)
             {
                 GUI.Label(new Rect(315, 45, 130, 36), "SPECTATORS", "LabelSpec");
                 if(GUI.Button(new Rect(445, 42, 100, 22), "Join"))
@@ -295,7 +295,7 @@ public partial class MenuGame : MonoBehaviour
             else
                 GUI.Label(new Rect(365, 45, 130, 36), "SPECTATORS", "LabelSpec");
 
-            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Blue && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
+            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Blue && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
             {
                 GUI.Label(new Rect(630, 45, 70, 36), blueName, "LabelBlue");
                 if(GUI.Button(new Rect(720, 42, 100, 22), "Join", "ButtonBlue2"))
@@ -346,7 +346,7 @@ public partial class MenuGame : MonoBehaviour
             PingInfo(new Rect(Screen.width * 0.5f - baseMenuWidthHalf + 690 + 80 - 10, Screen.height * 0.5f + baseMenuHeightHalf - 215, 250, 200));
             // The ready toggle appears only in dedicated, non-ranking, non-royale rooms, for red
             // or blue players, during warmup or countdown.
-            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && !GameManager.instance.isRoyale && (GameManager.instance.localPlayer.team == Team.Red || GameManager.instance.localPlayer.team == Team.Blue) && (GameManager.instance.gameStatus == GameStatus.Warmup || GameManager.instance.gameStatus == GameStatus.Countdown))
+            if(StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && !GameManager.instance.isRoyale && GameManager.instance.localPlayer != null && (GameManager.instance.localPlayer.team == Team.Red || GameManager.instance.localPlayer.team == Team.Blue) && (GameManager.instance.gameStatus == GameStatus.Warmup || GameManager.instance.gameStatus == GameStatus.Countdown))
             {
                 string readyStr = "Ready";
                 if(GameManager.instance.players[GameManager.instance.localPlayerIndex].isReady)

@@ -343,7 +343,7 @@ public partial class MenuGame : MonoBehaviour
                 // replays, when the player is not already on that team and teamJoinTimer has
                 // passed teamJoinTime. Without the button, the team name moves right to stay
                 // centred.
-                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Red && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
+                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Red && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
                 {
                     GUI.Label(new Rect(((float)50), ((float)45), ((float)70), ((float)36)), akf, "LabelRed");
                     if (GUI.Button(new Rect(((float)140), ((float)42), ((float)100), ((float)22)), "Join", "ButtonRed2")) GameManager.instance.ChangeTeamAtHelper(GameManager.instance.localPlayerIndex, Team.Red);
@@ -352,14 +352,14 @@ public partial class MenuGame : MonoBehaviour
                     GUI.Label(new Rect(((float)70), ((float)45), ((float)130), ((float)36)), akf, "LabelRed");
                 GUI.Label(new Rect(((float)220), ((float)35), ((float)40), ((float)36)), StaticVariables.ColorsToHTML((StaticVariables.PingToColorStr(GameManager.instance.avgPingRed) + GameManager.instance.avgPingRed), false), "LabelPing");
                 // Joining spectators has no join timer, unlike joining a team.
-                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Spec && !ReplayManager.instance.isPlaying)
+                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Spec && !ReplayManager.instance.isPlaying)
                 {
                     GUI.Label(new Rect(((float)315), ((float)45), ((float)130), ((float)36)), "SPECTATORS", "LabelSpec");
                     if (GUI.Button(new Rect(((float)445), ((float)42), ((float)100), ((float)22)), "Join")) GameManager.instance.ChangeTeamAtHelper(GameManager.instance.localPlayerIndex, Team.Spec);
                 }
                 else
                     GUI.Label(new Rect(((float)365), ((float)45), ((float)130), ((float)36)), "SPECTATORS", "LabelSpec");
-                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer.team != Team.Blue && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
+                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && GameManager.instance.localPlayer != null && GameManager.instance.localPlayer.team != Team.Blue && !ReplayManager.instance.isPlaying && GameManager.instance.localPlayer.teamJoinTimer > StaticVariables.teamJoinTime)
                 {
                     GUI.Label(new Rect(((float)630), ((float)45), ((float)70), ((float)36)), akg, "LabelBlue");
                     if (GUI.Button(new Rect(((float)720), ((float)42), ((float)100), ((float)22)), "Join", "ButtonBlue2")) GameManager.instance.ChangeTeamAtHelper(GameManager.instance.localPlayerIndex, Team.Blue);
@@ -403,7 +403,7 @@ public partial class MenuGame : MonoBehaviour
                 // Ready and Unready are offered only to team players in dedicated, non-ranking,
                 // non-royale rooms during warmup or countdown. The host applies the change
                 // directly, a client requests it, and an offline game applies it locally.
-                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && !GameManager.instance.isRoyale)
+                if (StaticVariables.roomIsDedicated && !GameManager.instance.isRanking && !GameManager.instance.isRoyale && GameManager.instance.localPlayer != null)
                     if (GameManager.instance.localPlayer.team == Team.Red || GameManager.instance.localPlayer.team == Team.Blue)
                         if (GameManager.instance.gameStatus == GameStatus.Warmup || GameManager.instance.gameStatus == GameStatus.Countdown)
                         {
