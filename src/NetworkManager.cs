@@ -491,6 +491,14 @@ public class NetworkManager : MonoBehaviour
                                     stream.Serialize(ref tmpChar);
                                 }
                             }
+                            else
+                                for (var z = 0; z < (GameManager.instance.isRacing || GameManager.instance.isRacingBall ? 3 : 1); z++)
+                                {
+                                    tmpChar = StaticVariables.FloatTo2Chars((float)0, 0);
+                                    stream.Serialize(ref tmpChar);
+                                    tmpChar = StaticVariables.FloatTo2Chars((float)0, 1);
+                                    stream.Serialize(ref tmpChar);
+                                }
                             if (tmpHeroController)
                             {
                                 tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.speedHorizontal, 0);
@@ -508,6 +516,23 @@ public class NetworkManager : MonoBehaviour
                                 tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.jumpStartY, 1);
                                 stream.Serialize(ref tmpChar);
                                 // kick hold
+                            }
+                            else
+                            {
+                                var tmpBool = false;
+                                for (var z = 0; z < 2; z++)
+                                {
+                                    tmpChar = StaticVariables.FloatTo2Chars((float)0, 0);
+                                    stream.Serialize(ref tmpChar);
+                                    tmpChar = StaticVariables.FloatTo2Chars((float)0, 1);
+                                    stream.Serialize(ref tmpChar);
+                                }
+                                stream.Serialize(ref tmpBool);
+                                stream.Serialize(ref tmpBool);
+                                tmpChar = StaticVariables.FloatTo2Chars((float)0, 0);
+                                stream.Serialize(ref tmpChar);
+                                tmpChar = StaticVariables.FloatTo2Chars((float)0, 1);
+                                stream.Serialize(ref tmpChar);
                             }
                             if (tmpHeroController)
                                 if (tmpHeroController.kickPowerHoldTimer >= 0)
@@ -529,14 +554,14 @@ public class NetworkManager : MonoBehaviour
                                 stream.Serialize(ref tmpChar);
                             }
                             // boostTimer
-                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.boostTimer, 0);
+                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController ? tmpHeroController.boostTimer : (float)0, 0);
                             stream.Serialize(ref tmpChar);
-                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.boostTimer, 1);
+                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController ? tmpHeroController.boostTimer : (float)0, 1);
                             stream.Serialize(ref tmpChar);
                             // switchKickTimer
-                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.switchKickTimer, 0);
+                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController ? tmpHeroController.switchKickTimer : (float)0, 0);
                             stream.Serialize(ref tmpChar);
-                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController.switchKickTimer, 1);
+                            tmpChar = StaticVariables.FloatTo2Chars(tmpHeroController ? tmpHeroController.switchKickTimer : (float)0, 1);
                             stream.Serialize(ref tmpChar);
                             // msec
                             stream.Serialize(ref GameManager.instance.players[index].msec);
