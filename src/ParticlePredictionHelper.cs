@@ -63,7 +63,7 @@ public class ParticlePredictionHelper : MonoBehaviour
         if (!PredictionManager.instance || PredictionManager.instance.executeNonSimulatedFixedUpdate)
             if (Network.isClient && GameManager.instance && GameManager.instance.localPlayerIndex >= 0 &&
                 GameManager.instance.players[GameManager.instance.localPlayerIndex].team != Team.Spec &&
-                PredictionManager.instance.usePrediction)
+                PredictionManager.instance && PredictionManager.instance.usePrediction)
             {
                 // Pause before and after Simulate so the system advances only by this step and
                 // never on its own between ticks.
