@@ -235,8 +235,8 @@ public class ReplayAGManager : MonoBehaviour {
 				NetworkManager.instance.validStateCount = Mathf.Min(NetworkManager.instance.validStateCount + 1, values.Length);
 				currentPlayingFrame++;
 				currentPlayingFrame = (uint)(currentPlayingFrame % afterGoalFrames.Length);
-				// Playback ends once the index passes framesCount.
-				if((int)currentPlayingFrame > (int)framesCount)
+				// Playback ends once the index reaches the current recording position.
+				if(currentPlayingFrame == currentRecordingFrame)
 				{
 					isPlayEnded = true;
 					StopPlaying();
