@@ -184,9 +184,10 @@ public class ReplayManager : MonoBehaviour {
 		}
 		
 		if(tmpInt > 0) {
-			recordData = new byte[tmpInt];
-			for(int i=0; i<recordData.Length; i++)
-				recordData[i] = (this.replayFuncsBytesArray[(int)tmpInt2 + i] as byte[])[0];
+			Array funcsChunks = new Array();
+			for(int i=0; i<tmpInt; i++)
+				funcsChunks.Add(this.replayFuncsBytesArray[(int)tmpInt2 + i]);
+			recordData = this.ArrayBytesToBytes(funcsChunks);
 			
 			// save bytes
 			System.IO.FileStream f = new System.IO.FileStream(Network.player.guid + "_funcs", System.IO.FileMode.Append);
@@ -207,9 +208,10 @@ public class ReplayManager : MonoBehaviour {
 		}
 		
 		if(tmpInt > 0) {
-			recordData = new byte[tmpInt];
-			for(int i=0; i<recordData.Length; i++)
-				recordData[i] = (this.replayFramesBytesArray[(int)tmpInt2 + i] as byte[])[0];
+			Array framesChunks = new Array();
+			for(int i=0; i<tmpInt; i++)
+				framesChunks.Add(this.replayFramesBytesArray[(int)tmpInt2 + i]);
+			recordData = this.ArrayBytesToBytes(framesChunks);
 			
 			// save bytes
 			System.IO.FileStream f = new System.IO.FileStream(Network.player.guid + "_frames", System.IO.FileMode.Append);
