@@ -250,17 +250,17 @@ public partial class ShopManager : MonoBehaviour {
     	else{
 	    	if(selectedItem >= 0 && selectedItem < items.Length &&
 	    		((isYourItems && PlayerHasItem(-1, selectedItem)) || !isYourItems)){
-	    		if(IsItemCrazyOffer(selectedItem) && !isYourItems)
-	    			mainShopSelGridInt = 8;
 	    		if(items[selectedItem].isSecret && !isYourItems)
 	    			mainShopSelGridInt = 6;
+	    		else if(IsItemCrazyOffer(selectedItem) && !isYourItems)
+	    			mainShopSelGridInt = 8;
 	    		else
 	    			mainShopSelGridInt = (int)items[selectedItem].type;
 	    		
-	    		if(IsItemCrazyOffer(selectedItem) && !isYourItems)
-	    			currentItemOrders = itemsOrderCrazyOffers;
 	    		if(items[selectedItem].isSecret && !isYourItems)
 	    			currentItemOrders = itemsOrderSecrets;
+	    		else if(IsItemCrazyOffer(selectedItem) && !isYourItems)
+	    			currentItemOrders = itemsOrderCrazyOffers;
 				else if(items[selectedItem].type == ItemType.Main)
 					currentItemOrders = itemsOrderMain;
 				else if(items[selectedItem].type == ItemType.Celebration)
