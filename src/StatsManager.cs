@@ -605,9 +605,12 @@ public class StatsManager : MonoBehaviour
 
                     for (int i = 0; i < goalTimes.Count; i++)
                     {
-                        // Sends the raw goal time. For racing, the client does the lap subtraction
-                        // again in AddGoalTime.
-                        NetworkManager.instance.networkView2.RPC("E", GameManager.instance.players[index].networkPlayer, (goalTimes[i] as CGoalTime).index, (goalTimes[i] as CGoalTime).time);
+                        // Sends the goal time. For racing, the earlier laps are added back so the
+                        // client gets the running time, because it does the lap subtraction again
+                        // in AddGoalTime.
+                        float sentTime = (goalTimes[i] as CGoalTime).time;
+                        if (GameManager.instance.isRacing) for (int j = 0; j < i; j++) if ((goalTimes[j] as CGoalTime).index == (goalTimes[i] as CGoalTime).index) sentTime += (goalTimes[j] as CGoalTime).time;
+                        NetworkManager.instance.networkView2.RPC("E", GameManager.instance.players[index].networkPlayer, (goalTimes[i] as CGoalTime).index, sentTime);
                         yield return 0.4f;
                     }
                 }
