@@ -18,10 +18,10 @@ public class TextShaderChange : MonoBehaviour {
 		
 		// camera only rotates around Y axis with small margin
 		
-			if(Camera.current) {
+			if(Camera.main) {
 
-				// Hidden while the camera rendering it sits at a smaller x than the text.
-				if(Camera.current.transform.position.x < transform.position.x) {
+				// Hidden while the main camera sits at a smaller x than the text.
+				if(Camera.main.transform.position.x < transform.position.x) {
 					GetComponent<Renderer>().enabled = false;
 				}
 				else {
