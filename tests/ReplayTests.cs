@@ -40,6 +40,8 @@ public class ReplayTests
 		string path = TempFile(".b3r");
 		try {
 			RecordAndSave(path);
+			CBASPlayer me = GameManager.instance.localPlayer.basPlayer;
+			int[] recorded = { GameManager.instance.localPlayerIndex, me.proLevel, me.rankPoints, me.rankGames };
 			byte[] bytes = File.ReadAllBytes(path);
 			Assert.Equal("b3r", Encoding.ASCII.GetString(bytes, 0, 3));
 			Assert.Equal(StaticVariables.replayVersion, BitConverter.ToInt16(bytes, 3));
@@ -49,6 +51,9 @@ public class ReplayTests
 			ReplayManager rm = ReplayManager.instance;
 			Assert.True(Room.WaitUntil(() => rm.isPlaying && GameManager.instance != null && rm.currentFrame > 0, 20), "playing: " + Room.Screen());
 			Assert.Contains("Pause", Room.Screen());
+			// the player as he was recorded
+			CBASPlayer played = GameManager.instance.players[recorded[0]].basPlayer;
+			Assert.Equal(recorded, new[] { recorded[0], played.proLevel, played.rankPoints, played.rankGames });
 
 			Room.Run("click Pause\nframes 3\n");
 			Assert.True(rm.isPaused);
