@@ -9,7 +9,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the account jobs, each from the start through the host and the game server stand-in
+// The account jobs, each from the start through the host and the game server stand-in
 // (tests/GameServerFixture.cs), then the rules they rest on.
 public class AccountTests : IDisposable
 {

@@ -99,7 +99,7 @@ sealed class DedicatedServer : IDisposable
 	}
 }
 
-// Issue 12's jobs: a bot game, the tutorial, a dedicated server; each from the start as a player
+// A bot game, the tutorial, a dedicated server; each from the start as a player
 // (or an operator) runs it.
 public class BotsTests
 {

@@ -273,7 +273,7 @@ sealed class JoinedGame : IDisposable
 	}
 }
 
-// Issue 10's jobs: chat, the admin's commands, mute, votes and the in-match dialogs, in a room
+// Chat, the admin's commands, mute, votes and the in-match dialogs, in a room
 // hosted through the host; and the rules they rest on.
 public class ChatTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 2's job: the boot scene as the host runs it.
+// The boot scene as the host runs it.
 public class FirstSceneTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 9's jobs: a match in a room hosted through the host (warmup, start, countdown, GO, moving
+// A match in a room hosted through the host (warmup, start, countdown, GO, moving
 // and kicking the ball into a goal, the time limit and overtime, the end, the stats screen, pause,
 // the HUD), with a second host process joined; and the rules they rest on.
 public class MatchTests : IDisposable

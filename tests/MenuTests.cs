@@ -10,7 +10,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the menu jobs, each from the start as a user (this process's game, and second host
+// The menu jobs, each from the start as a user (this process's game, and second host
 // processes for the rooms of other players), through the game server stand-in.
 public class MenuTests
 {

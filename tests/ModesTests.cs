@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13's jobs, in a room hosted through the host: the modes by their stadiums reaching their
+// In a room hosted through the host: the modes by their stadiums reaching their
 // scoring rules, the spectator camera, team shirts from the web and the ball editor.
 public class ModesTests
 {

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 11's jobs: record part of a match, save it, open it from the menu and play it (pause, seek,
+// Record part of a match, save it, open it from the menu and play it (pause, seek,
 // speed), the demo replay, the after-goal replay, a file that is no replay; and the rules of the
 // replay file.
 public class ReplayTests

@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the shared classes as a player runs the game (Steam sign-in, options, a hosted room on
+// The shared classes as a player runs the game (Steam sign-in, options, a hosted room on
 // the master server list), then the rules the menu and match jobs rest on.
 public class SharedTests
 {

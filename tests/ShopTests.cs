@@ -7,7 +7,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the shop jobs, each from the start, signed in, through the host and the game server
+// The shop jobs, each from the start, signed in, through the host and the game server
 // stand-in (tests/GameServerFixture.cs); coins and items an account starts with are the test's own
 // grant.
 public class ShopTests
