@@ -1,4 +1,4 @@
-// The scene "MenuServerList": the main menu (ee) and the persistent managers it reads, with the inspector references their code dereferences.
+// The scene "MenuServerList": the main menu (Menu) and the persistent managers it reads, with the inspector references their code dereferences.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -33,8 +33,8 @@ namespace GameHost
 				};
 			}
 
-			GameObject menu = Make("Menu", typeof(ee));
-			ee e = menu.GetComponent<ee>();
+			GameObject menu = Make("Menu", typeof(Menu));
+			Menu e = menu.GetComponent<Menu>();
 			// The menu backgrounds: one a sport filter, switched by ChangeSceneObject.
 			e.menuBGObjects = new GameObject("MenuBGObjects");
 			e.sceneObjects = new GameObject[14];

@@ -289,7 +289,7 @@ public partial class GlobalManager : MonoBehaviour
 				menu.muteEffectsOptions = dialog == MenuState.HideShotEffectsOptions;
 			}
 			else
-				ee.instance.menuState = dialog;
+				Menu.instance.menuState = dialog;
 			return true;
 		}
 		if (closed)

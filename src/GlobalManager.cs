@@ -88,7 +88,7 @@ public partial class GlobalManager : MonoBehaviour
 		// Steam starts with the game's manager and lives as long
 		if (!GetComponent<SteamManager>())
 			gameObject.AddComponent<SteamManager>();
-		// The dedicated start passes its 15 settings on the command line (ee's start-up reads
+		// The dedicated start passes its 15 settings on the command line (Menu's start-up reads
 		// arguments 1..15); any shorter command line is a player's game.
 		isDedicated = Environment.GetCommandLineArgs().Length > 15;
 		firstRun = PlayerPrefs.GetInt("firstRun", 1) == 1;

@@ -6,7 +6,7 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
-public partial class ee : MonoBehaviour {
+public partial class Menu : MonoBehaviour {
 	public virtual void CreateRoom() {
 		// Muted players cannot host rooms. The method returns before any static room state is
 		// touched.

@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using System.IO;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
 	/// <summary>
 	/// IMGUI handler for the create-room screen; it runs once per GUI event each frame, so all

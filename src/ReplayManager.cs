@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Array = UnityScript.Lang.Array;
-using MenuManager = ee;
+using MenuManager = Menu;
 
 [System.Serializable]
 public class ReplayManager : MonoBehaviour {

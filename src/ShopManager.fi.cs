@@ -85,7 +85,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void PromoPreviewGUI ()
 	{
-		if (promoPreviewFrame != Time.frameCount || GameManager.instance != null || ee.instance == null || ee.instance.menuState != MenuState.Main)
+		if (promoPreviewFrame != Time.frameCount || GameManager.instance != null || Menu.instance == null || Menu.instance.menuState != MenuState.Main)
 			return;
 		StartCoroutine(new fi(this).GetEnumerator());
 	}

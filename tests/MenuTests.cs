@@ -27,7 +27,7 @@ public class MenuTests
 		Environment.SetEnvironmentVariable("STEAM_USER", steamUser);
 		Console.SetError(log = new StringWriter());
 		GameHost.Program.Start();
-		Until(() => Application.loadedLevelName == "MenuServerList" && ee.instance != null, 600);
+		Until(() => Application.loadedLevelName == "MenuServerList" && Menu.instance != null, 600);
 		if (steamUser == null) {
 			WaitFor("Play as Guest");
 			Click("Play as Guest");

@@ -134,11 +134,11 @@ public class ReplayTests
 		foreach (byte[] bad in new[] {
 			new byte[12], Encoding.ASCII.GetBytes("xyz").Concat(new byte[20]),
 			Replay(22, 1, new byte[0], new byte[0]).Replace(0, (byte)'B') }) {
-			ee.instance.errorMessage = string.Empty;
+			Menu.instance.errorMessage = string.Empty;
 			rm.StartCoroutine(rm.LoadReplay("", bad));
 			Room.Run("frames 3\n");
 			Assert.False(rm.isPlaying);
-			Assert.Equal("It is not a replay or the file is broken.", ee.instance.errorMessage);
+			Assert.Equal("It is not a replay or the file is broken.", Menu.instance.errorMessage);
 		}
 	}
 

@@ -196,14 +196,14 @@ public class SharedTests
 	{
 		StaticVariables.roomIsBeginner = true;
 		string comment = StaticVariables.MasterServerComment("de", 77, false, true, " R ^1ABC ^2Bob B ^0 Ann");
-		ee list = (ee)RuntimeHelpers.GetUninitializedObject(typeof(ee));
+		Menu list = (Menu)RuntimeHelpers.GetUninitializedObject(typeof(Menu));
 		// flags: beginners 1 + dedicated 2
 		Assert.Equal(3, list.RoomFlagsFromMaster(comment));
 		Assert.Equal("de", comment.Substring(1, 2));
 		Assert.Equal(StaticVariables.versionString, comment.Substring(3, 5));
 		Assert.Equal(77, comment[8] - 0x30 - 1);
 		Assert.Equal(0, comment[9] - 0x30 - 1);
-		// ee's own readers: the version is accepted, the players come back as triples
+		// Menu's own readers: the version is accepted, the players come back as triples
 		Assert.Equal(0, list.CheckTheRoomVersionFromMaster(comment));
 		Assert.Equal("R ^1ABC ^2Bob B ^0 Ann", list.PlayersInfoFromMaster(comment));
 		Assert.True(list.IsPlayerOnServer(list.PlayersInfoFromMaster(comment), "^2Bob"));

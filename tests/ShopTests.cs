@@ -280,7 +280,7 @@ public class ShopTests
 		Click("OK");
 		Assert.Equal(18, Player.currentShirtNumber);
 		Assert.Equal(18, PlayerPrefs.GetInt("currentShirtNumber_" + login));
-		Assert.Equal(MenuState.Options, ee.instance.menuState);
+		Assert.Equal(MenuState.Options, Menu.instance.menuState);
 		Click("Hide Shot Effects");
 		Assert.Contains("[ ] Hide shot effects", Screen());
 		Click("Hide shot effects");
@@ -297,7 +297,7 @@ public class ShopTests
 		Assert.Equal(2, BASManager.instance.proHudNumber);
 		Assert.Equal("pl", StaticVariables.countryCode);
 		Assert.Equal("What a goal!", PlayerPrefs.GetString("proGoalMessage_" + login));
-		Assert.Equal(MenuState.Options, ee.instance.menuState);
+		Assert.Equal(MenuState.Options, Menu.instance.menuState);
 		Click("Cancel");
 
 		// in a match, the same from the match menu's Options

@@ -1,4 +1,4 @@
-// Not compiled: Menu's copy of ee's fields (Menu.cs is now part of ee, whose ee.cs declares each of these once).
+// Not compiled: Menu.cs's copy of the menu's fields (Menu.cs is now part of Menu, whose Menu.Events.cs declares each of these once).
 public partial class Menu : MonoBehaviour {
 	public GUISkin skin;
 	public Texture fullscreenIcon;

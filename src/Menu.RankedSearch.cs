@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityScript.Lang;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
     /// <summary>
     /// Waits one frame before switching the menu state, so the new state takes effect only on the
@@ -230,9 +230,9 @@ public partial class ee : MonoBehaviour
     [Serializable]
     internal sealed class ef : Boo.Lang.GenericGenerator<object>
     {
-        internal ee self;
+        internal Menu self;
 
-        public ef(ee self_)
+        public ef(Menu self_)
         {
             self = self_;
         }

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityScript.Lang;
 
 [Serializable]
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
     public GUISkin skin;
     public Texture arrowLeft;
@@ -170,7 +170,7 @@ public partial class ee : MonoBehaviour
     private int filterPlayerType;
     private int filterServerMode;
     [NonSerialized]
-    public static ee instance;
+    public static Menu instance;
     public virtual void Awake()
     {
         // Only the first instance becomes the singleton, and later instances do not replace it.

@@ -4,7 +4,7 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
 	/// <summary>
 	/// Draws the invite dialog each GUI pass and sends an invite for the login or nick typed, for

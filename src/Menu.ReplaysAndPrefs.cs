@@ -8,7 +8,7 @@ using Boo.Lang.Runtime;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
 	public virtual void MenuBasAccPasswordChange()
 	{

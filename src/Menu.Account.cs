@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityScript.Lang;
 
 // The account screens: sign-in, registration, the user panel and team management, each with its
-// Finish screen shown while the request runs and with its result (modelled on ee.3/ee.4).
-public partial class ee : MonoBehaviour
+// Finish screen shown while the request runs and with its result (modelled on Menu.InvitationsAndPasswordReset.cs and Menu.ReplaysAndPrefs.cs).
+public partial class Menu : MonoBehaviour
 {
 	// A dialog box with its title; the caller ends it with EndBox.
 	public virtual void BeginBox(string title, float width, float height)

@@ -3,7 +3,7 @@ using System;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
 	public void MenuReplayLoading()
 	{

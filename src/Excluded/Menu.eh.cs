@@ -1,6 +1,6 @@
-// Not compiled: the generator eh (was src/ee.5.cs), a second copy of ee.StartGame (ee.cs) that names a parameter ShowGameLoadingScreen lacks; ee.StartGame is the one built.
+// Not compiled: the generator eh (was src/ee.5.cs, now Menu.RankedSearch.cs), a second copy of Menu.StartGame (Menu.Events.cs) that names a parameter ShowGameLoadingScreen lacks; Menu.StartGame is the one built.
 using System; using System.Collections; using System.Collections.Generic; using UnityEngine;
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
     /// <summary>
     /// Coroutine that switches to the gameplay scene, or shows the loading screen while that level
@@ -9,9 +9,9 @@ public partial class ee : MonoBehaviour
     [Serializable]
     internal sealed class eh : Boo.Lang.GenericGenerator<object>
     {
-        internal ee self;
+        internal Menu self;
 
-        public eh(ee self_)
+        public eh(Menu self_)
         {
             self = self_;
         }

@@ -5,9 +5,9 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
-public partial class ee : MonoBehaviour
+public partial class Menu : MonoBehaviour
 {
-	// The menu scene's start-up: the generator ee.ef. A room link among the game's arguments
+	// The menu scene's start-up: the generator Menu.ef. A room link among the game's arguments
 	// ("...room=GUID", as a room link URL carries it) opens that room once the list arrives.
 	public virtual IEnumerator Start()
 	{
