@@ -865,13 +865,13 @@ public partial class BASManager : MonoBehaviour
 	}
 
 	[System.Serializable]
-	internal sealed partial class TagColorsGenerator : Boo.Lang.GenericGenerator<WWW>
+	internal sealed partial class DeleteTeamGenerator : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal string tagColors;
 
 		internal BASManager self_;
 
-		public TagColorsGenerator(string tagColors, BASManager self_)
+		public DeleteTeamGenerator(string tagColors, BASManager self_)
 		{
 			this.tagColors = tagColors;
 			this.self_ = self_;
@@ -879,26 +879,26 @@ public partial class BASManager : MonoBehaviour
 
 		public override System.Collections.Generic.IEnumerator<WWW> GetEnumerator()
 		{
-			return new BASManager.TagColorsGenerator.Enumerator(tagColors, self_);
+			return new BASManager.DeleteTeamGenerator.Enumerator(tagColors, self_);
 		}
 
 		[System.Serializable]
 		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
-			internal string vc;
+			internal string url;
 
-			internal WWWForm vd;
+			internal WWWForm form;
 
-			internal WWW ve;
+			internal WWW www;
 
-			internal string vf;
+			internal string tagColors;
 
-			internal BASManager vg;
+			internal BASManager self_;
 
 			public Enumerator(string tagColors, BASManager self_)
 			{
-				this.vf = tagColors;
-				this.vg = self_;
+				this.tagColors = tagColors;
+				this.self_ = self_;
 			}
 		}
 	}

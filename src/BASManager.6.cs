@@ -8,66 +8,66 @@ using UnityEngine.UI;
 using Open.Nat;
 
 public partial class BASManager : MonoBehaviour {
-	internal sealed partial class TagColorsGenerator : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed partial class DeleteTeamGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator {
 			public override bool MoveNext() {
 				switch (_state) {
 				case 1:
 					return false;
 				case 2:
-					if (ve.error != null) {
-						vg.BAS_ErrorCode |= BASErrorCode.WWWFail;
+					if (www.error != null) {
+						self_.BAS_ErrorCode |= BASErrorCode.WWWFail;
 						Debug.Log("Delete Team ERROR");
-						vg.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
+						self_.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
 					} else {
-						Debug.Log("Result Delete Team finish: " + ve.text);
-						if (ve.text == "0") {
-							vg.deleteTeamFinishStatus = DeleteTeamFinishStatus.OK;
-							vg.basPlayer.ChangeInTeamArrays(vf, ChangeMode.Tag, true);
+						Debug.Log("Result Delete Team finish: " + www.text);
+						if (www.text == "0") {
+							self_.deleteTeamFinishStatus = DeleteTeamFinishStatus.OK;
+							self_.basPlayer.ChangeInTeamArrays(tagColors, ChangeMode.Tag, true);
 						} else {
-							vg.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
+							self_.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
 						}
 					}
 					YieldDefault(1);
 					return false;
 				}
-				vg.BAS_ErrorCode = default(BASErrorCode);
-				if (vf == string.Empty) {
-					vg.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
+				self_.BAS_ErrorCode = default(BASErrorCode);
+				if (tagColors == string.Empty) {
+					self_.deleteTeamFinishStatus = DeleteTeamFinishStatus.Error;
 					return false;
 				}
-				vg.deleteTeamFinishStatus = DeleteTeamFinishStatus.Deleting;
-				vg.wwwTimer = 0;
-				vc = vg.basSystemPath + "?o=11&rnd=" + UnityEngine.Random.Range(1, 100000) + "_" + UnityEngine.Random.Range(1, 100000) + "&ver=" + vg.version;
-				vd = new WWWForm();
-				vd.AddField("login", vg.basPlayer.login);
-				vd.AddField("password_sha1", vg.basPlayer.passwordSha1);
-				vd.AddField("tag_colors", vf);
-				vd.AddBinaryData("binary", new byte[1]);
-				ve = new WWW(vc, vd);
-				return Yield(2, ve);
+				self_.deleteTeamFinishStatus = DeleteTeamFinishStatus.Deleting;
+				self_.wwwTimer = 0;
+				url = self_.basSystemPath + "?o=11&rnd=" + UnityEngine.Random.Range(1, 100000) + "_" + UnityEngine.Random.Range(1, 100000) + "&ver=" + self_.version;
+				form = new WWWForm();
+				form.AddField("login", self_.basPlayer.login);
+				form.AddField("password_sha1", self_.basPlayer.passwordSha1);
+				form.AddField("tag_colors", tagColors);
+				form.AddBinaryData("binary", new byte[1]);
+				www = new WWW(url, form);
+				return Yield(2, www);
 			}
 		}
 	}
 
 	[Serializable]
-	internal sealed class bf : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class InvitePlayerGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal string inviteNick;
 
 		internal string tagColors;
 
 		internal BASManager manager;
 
-		public bf(string inviteNick, string tagColors, BASManager self_) {
+		public InvitePlayerGenerator(string inviteNick, string tagColors, BASManager self_) {
 			this.inviteNick = inviteNick;
 			this.tagColors = tagColors;
 			manager = self_;
 		}
 
-		public override IEnumerator<WWW> GetEnumerator() => new bg(inviteNick, tagColors, manager);
+		public override IEnumerator<WWW> GetEnumerator() => new InvitePlayerEnumerator(inviteNick, tagColors, manager);
 
 		[Serializable]
-		internal sealed class bg : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class InvitePlayerEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal string url;
 
@@ -83,7 +83,7 @@ public partial class BASManager : MonoBehaviour {
 
 			internal BASManager manager;
 
-			public bg(string inviteNick, string tagColors, BASManager self_) {
+			public InvitePlayerEnumerator(string inviteNick, string tagColors, BASManager self_) {
 				this.inviteNick = inviteNick;
 				this.tagColors = tagColors;
 				manager = self_;
@@ -168,20 +168,20 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 	[Serializable]
-	internal sealed class bh : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class GetInformationFromServerGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal bool generatePasswordTmp;
 
 		internal BASManager manager;
 
-		public bh(bool generatePasswordTmp, BASManager self_) {
+		public GetInformationFromServerGenerator(bool generatePasswordTmp, BASManager self_) {
 			this.generatePasswordTmp = generatePasswordTmp;
 			manager = self_;
 		}
 
-		public override IEnumerator<WWW> GetEnumerator() => new bi(generatePasswordTmp, manager);
+		public override IEnumerator<WWW> GetEnumerator() => new GetInformationFromServerEnumerator(generatePasswordTmp, manager);
 
 		[Serializable]
-		internal sealed class bi : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class GetInformationFromServerEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal string url;
 
@@ -225,7 +225,7 @@ public partial class BASManager : MonoBehaviour {
 
 			internal BASManager manager;
 
-			public bi(bool generatePasswordTmp, BASManager self_) {
+			public GetInformationFromServerEnumerator(bool generatePasswordTmp, BASManager self_) {
 				this.generatePasswordTmp = generatePasswordTmp;
 				manager = self_;
 			}
@@ -426,23 +426,23 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 	[Serializable]
-	internal sealed class bj : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class TeamInvitationConfirmGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal string tagColors;
 
 		internal bool accepted;
 
 		internal BASManager manager;
 
-		public bj(string tagColors, bool accepted, BASManager self_) {
+		public TeamInvitationConfirmGenerator(string tagColors, bool accepted, BASManager self_) {
 			this.tagColors = tagColors;
 			this.accepted = accepted;
 			manager = self_;
 		}
 
-		public override IEnumerator<WWW> GetEnumerator() => new bk(tagColors, accepted, manager);
+		public override IEnumerator<WWW> GetEnumerator() => new TeamInvitationConfirmEnumerator(tagColors, accepted, manager);
 
 		[Serializable]
-		internal sealed class bk : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator {
+		internal sealed class TeamInvitationConfirmEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator {
 			internal string url;
 
 			internal WWWForm form;
@@ -455,7 +455,7 @@ public partial class BASManager : MonoBehaviour {
 
 			internal BASManager manager;
 
-			public bk(string tagColors, bool accepted, BASManager self_) {
+			public TeamInvitationConfirmEnumerator(string tagColors, bool accepted, BASManager self_) {
 				this.tagColors = tagColors;
 				this.accepted = accepted;
 				manager = self_;
@@ -509,20 +509,20 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 	[Serializable]
-	internal sealed class bl : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class SendPasswordResetCodeGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal string email;
 
 		internal BASManager manager;
 
-		public bl(string email, BASManager self_) {
+		public SendPasswordResetCodeGenerator(string email, BASManager self_) {
 			this.email = email;
 			manager = self_;
 		}
 
-		public override IEnumerator<WWW> GetEnumerator() => new bm(email, manager);
+		public override IEnumerator<WWW> GetEnumerator() => new SendPasswordResetCodeEnumerator(email, manager);
 
 		[Serializable]
-		internal sealed class bm : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class SendPasswordResetCodeEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal PasswordResetErrorCode errorCode;
 
@@ -536,7 +536,7 @@ public partial class BASManager : MonoBehaviour {
 
 			internal BASManager manager;
 
-			public bm(string email, BASManager self_) {
+			public SendPasswordResetCodeEnumerator(string email, BASManager self_) {
 				this.email = email;
 				manager = self_;
 			}
@@ -584,7 +584,7 @@ public partial class BASManager : MonoBehaviour {
 	}
 
 	[Serializable]
-	internal sealed class bn : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class ChangePasswordGenerator : Boo.Lang.GenericGenerator<WWW> {
 		internal string resetCode;
 
 		internal string oldPassword;
@@ -595,7 +595,7 @@ public partial class BASManager : MonoBehaviour {
 
 		internal BASManager manager;
 
-		public bn(string resetCode, string oldPassword, string newPassword, string newPasswordConfirmation, BASManager self_) {
+		public ChangePasswordGenerator(string resetCode, string oldPassword, string newPassword, string newPasswordConfirmation, BASManager self_) {
 			this.resetCode = resetCode;
 			this.oldPassword = oldPassword;
 			this.newPassword = newPassword;
@@ -603,10 +603,10 @@ public partial class BASManager : MonoBehaviour {
 			manager = self_;
 		}
 
-		public override IEnumerator<WWW> GetEnumerator() => new bo(resetCode, oldPassword, newPassword, newPasswordConfirmation, manager);
+		public override IEnumerator<WWW> GetEnumerator() => new ChangePasswordEnumerator(resetCode, oldPassword, newPassword, newPasswordConfirmation, manager);
 
 		[Serializable]
-		internal sealed class bo : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class ChangePasswordEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal PasswordChangeErrorCode errorCode;
 
@@ -626,7 +626,7 @@ public partial class BASManager : MonoBehaviour {
 
 			internal BASManager manager;
 
-			public bo(string resetCode, string oldPassword, string newPassword, string newPasswordConfirmation, BASManager self_) {
+			public ChangePasswordEnumerator(string resetCode, string oldPassword, string newPassword, string newPasswordConfirmation, BASManager self_) {
 				this.resetCode = resetCode;
 				this.oldPassword = oldPassword;
 				this.newPassword = newPassword;

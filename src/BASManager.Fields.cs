@@ -140,7 +140,7 @@ public partial class BASManager : MonoBehaviour
 	// the account refresh (o=14)
 	public virtual IEnumerator GetInformationFromServer(bool generatePasswordTmp)
 	{
-		return new bh(generatePasswordTmp, this).GetEnumerator();
+		return new GetInformationFromServerGenerator(generatePasswordTmp, this).GetEnumerator();
 	}
 
 	public virtual IEnumerator GetShopItemsInfo()

@@ -8,7 +8,7 @@ public partial class GameManager : MonoBehaviour {
 
 	[System.Serializable]
 
-	internal sealed class cz : Boo.Lang.GenericGenerator<WWW> {
+	internal sealed class LoadTeamShirtsGenerator : Boo.Lang.GenericGenerator<WWW> {
 
 		/// <summary>
 		/// These fields hold the arguments for each enumerator created by GetEnumerator.
@@ -21,7 +21,7 @@ public partial class GameManager : MonoBehaviour {
 
 		internal GameManager self_;
 
-		public cz(bool red, string teamShirtsCode, int forceShirtsSet, GameManager self_) {
+		public LoadTeamShirtsGenerator(bool red, string teamShirtsCode, int forceShirtsSet, GameManager self_) {
 
 			this.red = red;
 
@@ -34,7 +34,7 @@ public partial class GameManager : MonoBehaviour {
 
 		public override System.Collections.Generic.IEnumerator<WWW> GetEnumerator() {
 
-			return new GameManager.cz.ShirtsEnumerator(red, teamShirtsCode, forceShirtsSet, self_);
+			return new GameManager.LoadTeamShirtsGenerator.ShirtsEnumerator(red, teamShirtsCode, forceShirtsSet, self_);
 		}
 
 		[System.Serializable]

@@ -143,11 +143,11 @@ public partial class GameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Downloads a team's shirts and colours and sets them on the red or blue team (the generator cz).
+	/// Downloads a team's shirts and colours and sets them on the red or blue team (the generator LoadTeamShirtsGenerator).
 	/// </summary>
 	public virtual IEnumerator LoadTeamShirtsFromWebAndSetThem(bool red, string teamShirtsCode, int forceShirtsSet)
 	{
-		return new cz(red, teamShirtsCode, forceShirtsSet, this).GetEnumerator();
+		return new LoadTeamShirtsGenerator(red, teamShirtsCode, forceShirtsSet, this).GetEnumerator();
 	}
 
 	/// <summary>

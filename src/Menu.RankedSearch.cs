@@ -228,11 +228,11 @@ public partial class Menu : MonoBehaviour
     /// and branches on isDedicated throughout.
     /// </summary>
     [Serializable]
-    internal sealed class ef : Boo.Lang.GenericGenerator<object>
+    internal sealed class StartGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal Menu self;
 
-        public ef(Menu self_)
+        public StartGenerator(Menu self_)
         {
             self = self_;
         }

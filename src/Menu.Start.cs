@@ -7,7 +7,7 @@ using UnityScript.Lang;
 
 public partial class Menu : MonoBehaviour
 {
-	// The menu scene's start-up: the generator Menu.ef. A room link among the game's arguments
+	// The menu scene's start-up: the generator Menu.StartGenerator. A room link among the game's arguments
 	// ("...room=GUID", as a room link URL carries it) opens that room once the list arrives.
 	public virtual IEnumerator Start()
 	{
@@ -25,7 +25,7 @@ public partial class Menu : MonoBehaviour
 				ListRefresh();
 			}
 		}
-		return new ef(this).GetEnumerator();
+		return new StartGenerator(this).GetEnumerator();
 	}
 
 	// The address of the game server (GAME_SERVER, host part) that stands for the master server,

@@ -1,8 +1,8 @@
 public partial class ShopManager : UnityEngine.MonoBehaviour
 {
-	internal sealed partial class fi : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
+	internal sealed partial class PromoPreviewGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
 	{
-		internal sealed partial class fj : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForEndOfFrame>, System.Collections.IEnumerator
+		internal sealed partial class PromoPreviewEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForEndOfFrame>, System.Collections.IEnumerator
 		{
 			/// <summary>
 			/// Runs the promo panel once per OnGUI pass. State 0 draws either the double-coins
@@ -216,13 +216,13 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	}
 	
 	[System.Serializable]
-	internal sealed class fm : Boo.Lang.GenericGenerator<object>
+	internal sealed class StartShopGenerator : Boo.Lang.GenericGenerator<object>
 	{
 		internal int itemId;
 		
 		internal ShopManager shop;
 		
-		public fm (int id, ShopManager self_)
+		public StartShopGenerator (int id, ShopManager self_)
 		{
 			itemId = id;
 			shop = self_;
@@ -230,7 +230,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 		
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator ()
 		{
-			return new ShopManager.fm.StartShopEnumerator (itemId, shop);
+			return new ShopManager.StartShopGenerator.StartShopEnumerator (itemId, shop);
 		}
 		
 		[System.Serializable]
@@ -266,13 +266,13 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	}
 	
 	[System.Serializable]
-	internal sealed class fo : Boo.Lang.GenericGenerator<object>
+	internal sealed class StartShopPreviewGenerator : Boo.Lang.GenericGenerator<object>
 	{
 		internal int itemId;
 		
 		internal ShopManager shop;
 		
-		public fo (int id, ShopManager self_)
+		public StartShopPreviewGenerator (int id, ShopManager self_)
 		{
 			itemId = id;
 			shop = self_;
@@ -280,7 +280,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 		
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator ()
 		{
-			return new ShopManager.fo.StartShopPreviewEnumerator (itemId, shop);
+			return new ShopManager.StartShopPreviewGenerator.StartShopPreviewEnumerator (itemId, shop);
 		}
 		
 		[System.Serializable]

@@ -4,12 +4,12 @@ using System.Collections;
 using System.Collections.Generic;
 using Boo.Lang.Runtime;
 
-// Not built: cx/cy, an obfuscated second copy of GameManager.ChangeStadium (GameManagerPart3.cs) whose fields agb, agc, afy, afz, aga are declared nowhere.
+// Not built: ChangeStadiumGenerator/ChangeStadiumEnumerator, an obfuscated second copy of GameManager.ChangeStadium (GameManagerPart3.cs) whose fields agb, agc, afy, afz, aga are declared nowhere.
 public partial class GameManager : MonoBehaviour {
 
-	internal sealed partial class cx : Boo.Lang.GenericGenerator<object> {
+	internal sealed partial class ChangeStadiumGenerator : Boo.Lang.GenericGenerator<object> {
 
-		internal sealed partial class cy : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+		internal sealed partial class ChangeStadiumEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
 
 			/// <summary>
 			/// State 2 is reached only on the resume after the stadium setup has run. It then

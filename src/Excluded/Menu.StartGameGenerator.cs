@@ -1,4 +1,4 @@
-// Not compiled: the generator eh (was src/ee.5.cs, now Menu.RankedSearch.cs), a second copy of Menu.StartGame (Menu.Events.cs) that names a parameter ShowGameLoadingScreen lacks; Menu.StartGame is the one built.
+// Not compiled: the generator StartGameGenerator (was src/ee.5.cs, now Menu.RankedSearch.cs), a second copy of Menu.StartGame (Menu.Events.cs) that names a parameter ShowGameLoadingScreen lacks; Menu.StartGame is the one built.
 using System; using System.Collections; using System.Collections.Generic; using UnityEngine;
 public partial class Menu : MonoBehaviour
 {
@@ -7,11 +7,11 @@ public partial class Menu : MonoBehaviour
     /// is still streaming.
     /// </summary>
     [Serializable]
-    internal sealed class eh : Boo.Lang.GenericGenerator<object>
+    internal sealed class StartGameGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal Menu self;
 
-        public eh(Menu self_)
+        public StartGameGenerator(Menu self_)
         {
             self = self_;
         }

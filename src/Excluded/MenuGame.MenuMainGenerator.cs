@@ -6,9 +6,9 @@ using UnityScript.Lang;
 
 public partial class MenuGame : MonoBehaviour
 {
-    internal sealed partial class ec : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
+    internal sealed partial class MenuMainGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
     {
-        internal sealed partial class ed : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForEndOfFrame>, System.Collections.IEnumerator
+        internal sealed partial class MenuMainEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForEndOfFrame>, System.Collections.IEnumerator
         {
             /// <summary>
             /// Resumes the menu coroutine once per frame. States 2 to 5 are re-entered after a vote

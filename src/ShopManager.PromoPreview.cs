@@ -8,22 +8,22 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	/// at the end of the frame.
 	/// </summary>
 	[System.Serializable]
-	internal sealed partial class fi : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
+	internal sealed partial class PromoPreviewGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
 	{
 		internal ShopManager aou;
 
-		public fi (ShopManager self_)
+		public PromoPreviewGenerator (ShopManager self_)
 		{
 			aou = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForEndOfFrame> GetEnumerator ()
 		{
-			return new ShopManager.fi.fj (aou);
+			return new ShopManager.PromoPreviewGenerator.PromoPreviewEnumerator (aou);
 		}
 
 		[System.Serializable]
-		internal sealed partial class fj
+		internal sealed partial class PromoPreviewEnumerator
 		{
 			// panel offsets
 			internal int aoh;
@@ -50,7 +50,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 			internal string aot;
 			internal ShopManager aou;
 
-			public fj (ShopManager self_)
+			public PromoPreviewEnumerator (ShopManager self_)
 			{
 				aou = self_;
 			}
@@ -80,13 +80,13 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs the promo panel's generator (fi) from OnGUI, in the main menu when the menu asked for it
+	/// Runs the promo panel's generator (PromoPreviewGenerator) from OnGUI, in the main menu when the menu asked for it
 	/// this frame.
 	/// </summary>
 	public virtual void PromoPreviewGUI ()
 	{
 		if (promoPreviewFrame != Time.frameCount || GameManager.instance != null || Menu.instance == null || Menu.instance.menuState != MenuState.Main)
 			return;
-		StartCoroutine(new fi(this).GetEnumerator());
+		StartCoroutine(new PromoPreviewGenerator(this).GetEnumerator());
 	}
 }
