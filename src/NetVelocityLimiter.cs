@@ -4,13 +4,13 @@ using UnityEngine;
 /// Trigger on a net that limits how fast a rigidbody may pass through it along the chosen axes.
 /// </summary>
 [System.Serializable]
-public class cn : MonoBehaviour
+public class NetVelocityLimiter : MonoBehaviour
 {
 	public Vector3 normalAxis;
 	public float maxVelocity;
 	public ClothNet clothNet;
 	
-	public cn()
+	public NetVelocityLimiter()
 	{
 	}
 	
