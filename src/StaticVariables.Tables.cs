@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The stadium and ball tables. The names choose the game modes (GameManagerPart3.ChangeStadium
+/// The stadium and ball tables. The names choose the game modes (GameManager.ChangeStadium
 /// and the ball checks compare them), the fixed indices are the ones the code names
 /// (70 the default arena, 78 the tutorial, 81..94 the special modes).
 /// </summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-// Not built: a second copy of GameManager.AlreadyVotedHelper (GameManagerPart3.cs).
+// Not built: a second copy of GameManager.AlreadyVotedHelper (GameManager.VotesAndStadium.cs).
 public partial class GameManager : MonoBehaviour
 {
     [System.Serializable]

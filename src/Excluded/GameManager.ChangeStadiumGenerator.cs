@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Boo.Lang.Runtime;
 
-// Not built: ChangeStadiumGenerator/ChangeStadiumEnumerator, an obfuscated second copy of GameManager.ChangeStadium (GameManagerPart3.cs) whose fields agb, agc, afy, afz, aga are declared nowhere.
+// Not built: ChangeStadiumGenerator/ChangeStadiumEnumerator, an obfuscated second copy of GameManager.ChangeStadium (GameManager.VotesAndStadium.cs) whose fields agb, agc, afy, afz, aga are declared nowhere.
 public partial class GameManager : MonoBehaviour {
 
 	internal sealed partial class ChangeStadiumGenerator : Boo.Lang.GenericGenerator<object> {

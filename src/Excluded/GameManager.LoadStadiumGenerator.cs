@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-// Not built: a second copy of GameManager.ChangeStadium (GameManagerPart3.cs), left without its MoveNext.
+// Not built: a second copy of GameManager.ChangeStadium (GameManager.VotesAndStadium.cs), left without its MoveNext.
 public partial class GameManager : MonoBehaviour
 {
     [System.Serializable]

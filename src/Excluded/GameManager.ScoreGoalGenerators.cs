@@ -1,4 +1,4 @@
-// Not built: ScoreGoalGenerator, SyncTimeGenerator and ManOfTheMatchGenerator, second copies of GameManager.AddScore (GameManager.7.cs), SyncTimeFunction (GameManager.7.cs) and AddToChatManOfTheMatch (GameManager.9.cs).
+// Not built: ScoreGoalGenerator, SyncTimeGenerator and ManOfTheMatchGenerator, second copies of GameManager.AddScore (GameManager.ScoreAndSync.cs), SyncTimeFunction (GameManager.ScoreAndSync.cs) and AddToChatManOfTheMatch (GameManager.ZonesAndBasketball.cs).
 using Boo.Lang;
 using UnityEngine;
 using Object = System.Object;
