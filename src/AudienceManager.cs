@@ -142,7 +142,7 @@ public class AudienceManager : MonoBehaviour
         apmDrawMeshA = new bool[audienceCamerasCount];
         // One slot per pair of cameras; the loop below fills it with 0,0,1,1,... so slot i/2 holds
         // i/2.
-        personIndexes = new int[(int)audienceCamerasCount / 2];
+        personIndexes = new int[audienceCamerasCount / 2];
         playerIndexesRedDistance = new int[StaticVariables.maxPlayersMax];
         playerIndexesBlueDistance = new int[StaticVariables.maxPlayersMax];
 
@@ -153,7 +153,7 @@ public class AudienceManager : MonoBehaviour
             var i = 0;
             while (i < audienceCamerasCount)
             {
-                personIndexes[(int)i / 2] = (int)i / 2;
+                personIndexes[i / 2] = i / 2;
                 audiencePersonsCamerasParents[i] = new GameObject();
                 audiencePersonsCamerasParents[i].name = "audiencePersonsCamerasParents_" + i;
                 // Each camera rig is parked far below the stadium, 100 units apart (i 0 at -20100,
@@ -206,7 +206,7 @@ public class AudienceManager : MonoBehaviour
                 // The first person of each group of angleCount is the animated one; the rest are
                 // static copies that only display that person's baked mesh. Example with
                 // angleCount 8: indices 0, 8, 16 are animated.
-                if (i % angleCount * 1 == 0)
+                if (i % angleCount == 0)
                     audiencePersons[i] = (GameObject)Instantiate(audiencePersonPrefab);
                 else
                     audiencePersons[i] = (GameObject)Instantiate(audiencePersonStaticPrefab);
@@ -215,18 +215,18 @@ public class AudienceManager : MonoBehaviour
                 audiencePersonsScript[i] = tempPersonScript;
                 // Every person in a group gets the group number as index, e.g. i 13 with
                 // angleCount 8 gives 1.
-                tempPersonScript.index = (int)i / angleCount * 1;
-                if (i % angleCount * 1 == 0)
+                tempPersonScript.index = i / angleCount;
+                if (i % angleCount == 0)
                 {
                     tempMeshA = new Mesh();
-                    tempMeshA.name = "PersonMesh_A" + (int)i / angleCount * 1;
+                    tempMeshA.name = "PersonMesh_A" + i / angleCount;
                     tempMeshA.MarkDynamic();
-                    audiencePersonsMeshesA[(int)i / angleCount * 1] = tempMeshA;
+                    audiencePersonsMeshesA[i / angleCount] = tempMeshA;
 
                     tempMeshB = new Mesh();
-                    tempMeshB.name = "PersonMesh_B" + (int)i / angleCount * 1;
+                    tempMeshB.name = "PersonMesh_B" + i / angleCount;
                     tempMeshB.MarkDynamic();
-                    audiencePersonsMeshesB[(int)i / angleCount * 1] = tempMeshB;
+                    audiencePersonsMeshesB[i / angleCount] = tempMeshB;
                 }
                 else
                 {
@@ -236,24 +236,21 @@ public class AudienceManager : MonoBehaviour
                     // group.
                     audiencePersonsMeshFilters[i].sharedMesh = tempMeshB;
                 }
-                float tempArg1 = audiencePersons[i].transform.position.y - 1f;
-                Vector3 tempArg2 = audiencePersons[i].transform.position;
-                var tempFloat56 = tempArg2.y = tempArg1;
-                Vector3 tempArg3 = audiencePersons[i].transform.position = tempArg2;
+                Vector3 personPosition = audiencePersons[i].transform.position;
+                personPosition.y -= 1f;
+                audiencePersons[i].transform.position = personPosition;
                 // Spreads the copies evenly around the circle, e.g. angleCount 8 gives 45 degrees
                 // apart, and the next step turns each back two steps (90 degrees for 8).
-                var tempFloat57 = i % angleCount * (360f / angleCount);
-                Vector3 tempArg4 = audiencePersons[i].transform.eulerAngles;
-                var tempFloat58 = tempArg4.y = tempFloat57;
-                Vector3 tempArg5 = audiencePersons[i].transform.eulerAngles = tempArg4;
-                var tempFloat59 = audiencePersons[i].transform.eulerAngles.y - 2 * (360f / angleCount);
-                Vector3 tempArg6 = audiencePersons[i].transform.eulerAngles;
-                var tempFloat60 = tempArg6.y = tempFloat59;
-                Vector3 tempArg7 = audiencePersons[i].transform.eulerAngles = tempArg6;
+                Vector3 personAngles = audiencePersons[i].transform.eulerAngles;
+                personAngles.y = i % angleCount * (360f / angleCount);
+                audiencePersons[i].transform.eulerAngles = personAngles;
+                personAngles = audiencePersons[i].transform.eulerAngles;
+                personAngles.y -= 2 * (360f / angleCount);
+                audiencePersons[i].transform.eulerAngles = personAngles;
                 ++i;
             }
             var j = 0;
-            while (j < ((System.Array)quadNormals).Length)
+            while (j < quadNormals.Length)
             {
                 quadNormals[j] = quadNormals[j].normalized;
                 ++j;
@@ -302,13 +299,13 @@ public class AudienceManager : MonoBehaviour
                 Shader.SetGlobalColor("_TeamColorBlue", GameManager.instance.BrightColor(blueColor));
             }
 
-            ShellsortIndexes(playerIndexesRedDistance, 0, ((System.Array)playerIndexesRedDistance).Length - 1, Team.Red);
+            ShellsortIndexes(playerIndexesRedDistance, 0, playerIndexesRedDistance.Length - 1, Team.Red);
             // The upper bound is taken from the red array; both arrays share the maxPlayersMax
             // length, so the range is the same.
-            ShellsortIndexes(playerIndexesBlueDistance, 0, ((System.Array)playerIndexesRedDistance).Length - 1, Team.Blue);
+            ShellsortIndexes(playerIndexesBlueDistance, 0, playerIndexesRedDistance.Length - 1, Team.Blue);
 
             var j = 0;
-            while (j < ((System.Array)playerIndexesRedDistance).Length)
+            while (j < playerIndexesRedDistance.Length)
             {
                 // Players who are missing, have no object, or are not on red or blue are marked -1
                 // after sorting, so users of these lists must skip -1 entries.
@@ -317,7 +314,7 @@ public class AudienceManager : MonoBehaviour
                 ++j;
             }
             j = 0;
-            while (j < ((System.Array)playerIndexesBlueDistance).Length)
+            while (j < playerIndexesBlueDistance.Length)
             {
                 if (!(GameManager.instance.players[playerIndexesBlueDistance[j]].exist && (GameManager.instance.players[playerIndexesBlueDistance[j]].team == Team.Red || GameManager.instance.players[playerIndexesBlueDistance[j]].team == Team.Blue) && GameManager.instance.players[playerIndexesBlueDistance[j]].@object))
                     playerIndexesBlueDistance[j] = -1;
@@ -392,48 +389,48 @@ public class AudienceManager : MonoBehaviour
                 apmDrawMeshA[i / angleCount] = !apmDrawMeshA[i / angleCount];
                 // i % angleCount is always below angleCount, so this branch is never taken; the
                 // animated person keeps its own skinned mesh.
-                if (i % angleCount * 1 == angleCount)
+                if (i % angleCount == angleCount)
                 {
                     if (apmDrawMeshA[i / angleCount])
                     {
                         var tempMeshFilter = audiencePersonsMeshFilters[i];
-                        Mesh tempArg9 = tempMeshFilter.sharedMesh = audiencePersonsMeshesA[i / angleCount * 1];
+                        tempMeshFilter.sharedMesh = audiencePersonsMeshesA[i / angleCount];
                     }
                     else
                     {
                         var tempMeshFilter = audiencePersonsMeshFilters[i];
-                        Mesh tempArg10 = tempMeshFilter.sharedMesh = audiencePersonsMeshesB[i / angleCount * 1];
+                        tempMeshFilter.sharedMesh = audiencePersonsMeshesB[i / angleCount];
                     }
                 }
                 var tempMeshRenderer = audiencePersonsScript[i].chairRenderer;
-                var tempBool84 = tempMeshRenderer.enabled = tempBool81;
+                tempMeshRenderer.enabled = tempBool81;
             }
             else
             {
                 if (apmDrawMeshA[i / angleCount])
                 {
                     var tempMeshFilter = audiencePersonsMeshFilters[i];
-                    Mesh tempArg11 = tempMeshFilter.sharedMesh = audiencePersonsMeshesA[i / angleCount * 1];
+                    tempMeshFilter.sharedMesh = audiencePersonsMeshesA[i / angleCount];
                 }
                 else
                 {
                     var tempMeshFilter = audiencePersonsMeshFilters[i];
-                    Mesh tempArg12 = tempMeshFilter.sharedMesh = audiencePersonsMeshesB[i / angleCount * 1];
+                    tempMeshFilter.sharedMesh = audiencePersonsMeshesB[i / angleCount];
                 }
                 var tempMeshRenderer75 = audiencePersonsScript[i].meshRenderer;
-                var tempBool85 = tempMeshRenderer75.enabled = tempBool81;
+                tempMeshRenderer75.enabled = tempBool81;
                 var tempMeshRenderer76 = audiencePersonsScript[i].chairRenderer;
-                var tempBool86 = tempMeshRenderer76.enabled = tempBool81;
+                tempMeshRenderer76.enabled = tempBool81;
             }
-            if (i % angleCount * 1 == angleCount * 1 - 1)
+            if (i % angleCount == angleCount - 1)
             {
                 // Bakes into the mesh the quads are not showing this frame (B while A is drawn, A
                 // while B is drawn), so a quad never reads a mesh that is being rewritten in the
                 // same frame.
                 if (apmDrawMeshA[i / angleCount])
-                    audiencePersonsScript[i / angleCount * 1 * angleCount * 1].skinnedMeshRenderer.BakeMesh(audiencePersonsMeshesB[i / angleCount * 1]);
+                    audiencePersonsScript[i / angleCount * angleCount].skinnedMeshRenderer.BakeMesh(audiencePersonsMeshesB[i / angleCount]);
                 else
-                    audiencePersonsScript[i / angleCount * 1 * angleCount * 1].skinnedMeshRenderer.BakeMesh(audiencePersonsMeshesA[i / angleCount * 1]);
+                    audiencePersonsScript[i / angleCount * angleCount].skinnedMeshRenderer.BakeMesh(audiencePersonsMeshesA[i / angleCount]);
             }
             if (mainCamera)
             {
@@ -548,13 +545,13 @@ public class AudienceManager : MonoBehaviour
         var i = 0;
         // One combined object per material and quad angle; i / angleCount picks the material and i
         // % angleCount the quadNumber.
-        while (i < ((System.Array)quadMaterials).Length * angleCount)
+        while (i < quadMaterials.Length * angleCount)
         {
             var quadCount = 0;
             var j = 0;
             // The first pass only counts matches so the CombineInstance array has its exact size;
             // both passes must use the same test.
-            while (j < ((System.Array)audienceMeshFilters).Length)
+            while (j < audienceMeshFilters.Length)
             {
                 // Every MeshFilter child is assumed to have a Renderer and an AudienceQuad; a
                 // child without either throws here.
@@ -565,7 +562,7 @@ public class AudienceManager : MonoBehaviour
             CombineInstance[] combine = new CombineInstance[quadCount];
             var combineCounter = 0;
             j = 0;
-            while (j < ((System.Array)audienceMeshFilters).Length)
+            while (j < audienceMeshFilters.Length)
             {
                 if (audienceMeshFilters[j].gameObject.GetComponent<Renderer>().sharedMaterial == quadMaterials[i / angleCount] && audienceMeshFilters[j].gameObject.GetComponent<AudienceQuad>().quadNumber == i % angleCount)
                 {
@@ -580,14 +577,14 @@ public class AudienceManager : MonoBehaviour
                 ++j;
             }
             audienceCombinedObjects[i] = (GameObject)Instantiate(audienceCombinedPrefab);
-            audienceCombinedObjects[i].name = "audienceCombined_" + (int)i / angleCount + "_" + i % angleCount;
+            audienceCombinedObjects[i].name = "audienceCombined_" + i / angleCount + "_" + i % angleCount;
             audienceCombinedObjects[i].transform.parent = audienceParent.transform;
             audienceCombinedObjects[i].transform.position = Vector3.zero;
             audienceCombinedObjects[i].transform.rotation = Quaternion.identity;
             audienceCombinedObjects[i].transform.localScale = new Vector3(1, 1, 1);
             Mesh newMesh = new Mesh();
             newMesh.CombineMeshes(combine, true, true);
-            newMesh.name = "audienceCombined_" + (int)i / angleCount + "_" + i % angleCount;
+            newMesh.name = "audienceCombined_" + i / angleCount + "_" + i % angleCount;
             audienceCombinedObjects[i].GetComponent<MeshFilter>().mesh = newMesh;
             audienceCombinedObjects[i].GetComponent<Renderer>().sharedMaterial = quadMaterials[i / angleCount];
             ++i;
@@ -597,7 +594,7 @@ public class AudienceManager : MonoBehaviour
     public virtual void RecreateRenderTextures()
     {
         var i = 0;
-        while (i < ((System.Array)quadRenderTextures).Length)
+        while (i < quadRenderTextures.Length)
         {
             // Render textures can lose their contents and report not created; they are rebuilt and
             // reassigned to their camera each Update.
@@ -617,7 +614,7 @@ public class AudienceManager : MonoBehaviour
         // 0 is used.
         float minColorDiff = 999999.9f;
         var i = 0;
-        while (i < ((System.Array)materialColors).Length)
+        while (i < materialColors.Length)
         {
             float colorDiff = StaticVariables.GetColorDiff(materialColors[i].color, color, true);
             if (colorDiff < minColorDiff)
@@ -683,7 +680,7 @@ public class AudienceManager : MonoBehaviour
         if (localPlayers == null)
             return;
         var i4 = 0;
-        while (i4 < ((System.Array)a).Length)
+        while (i4 < a.Length)
         {
             // The array is refilled with 0..n-1 every call, so earlier order and -1 marks from
             // Update never carry over.
