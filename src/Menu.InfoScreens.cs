@@ -17,27 +17,27 @@ public partial class Menu : MonoBehaviour
 		GUILayout.EndArea();
 		if (true == ReplayManager.instance.isWwwLoading)
 		{
-			float num = (float)ReplayManager.instance.wwwReplay.progress;
+			float progress = (float)ReplayManager.instance.wwwReplay.progress;
 			// The bar is anchored 240 px above the bottom edge of the screen, not to the screen
 			// centre like the title box.
-			int num2 = 240;
+			int barOffsetY = 240;
 			// Textures drawn with Graphics.DrawTexture must only go out on Repaint; drawing them
 			// on Layout or input events would render them more than once per frame.
 			if (true == ((Enum)Event.current.type).Equals((object)EventType.Repaint))
 			{
-				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, (float)(Screen.height - replayBarBlack.height - num2 + 3), (float)replayBarBlack.width, (float)replayBarBlack.height), replayBarBlack);
-				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - kickBarFrameTexture.width * 0.5f, (float)(Screen.height - kickBarFrameTexture.height - num2 + 5 + 3), (float)kickBarFrameTexture.width, (float)kickBarFrameTexture.height), kickBarFrameTexture);
+				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, (float)(Screen.height - replayBarBlack.height - barOffsetY + 3), (float)replayBarBlack.width, (float)replayBarBlack.height), replayBarBlack);
+				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - kickBarFrameTexture.width * 0.5f, (float)(Screen.height - kickBarFrameTexture.height - barOffsetY + 5 + 3), (float)kickBarFrameTexture.width, (float)kickBarFrameTexture.height), kickBarFrameTexture);
 				// The bar is clipped, not stretched: both the rect width and the source UV width
 				// are multiplied by progress. For example, at 0.25 a 200 px texture draws its left
 				// 50 px.
-				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBar.width * 0.5f, (float)(Screen.height - replayBar.height - num2 + 3), (float)replayBar.width * num, (float)replayBar.height), replayBar, new Rect(0f, 0f, num, 1f), 0, 0, 0, 0);
+				Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBar.width * 0.5f, (float)(Screen.height - replayBar.height - barOffsetY + 3), (float)replayBar.width * progress, (float)replayBar.height), replayBar, new Rect(0f, 0f, progress, 1f), 0, 0, 0, 0);
 			}
-			GUILayout.BeginArea(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, (float)(Screen.height - replayBarBlack.height - num2 + 3 + 6), (float)replayBarBlack.width, (float)replayBarBlack.height));
+			GUILayout.BeginArea(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, (float)(Screen.height - replayBarBlack.height - barOffsetY + 3 + 6), (float)replayBarBlack.width, (float)replayBarBlack.height));
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			GUILayout.FlexibleSpace();
 			// parseInt truncates, so a progress of 0.999 shows 99%, and 100% shows only when
 			// progress is exactly 1.
-			GUILayout.Label(RuntimeServices.op_Addition((object)UnityBuiltins.parseInt(num * 100f), "%"), new GUILayoutOption[0]);
+			GUILayout.Label(RuntimeServices.op_Addition((object)UnityBuiltins.parseInt(progress * 100f), "%"), new GUILayoutOption[0]);
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
@@ -67,20 +67,20 @@ public partial class Menu : MonoBehaviour
 		GUILayout.EndArea();
 		// Progress for level index 1 is read every GUI event; it runs from 0 to 1, so the bar
 		// width and the percent label scale directly from it.
-		float num = (float)Application.GetStreamProgressForLevel(1);
+		float progress = (float)Application.GetStreamProgressForLevel(1);
 		// A negative offset moves the bar below centre: subtracting -60 adds 60 pixels, so the bar
 		// sits 60 px lower than it would at zero offset.
-		int num2 = -60;
+		int barOffsetY = -60;
 		if (true == ((Enum)Event.current.type).Equals((object)EventType.Repaint))
 		{
-			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, Screen.height * 0.5f - replayBarBlack.height - num2 + 3, (float)replayBarBlack.width, (float)replayBarBlack.height), replayBarBlack);
-			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - kickBarFrameTexture.width * 0.5f, Screen.height * 0.5f - kickBarFrameTexture.height - num2 + 5 + 3, (float)kickBarFrameTexture.width, (float)kickBarFrameTexture.height), kickBarFrameTexture);
-			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBar.width * 0.5f, Screen.height * 0.5f - replayBar.height - num2 + 3, (float)replayBar.width * num, (float)replayBar.height), replayBar, new Rect(0f, 0f, num, 1f), 0, 0, 0, 0);
+			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, Screen.height * 0.5f - replayBarBlack.height - barOffsetY + 3, (float)replayBarBlack.width, (float)replayBarBlack.height), replayBarBlack);
+			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - kickBarFrameTexture.width * 0.5f, Screen.height * 0.5f - kickBarFrameTexture.height - barOffsetY + 5 + 3, (float)kickBarFrameTexture.width, (float)kickBarFrameTexture.height), kickBarFrameTexture);
+			Graphics.DrawTexture(new Rect(Screen.width * 0.5f - replayBar.width * 0.5f, Screen.height * 0.5f - replayBar.height - barOffsetY + 3, (float)replayBar.width * progress, (float)replayBar.height), replayBar, new Rect(0f, 0f, progress, 1f), 0, 0, 0, 0);
 		}
-		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, Screen.height * 0.5f - replayBarBlack.height - num2 + 3 + 6, (float)replayBarBlack.width, (float)replayBarBlack.height));
+		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - replayBarBlack.width * 0.5f, Screen.height * 0.5f - replayBarBlack.height - barOffsetY + 3 + 6, (float)replayBarBlack.width, (float)replayBarBlack.height));
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 		GUILayout.FlexibleSpace();
-		GUILayout.Label(RuntimeServices.op_Addition((object)UnityBuiltins.parseInt(num * 100f), "%"), new GUILayoutOption[0]);
+		GUILayout.Label(RuntimeServices.op_Addition((object)UnityBuiltins.parseInt(progress * 100f), "%"), new GUILayoutOption[0]);
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 		GUILayout.EndArea();
@@ -141,37 +141,37 @@ public partial class Menu : MonoBehaviour
 			GUILayout.ExpandHeight(true),
 			GUILayout.Width((float)400)
 		});
-		int num = 0;
-		for (; num < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.newsStr); num++)
+		int i = 0;
+		for (; i < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.newsStr); i++)
 		{
 			// Items before index (newsNumber - prevNewsNumber) count as unread and get the
 			// highlighted style. For example, if newsNumber is 12 and prevNewsNumber is 9, the
 			// first 3 items are marked new. A prevNewsNumber of 0 means nothing is highlighted.
-			if (prevNewsNumber > 0 && num < GlobalManager.instance.newsNumber - prevNewsNumber)
+			if (prevNewsNumber > 0 && i < GlobalManager.instance.newsNumber - prevNewsNumber)
 			{
-				GUILayout.TextArea(StaticVariables.ColorsToHTML(GlobalManager.instance.newsStr[num], false), "NewsAreaNew", new GUILayoutOption[0]);
+				GUILayout.TextArea(StaticVariables.ColorsToHTML(GlobalManager.instance.newsStr[i], false), "NewsAreaNew", new GUILayoutOption[0]);
 			}
 			else
 			{
-				GUILayout.TextArea(StaticVariables.ColorsToHTML(GlobalManager.instance.newsStr[num], false), "NewsArea", new GUILayoutOption[0]);
+				GUILayout.TextArea(StaticVariables.ColorsToHTML(GlobalManager.instance.newsStr[i], false), "NewsArea", new GUILayoutOption[0]);
 			}
 			// The news and newsStr arrays are indexed in parallel, so news needs at least as many
 			// entries as newsStr.
-			if (GlobalManager.instance.news[num].buttonLabel != String.Empty)
+			if (GlobalManager.instance.news[i].buttonLabel != String.Empty)
 			{
 				GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-				if (GUILayout.Button(GlobalManager.instance.news[num].buttonLabel, "ButtonRedNews", new GUILayoutOption[1]
+				if (GUILayout.Button(GlobalManager.instance.news[i].buttonLabel, "ButtonRedNews", new GUILayoutOption[1]
 				{
 					GUILayout.Height((float)28)
 				}))
 				{
-					StaticVariables.OpenURLTop(GlobalManager.instance.news[num].buttonLink);
+					StaticVariables.OpenURLTop(GlobalManager.instance.news[i].buttonLink);
 				}
 				GUILayout.FlexibleSpace();
 				GUILayout.EndHorizontal();
 			}
 			// Spacing goes only between entries, never after the last one.
-			if (num < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.newsStr) - 1)
+			if (i < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.newsStr) - 1)
 			{
 				GUILayout.Space((float)20);
 			}
@@ -189,35 +189,35 @@ public partial class Menu : MonoBehaviour
 			GUILayout.ExpandHeight(true),
 			GUILayout.Width((float)290)
 		});
-		num = 0;
-		for (; num < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.streams); num++)
+		i = 0;
+		for (; i < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.streams); i++)
 		{
-			// num2 is the number of seconds until the stream starts, counted against server time
-			// rather than local time. It turns negative once the stream is running.
-			double num2 = GlobalManager.instance.streams[num].time - BASManager.instance.serverTime;
+			// The seconds until the stream starts, counted against server time rather than local
+			// time. It turns negative once the stream is running.
+			double secondsToStart = GlobalManager.instance.streams[i].time - BASManager.instance.serverTime;
 			// A stream is hidden once it has been running for longer than streamRemoveTime allows.
 			// This assumes streamRemoveTime is zero or negative, so that streams still counting
 			// down stay visible.
-			if (!(num2 >= StaticVariables.streamRemoveTime))
+			if (!(secondsToStart >= StaticVariables.streamRemoveTime))
 			{
 				continue;
 			}
-			GUILayout.Label(StaticVariables.ColorsToHTML(RuntimeServices.op_Addition("^4", GlobalManager.instance.streams[num].label), false), new GUILayoutOption[0]);
+			GUILayout.Label(StaticVariables.ColorsToHTML(RuntimeServices.op_Addition("^4", GlobalManager.instance.streams[i].label), false), new GUILayoutOption[0]);
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			if (GUILayout.Button("WATCH NOW", "ButtonRedNews", new GUILayoutOption[1]
 			{
 				GUILayout.Height((float)28)
 			}))
 			{
-				StaticVariables.OpenURLTop(GlobalManager.instance.streams[num].link);
+				StaticVariables.OpenURLTop(GlobalManager.instance.streams[i].link);
 			}
 			GUILayout.Space((float)5);
 			GUILayout.BeginVertical(new GUILayoutOption[0]);
 			GUILayout.Space((float)6);
 			// A stream shows "LIVE!" at exactly zero seconds, and a countdown before that.
-			if (!(num2 <= 0f))
+			if (!(secondsToStart <= 0f))
 			{
-				GUILayout.Label(StaticVariables.ColorsToHTML(RuntimeServices.op_Addition("^0Starts in ", StaticVariables.ToTimeString((float)num2, false, true)), false), new GUILayoutOption[0]);
+				GUILayout.Label(StaticVariables.ColorsToHTML(RuntimeServices.op_Addition("^0Starts in ", StaticVariables.ToTimeString((float)secondsToStart, false, true)), false), new GUILayoutOption[0]);
 			}
 			else
 			{
@@ -228,7 +228,7 @@ public partial class Menu : MonoBehaviour
 			GUILayout.EndHorizontal();
 			// The last index is compared against the unfiltered array, so a trailing gap can still
 			// be drawn when the final streams are skipped.
-			if (num < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.streams) - 1)
+			if (i < global::UnityScript.Lang.Extensions.get_length(GlobalManager.instance.streams) - 1)
 			{
 				GUILayout.Space((float)20);
 			}
@@ -379,10 +379,10 @@ public partial class Menu : MonoBehaviour
 	public void MenuCredits()
 	{
 		GUI.Box(new Rect(Screen.width * 0.5f - 200 - 10, Screen.height * 0.5f - 225 - 10, (float)420, (float)470), string.Empty);
-		float num = 0.4f;
+		float logoScale = 0.4f;
 		// The logo is scaled to 40% and kept centred; for example, a 500 px wide logo draws 200 px
 		// wide, offset 100 px to the left of centre.
-		GUI.DrawTexture(new Rect(Screen.width * 0.5f - GlobalManager.instance.zaldatraLogo.width * num * 0.5f, Screen.height * 0.5f - 210, (float)GlobalManager.instance.zaldatraLogo.width * num, (float)GlobalManager.instance.zaldatraLogo.height * num), GlobalManager.instance.zaldatraLogo);
+		GUI.DrawTexture(new Rect(Screen.width * 0.5f - GlobalManager.instance.zaldatraLogo.width * logoScale * 0.5f, Screen.height * 0.5f - 210, (float)GlobalManager.instance.zaldatraLogo.width * logoScale, (float)GlobalManager.instance.zaldatraLogo.height * logoScale), GlobalManager.instance.zaldatraLogo);
 		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 200, Screen.height * 0.5f - 225, (float)400, (float)450));
 		GUILayout.Label("Credits", "LabelTitle", new GUILayoutOption[0]);
 		GUILayout.Space((float)10);
