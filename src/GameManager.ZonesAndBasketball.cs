@@ -131,9 +131,7 @@ public partial class GameManager : MonoBehaviour
 							if ((bool)players[i].@object.GetComponent<Rigidbody>() && !(players[i].@object.GetComponent<Rigidbody>().velocity.y > -1.5f))
 							{
 								Vector3 velocity = players[i].@object.GetComponent<Rigidbody>().velocity;
-								float num = -1.5f;
-								float y = num;
-								velocity.y = y;
+								velocity.y = -1.5f;
 								players[i].@object.GetComponent<Rigidbody>().velocity = velocity;
 							}
 						}
@@ -337,7 +335,7 @@ public partial class GameManager : MonoBehaviour
 			return;
 		}
 		Vector2 zoneCenter = players[playerIndex].zoneCenter;
-		float num = Mathf.Abs(players[playerIndex].@object.transform.position.z - zoneCenter.y);
+		float zDistance = Mathf.Abs(players[playerIndex].@object.transform.position.z - zoneCenter.y);
 		Rect rect = new Rect((float)(-StaticVariables.zoneShieldRectWidth) * 0.5f, zoneCenter.y - (float)StaticVariables.zoneShieldRectHeight * 0.5f, StaticVariables.zoneShieldRectWidth, StaticVariables.zoneShieldRectHeight);
 		if (!rect.Contains(new Vector2(players[playerIndex].@object.transform.position.x, players[playerIndex].@object.transform.position.z)))
 		{
@@ -345,7 +343,7 @@ public partial class GameManager : MonoBehaviour
 			// The push grows with how far the player is past the rectangle's half-height edge. At
 			// 60 steps per second the whole overshoot is closed in about one step. Example:
 			// half-height 2 and 5 units off centre gives a move of about 3 × 60 × dt.
-			Vector3 vector2 = vector.normalized * (num - (float)StaticVariables.zoneShieldRectHeight * 0.5f) * 60f * PredictionManager.instance.normalFixedDeltaTime;
+			Vector3 vector2 = vector.normalized * (zDistance - (float)StaticVariables.zoneShieldRectHeight * 0.5f) * 60f * PredictionManager.instance.normalFixedDeltaTime;
 			float z = players[playerIndex].@object.transform.position.z + vector2.z;
 			Vector3 position = players[playerIndex].@object.transform.position;
 			float z2 = z;
@@ -379,19 +377,19 @@ public partial class GameManager : MonoBehaviour
 	public virtual CShirtColorSet ColorToCShirtColorSet(Color color, bool useCache)
 	{
 		CShirtColorSet cShirtColorSet = ((!useCache) ? new CShirtColorSet() : shirtcolorSetTmpCache);
-		float num = 0f;
-		float num2 = 1f;
-		if (!(color.r <= num))
+		float maxChannel = 0f;
+		float scale = 1f;
+		if (!(color.r <= maxChannel))
 		{
-			num = color.r;
+			maxChannel = color.r;
 		}
-		if (!(color.g <= num))
+		if (!(color.g <= maxChannel))
 		{
-			num = color.g;
+			maxChannel = color.g;
 		}
-		if (!(color.b <= num))
+		if (!(color.b <= maxChannel))
 		{
-			num = color.b;
+			maxChannel = color.b;
 		}
 		// Pure black is swapped for the dark gray floor colour so the division below never divides
 		// by a zero channel.
@@ -400,29 +398,29 @@ public partial class GameManager : MonoBehaviour
 			color.r = 0.16470589f;
 			color.g = 0.16470589f;
 			color.b = 0.16470589f;
-			num = 0.16470589f;
+			maxChannel = 0.16470589f;
 		}
 		// The brightest channel is scaled into the range [0.1647, 0.8314] while keeping the hue
 		// ratios. This leaves room for the low shade (max minus 0.1647) and the high shade (max
 		// plus 0.1686) to stay in 0..1. Example: a maximum of 0.5 gives low × 0.67 and high ×
 		// 1.34.
-		if (!(num >= 0.16470589f))
+		if (!(maxChannel >= 0.16470589f))
 		{
-			num2 = num / 0.16470589f;
-			color /= num2;
-			num = 0.16470589f;
+			scale = maxChannel / 0.16470589f;
+			color /= scale;
+			maxChannel = 0.16470589f;
 		}
-		else if (!(num <= 0.83137256f))
+		else if (!(maxChannel <= 0.83137256f))
 		{
-			num2 = num / 0.83137256f;
-			color /= num2;
-			num = 0.83137256f;
+			scale = maxChannel / 0.83137256f;
+			color /= scale;
+			maxChannel = 0.83137256f;
 		}
 		cShirtColorSet.middleColor = color;
-		num2 = (num - 0.16470589f) / num;
-		cShirtColorSet.lowColor = cShirtColorSet.middleColor * num2;
-		num2 = (num + 0.16862746f) / num;
-		cShirtColorSet.highColor = cShirtColorSet.middleColor * num2;
+		scale = (maxChannel - 0.16470589f) / maxChannel;
+		cShirtColorSet.lowColor = cShirtColorSet.middleColor * scale;
+		scale = (maxChannel + 0.16862746f) / maxChannel;
+		cShirtColorSet.highColor = cShirtColorSet.middleColor * scale;
 		cShirtColorSet.lowColor.a = 1f;
 		cShirtColorSet.middleColor.a = 1f;
 		cShirtColorSet.highColor.a = 1f;
@@ -435,14 +433,14 @@ public partial class GameManager : MonoBehaviour
 	/// </summary>
 	public virtual Color BrightColor(Color color)
 	{
-		float num = 0.15f;
+		float brighten = 0.15f;
 		if (color.r == color.g && color.r == color.b)
 		{
 			return color;
 		}
-		color.r = color.r + num;
-		color.g = color.g + num;
-		color.b = color.b + num;
+		color.r = color.r + brighten;
+		color.g = color.g + brighten;
+		color.b = color.b + brighten;
 		if (!(color.r <= 1f))
 		{
 			color.r = 1f;
@@ -704,19 +702,7 @@ public partial class GameManager : MonoBehaviour
 			// that player is not on the red team.
 			if (instance.isHandball && !isAfterGoal && !isAfterGame && !isAtCenter && instance.realStadiumState == RealStadiumState.NormalPlay && lastTouchIndex >= 0 && prevLastTouchIndex == -1 && lastTouchIndex == prevLastTouchExistingIndex)
 			{
-				GameManager gameManager = instance;
-				Vector3 position = instance.ballObjects[0].ballObjectTransform.position;
-				int num;
-				if (instance.players[index].team != Team.Red)
-				{
-					num = 1;
-				}
-				else
-				{
-					int num2 = 0;
-					num = num2;
-				}
-				gameManager.SetHandballFoul(position, (byte)((num != 0) ? 1u : 0u) != 0);
+				instance.SetHandballFoul(instance.ballObjects[0].ballObjectTransform.position, instance.players[index].team != Team.Red);
 			}
 		}
 	}
