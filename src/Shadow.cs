@@ -20,10 +20,9 @@ public class Shadow : MonoBehaviour
 
     public virtual void Awake()
     {
-        var num = 1f;
         // Accessing material creates a per-renderer instance; its alpha is set fully opaque.
         var color = GetComponent<Renderer>().material.color;
-        color.a = num;
+        color.a = 1f;
         GetComponent<Renderer>().material.color = color;
         // Later alpha changes go to the shared material, so they affect every renderer using it.
         sharedMaterialCache = GetComponent<Renderer>().sharedMaterial;
@@ -52,18 +51,18 @@ public class Shadow : MonoBehaviour
         transform.position = new Vector3(targetObject.transform.position.x, startShadowPositionY, targetObject.transform.position.z);
         // Grows 0.01 per unit of height, capped at maxShadowSize; at height 10.01 the size is 0.3
         // + 0.1 = 0.4.
-        var num = minShadowSize + (targetObject.transform.position.y - startShadowPositionY) * 0.01f;
-        if (!(num <= maxShadowSize))
+        var size = minShadowSize + (targetObject.transform.position.y - startShadowPositionY) * 0.01f;
+        if (!(size <= maxShadowSize))
         {
-            num = maxShadowSize;
+            size = maxShadowSize;
         }
-        transform.localScale = new Vector3(num, num, num);
+        transform.localScale = new Vector3(size, size, size);
         // Fades by 0.1 per unit of height; at 10 units above the ground alpha reaches 0, and it
         // goes negative above that.
-        var num2 = 1f - (targetObject.transform.position.y - startShadowPositionY) * 0.1f;
-        var material = sharedMaterialCache.color;
-        material.a = num2;
-        sharedMaterialCache.color = material;
+        var alpha = 1f - (targetObject.transform.position.y - startShadowPositionY) * 0.1f;
+        var shadowColor = sharedMaterialCache.color;
+        shadowColor.a = alpha;
+        sharedMaterialCache.color = shadowColor;
         // The ball's shadow is hidden during races; every other target keeps it visible.
         if (GameManager.instance && GameManager.instance.isRacing && (Object) targetObject == (Object) GameManager.instance.ballObjects[0].ballObject)
         {
