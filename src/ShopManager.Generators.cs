@@ -14,152 +14,152 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 				switch (_state)
 				{
 				case 0:
-					aoh = 498;
-					aoi = 26;
+					offsetX = 498;
+					offsetY = 26;
 					// The double-coins offer shows only while the fullscreen item's price is 2 and
 					// the preview timer is under 7 seconds. Otherwise the rotating promo item is
 					// shown, if any exist.
-					if (aou.items [ShopManager.fullscreenID].price == 2 && !(aou.doubleCoinsPreviewTimer >= 7f)) {
-						aoj = new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + aoh, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + aoi, aou.shopPromo.width * 0.83f - 0.5f, aou.shopPromo.height * 0.83f - 0.5f);
+					if (shop.items [ShopManager.fullscreenID].price == 2 && !(shop.doubleCoinsPreviewTimer >= 7f)) {
+						doubleCoinsRect = new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + offsetX, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + offsetY, shop.shopPromo.width * 0.83f - 0.5f, shop.shopPromo.height * 0.83f - 0.5f);
 						// Graphics.DrawTexture only draws correctly during Repaint, so the draw is
 						// skipped on layout and input events.
 						if (UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint))
 							if (StaticVariables.countryCode == "pl")
-								UnityEngine.Graphics.DrawTexture (aoj, aou.doubleCoinsPL, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
+								UnityEngine.Graphics.DrawTexture (doubleCoinsRect, shop.doubleCoinsPL, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
 							else
-								UnityEngine.Graphics.DrawTexture (aoj, aou.doubleCoins, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
-						aok = false;
-						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (aoj.x, aoj.y + aoj.height + 20, aoj.width, 150));
+								UnityEngine.Graphics.DrawTexture (doubleCoinsRect, shop.doubleCoins, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
+						buyCoinsPressed = false;
+						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (doubleCoinsRect.x, doubleCoinsRect.y + doubleCoinsRect.height + 20, doubleCoinsRect.width, 150));
 						UnityEngine.GUILayout.BeginHorizontal (new UnityEngine.GUILayoutOption[] {});
 						UnityEngine.GUILayout.FlexibleSpace ();
 						if (UnityEngine.GUILayout.Button ("Buy Coins!", "ButtonOrange", new UnityEngine.GUILayoutOption[] {UnityEngine.GUILayout.Width (200), UnityEngine.GUILayout.Height (50)}))
-							aok = true;
+							buyCoinsPressed = true;
 						UnityEngine.GUILayout.FlexibleSpace ();
 						UnityEngine.GUILayout.EndHorizontal ();
 						UnityEngine.GUILayout.EndArea ();
 						// Button presses are acted on only outside Repaint, so a click opens the
 						// shop once and not again while the frame repaints.
-						if (aok && !UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint)) {
+						if (buyCoinsPressed && !UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint)) {
 							RefreshShopInfo ();
 							// Resumes at state 2, which opens the buy-coins screen and still
 							// checks for a click on the promo image in the same step.
 							return Yield (2, new UnityEngine.WaitForEndOfFrame ());
 						}
-						if (IsPromoClicked (aoj)) {
+						if (IsPromoClicked (doubleCoinsRect)) {
 							RefreshShopInfo ();
 							return Yield (3, new UnityEngine.WaitForEndOfFrame ());
 						}
 					} else if (ShopManager.instance.promoItemsLength > 0) {
-						aol = false;
+						isOnSale = false;
 						// The sale look applies only when a previous price exists, the current
 						// price is not above it, and the promo has not yet ended by server time.
-						if (aou.items [aou.promoItems [aou.promoItemID]].prevPrice > 0 && aou.items [aou.promoItems [aou.promoItemID]].price <= aou.items [aou.promoItems [aou.promoItemID]].prevPrice && !(aou.items [aou.promoItems [aou.promoItemID]].promoEndTime <= BASManager.instance.serverTime))
-							aol = true;
-						aom = null;
-						aon = null;
-						aoo = aou.items [aou.promoItems [aou.promoItemID]].price;
-						aop = aou.items [aou.promoItems [aou.promoItemID]].prevPrice;
+						if (shop.items [shop.promoItems [shop.promoItemID]].prevPrice > 0 && shop.items [shop.promoItems [shop.promoItemID]].price <= shop.items [shop.promoItems [shop.promoItemID]].prevPrice && !(shop.items [shop.promoItems [shop.promoItemID]].promoEndTime <= BASManager.instance.serverTime))
+							isOnSale = true;
+						priceColor = null;
+						prevPriceColor = null;
+						price = shop.items [shop.promoItems [shop.promoItemID]].price;
+						prevPrice = shop.items [shop.promoItems [shop.promoItemID]].prevPrice;
 						// Both branches pick the same colour, so the price stays white whether or
 						// not the player can afford it.
-						if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged && aou.coins < aoo)
-							aom = aou.whitePriceColor;
+						if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged && shop.coins < price)
+							priceColor = shop.whitePriceColor;
 						else
-							aom = aou.whitePriceColor;
-						if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged && aou.coins < aop)
-							aon = aou.whitePriceColor;
+							priceColor = shop.whitePriceColor;
+						if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged && shop.coins < prevPrice)
+							prevPriceColor = shop.whitePriceColor;
 						else
-							aon = aou.whitePriceColor;
+							prevPriceColor = shop.whitePriceColor;
 						if (UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint))
-							UnityEngine.Graphics.DrawTexture (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + aoh - 2, UnityEngine.Screen.height * 0.5f - 224 - 1.5f + aoi, 338.5f, 253), aou.whiteSquare, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0, StaticVariables.HexColorToColor ("#000000FF"));
+							UnityEngine.Graphics.DrawTexture (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + offsetX - 2, UnityEngine.Screen.height * 0.5f - 224 - 1.5f + offsetY, 338.5f, 253), shop.whiteSquare, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0, StaticVariables.HexColorToColor ("#000000FF"));
 						// The 3D item preview is drawn at the same top-left corner as the promo
-						// rect aoq below, so the rendered model lines up with the panel.
-						aou.ChangeItemPreview (aou.promoItems [aou.promoItemID], true, new UnityEngine.Vector2 (UnityEngine.Screen.width * 0.5f - 384 + aoh, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + aoi));
-						if (aou.previewCamera.gameObject.active) {
+						// rect promoItemRect below, so the rendered model lines up with the panel.
+						shop.ChangeItemPreview (shop.promoItems [shop.promoItemID], true, new UnityEngine.Vector2 (UnityEngine.Screen.width * 0.5f - 384 + offsetX, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + offsetY));
+						if (shop.previewCamera.gameObject.active) {
 							// Camera rects are normalised and start at the bottom-left, so y is
 							// flipped from GUI space. The size scales a 960x600 layout by 0.83.
 							// For example, on a 1920-wide screen the width is 0.42 * 0.5 * 0.83,
 							// which is about 0.174.
-							aou.previewCamera.rect = new UnityEngine.Rect ((UnityEngine.Screen.width * 0.5f - 384 + aoh) / UnityEngine.Screen.width, (UnityEngine.Screen.height * 0.5f - 26 - aoi) / UnityEngine.Screen.height, 0.42f * (960f / UnityEngine.Screen.width) * 0.83f, 0.5f * (600f / UnityEngine.Screen.height) * 0.83f);
-							aou.previewCamera.Render ();
+							shop.previewCamera.rect = new UnityEngine.Rect ((UnityEngine.Screen.width * 0.5f - 384 + offsetX) / UnityEngine.Screen.width, (UnityEngine.Screen.height * 0.5f - 26 - offsetY) / UnityEngine.Screen.height, 0.42f * (960f / UnityEngine.Screen.width) * 0.83f, 0.5f * (600f / UnityEngine.Screen.height) * 0.83f);
+							shop.previewCamera.Render ();
 						}
-						aoq = new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + aoh, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + aoi, aou.shopPromo.width * 0.83f - 0.5f, aou.shopPromo.height * 0.83f - 0.5f);
-						if (aou.items [aou.promoItems [aou.promoItemID]].type == ItemType.Badge && !aou.items [aou.promoItems [aou.promoItemID]].isSecret)
-							aou.DrawBadgePreview (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + aoh - 2, UnityEngine.Screen.height * 0.5f - 224 - 1.5f + aoi, 338.5f, 253), new UnityEngine.Vector2 (64.5f, 106), aou.promoItems [aou.promoItemID], true);
-						aor = false;
-						// Same sale test as aol, plus a non-negative price. Only a discounted item
+						promoItemRect = new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + offsetX, UnityEngine.Screen.height * 0.5f - 224 + 0.5f + offsetY, shop.shopPromo.width * 0.83f - 0.5f, shop.shopPromo.height * 0.83f - 0.5f);
+						if (shop.items [shop.promoItems [shop.promoItemID]].type == ItemType.Badge && !shop.items [shop.promoItems [shop.promoItemID]].isSecret)
+							shop.DrawBadgePreview (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 384 + offsetX - 2, UnityEngine.Screen.height * 0.5f - 224 - 1.5f + offsetY, 338.5f, 253), new UnityEngine.Vector2 (64.5f, 106), shop.promoItems [shop.promoItemID], true);
+						isCrazyOffer = false;
+						// Same sale test as isOnSale, plus a non-negative price. Only a discounted item
 						// can count as a crazy offer, which switches in the orange background and
 						// the orange button.
-						if (aou.items [aou.promoItems [aou.promoItemID]].prevPrice > 0 && aou.items [aou.promoItems [aou.promoItemID]].price >= 0 && aou.items [aou.promoItems [aou.promoItemID]].price <= aou.items [aou.promoItems [aou.promoItemID]].prevPrice && !(aou.items [aou.promoItems [aou.promoItemID]].promoEndTime <= BASManager.instance.serverTime)) {
-							aou.DrawPromoSquare (aoq, aou.promoItems [aou.promoItemID], true);
-							if (aou.IsItemCrazyOffer (aou.promoItems [aou.promoItemID]))
-								aor = true;
+						if (shop.items [shop.promoItems [shop.promoItemID]].prevPrice > 0 && shop.items [shop.promoItems [shop.promoItemID]].price >= 0 && shop.items [shop.promoItems [shop.promoItemID]].price <= shop.items [shop.promoItems [shop.promoItemID]].prevPrice && !(shop.items [shop.promoItems [shop.promoItemID]].promoEndTime <= BASManager.instance.serverTime)) {
+							shop.DrawPromoSquare (promoItemRect, shop.promoItems [shop.promoItemID], true);
+							if (shop.IsItemCrazyOffer (shop.promoItems [shop.promoItemID]))
+								isCrazyOffer = true;
 						}
-						if (!aor)
-							UnityEngine.GUI.Box (new UnityEngine.Rect (aoq.x - 2, aoq.y - 43, aoq.width + 4, 35), string.Empty, "BoxTransparent");
-						if (aor && UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint))
-							UnityEngine.Graphics.DrawTexture (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 392 + aoh - 2, UnityEngine.Screen.height * 0.5f - 325 - 1.5f + aoi, aou.crazyOfferBG.width, aou.crazyOfferBG.height), aou.crazyOfferBG, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
-						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (aoq.x, aoq.y - 40, aoq.width, 50));
-						if (!aou.items [aou.promoItems [aou.promoItemID]].isSecret)
-							UnityEngine.GUILayout.Label (StaticVariables.AddHTMLColor (aou.items [aou.promoItems [aou.promoItemID]].name, aom), "LabelTitle", new UnityEngine.GUILayoutOption[] {});
+						if (!isCrazyOffer)
+							UnityEngine.GUI.Box (new UnityEngine.Rect (promoItemRect.x - 2, promoItemRect.y - 43, promoItemRect.width + 4, 35), string.Empty, "BoxTransparent");
+						if (isCrazyOffer && UnityEngine.Event.current.type.Equals (UnityEngine.EventType.Repaint))
+							UnityEngine.Graphics.DrawTexture (new UnityEngine.Rect (UnityEngine.Screen.width * 0.5f - 392 + offsetX - 2, UnityEngine.Screen.height * 0.5f - 325 - 1.5f + offsetY, shop.crazyOfferBG.width, shop.crazyOfferBG.height), shop.crazyOfferBG, new UnityEngine.Rect (0, 0, 1, 1), 0, 0, 0, 0);
+						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (promoItemRect.x, promoItemRect.y - 40, promoItemRect.width, 50));
+						if (!shop.items [shop.promoItems [shop.promoItemID]].isSecret)
+							UnityEngine.GUILayout.Label (StaticVariables.AddHTMLColor (shop.items [shop.promoItems [shop.promoItemID]].name, priceColor), "LabelTitle", new UnityEngine.GUILayoutOption[] {});
 						else
-							UnityEngine.GUILayout.Label (StaticVariables.AddHTMLColor (aou.secretName, aom), "LabelTitle", new UnityEngine.GUILayoutOption[] {});
+							UnityEngine.GUILayout.Label (StaticVariables.AddHTMLColor (shop.secretName, priceColor), "LabelTitle", new UnityEngine.GUILayoutOption[] {});
 						UnityEngine.GUILayout.EndArea ();
-						aos = default(int);
+						category = default(int);
 						// Secret items use category index 6 so their real type stays hidden. Index
 						// 0 gets no category label.
-						if (aou.items [aou.promoItems [aou.promoItemID]].isSecret)
-							aos = 6;
+						if (shop.items [shop.promoItems [shop.promoItemID]].isSecret)
+							category = 6;
 						else
-							aos = (int)aou.items [aou.promoItems [aou.promoItemID]].type;
-						if (aos > 0) {
-							UnityEngine.GUI.Box (new UnityEngine.Rect (aoq.x + 110, aoq.y + aoq.height - 38, aoq.width - 220, 25), string.Empty, "BoxBlack");
-							UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (aoq.x, aoq.y + aoq.height - 35, aoq.width, 50));
-							UnityEngine.GUILayout.Label (aou.mainShopSelGridStr[aos], "LabelTitleMini", new UnityEngine.GUILayoutOption[] {});
+							category = (int)shop.items [shop.promoItems [shop.promoItemID]].type;
+						if (category > 0) {
+							UnityEngine.GUI.Box (new UnityEngine.Rect (promoItemRect.x + 110, promoItemRect.y + promoItemRect.height - 38, promoItemRect.width - 220, 25), string.Empty, "BoxBlack");
+							UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (promoItemRect.x, promoItemRect.y + promoItemRect.height - 35, promoItemRect.width, 50));
+							UnityEngine.GUILayout.Label (shop.mainShopSelGridStr[category], "LabelTitleMini", new UnityEngine.GUILayoutOption[] {});
 							UnityEngine.GUILayout.EndArea ();
 						}
-						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (aoq.x + 20, aoq.y + aoq.height - 15, aoq.width - 15, 300));
+						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (promoItemRect.x + 20, promoItemRect.y + promoItemRect.height - 15, promoItemRect.width - 15, 300));
 						// A discounted item draws its own old price, so the empty branch is
 						// intentional. The 15px spacer only pads items without a sale, keeping the
 						// big price at the same height.
-						if (aou.items [aou.promoItems [aou.promoItemID]].prevPrice > 0 && aou.items [aou.promoItems [aou.promoItemID]].price <= aou.items [aou.promoItems [aou.promoItemID]].prevPrice && !(aou.items [aou.promoItems [aou.promoItemID]].promoEndTime <= BASManager.instance.serverTime)) {
+						if (shop.items [shop.promoItems [shop.promoItemID]].prevPrice > 0 && shop.items [shop.promoItems [shop.promoItemID]].price <= shop.items [shop.promoItems [shop.promoItemID]].prevPrice && !(shop.items [shop.promoItems [shop.promoItemID]].promoEndTime <= BASManager.instance.serverTime)) {
 						} else {
 							UnityEngine.GUILayout.BeginVertical (new UnityEngine.GUILayoutOption[] {});
 							UnityEngine.GUILayout.Space (15);
 							UnityEngine.GUILayout.EndVertical ();
 						}
-						aou.DrawBigPrice (aou.promoItems [aou.promoItemID], aom, aon, true);
+						shop.DrawBigPrice (shop.promoItems [shop.promoItemID], priceColor, prevPriceColor, true);
 						UnityEngine.GUILayout.EndArea ();
-						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (aoq.x, aoq.y + aoq.height + 60, aoq.width, 150));
+						UnityEngine.GUILayout.BeginArea (new UnityEngine.Rect (promoItemRect.x, promoItemRect.y + promoItemRect.height + 60, promoItemRect.width, 150));
 						UnityEngine.GUILayout.BeginHorizontal (new UnityEngine.GUILayoutOption[] {});
 						UnityEngine.GUILayout.FlexibleSpace ();
-						aot = "Button";
-						if (aor)
-							aot = "ButtonOrange";
+						buyButtonStyle = "Button";
+						if (isCrazyOffer)
+							buyButtonStyle = "ButtonOrange";
 						// Item cameraID only switches to the coins-transaction finish state.
 						// nickID also starts the Steam coins transaction. Any other item is bought
 						// with coins if the balance covers the price, otherwise the player is sent
 						// to the need-coins screen. Logged-out players always get the login
 						// prompt.
-						if (UnityEngine.GUILayout.Button ("Buy Now!", aot, new UnityEngine.GUILayoutOption[] {UnityEngine.GUILayout.Width (200), UnityEngine.GUILayout.Height (50)}))
+						if (UnityEngine.GUILayout.Button ("Buy Now!", buyButtonStyle, new UnityEngine.GUILayoutOption[] {UnityEngine.GUILayout.Width (200), UnityEngine.GUILayout.Height (50)}))
 							if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged)
-								if (aou.promoItems [aou.promoItemID] == ShopManager.cameraID) {
-									aou.menuState = ShopMenuState.CreateTransactionCoinsFinish;
+								if (shop.promoItems [shop.promoItemID] == ShopManager.cameraID) {
+									shop.menuState = ShopMenuState.CreateTransactionCoinsFinish;
 									BASManager.instance.wwwTimer = 0;
-								} else if (aou.promoItems [aou.promoItemID] == ShopManager.nickID) {
-									aou.StartCoroutine (BASManager.instance.CreateTransactionCoinsSteam (aou.promoItems [aou.promoItemID]));
-									aou.menuState = ShopMenuState.CreateTransactionCoinsFinish;
+								} else if (shop.promoItems [shop.promoItemID] == ShopManager.nickID) {
+									shop.StartCoroutine (BASManager.instance.CreateTransactionCoinsSteam (shop.promoItems [shop.promoItemID]));
+									shop.menuState = ShopMenuState.CreateTransactionCoinsFinish;
 									BASManager.instance.wwwTimer = 0;
-								} else if (aou.coins >= aou.items [aou.promoItems [aou.promoItemID]].price) {
-									aou.menuState = ShopMenuState.BuyItemFinish;
-									aou.StartCoroutine (BASManager.instance.BuyItem (aou.promoItems [aou.promoItemID]));
+								} else if (shop.coins >= shop.items [shop.promoItems [shop.promoItemID]].price) {
+									shop.menuState = ShopMenuState.BuyItemFinish;
+									shop.StartCoroutine (BASManager.instance.BuyItem (shop.promoItems [shop.promoItemID]));
 								} else
-									aou.menuState = ShopMenuState.CoinsNeedInfoBuy;
+									shop.menuState = ShopMenuState.CoinsNeedInfoBuy;
 							else
-								aou.menuState = ShopMenuState.LoginNeedInfoMainShop;
+								shop.menuState = ShopMenuState.LoginNeedInfoMainShop;
 						UnityEngine.GUILayout.FlexibleSpace ();
 						UnityEngine.GUILayout.EndHorizontal ();
 						UnityEngine.GUILayout.EndArea ();
-						if (IsPromoClicked (aoq)) {
+						if (IsPromoClicked (promoItemRect)) {
 							RefreshShopInfo ();
 							return Yield (4, new UnityEngine.WaitForEndOfFrame ());
 						}
@@ -167,7 +167,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 					break;
 				case 2:
 					OpenBuyCoins ();
-					if (IsPromoClicked (aoj)) {
+					if (IsPromoClicked (doubleCoinsRect)) {
 						RefreshShopInfo ();
 						return Yield (3, new UnityEngine.WaitForEndOfFrame ());
 					}
@@ -178,7 +178,7 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 				case 4:
 					// Opens the shop on the promo item after the frame ends, then calls the page's
 					// ShowDiv through Application.ExternalCall.
-					aou.StartShop (aou.promoItems [aou.promoItemID], false, false);
+					shop.StartShop (shop.promoItems [shop.promoItemID], false, false);
 					UnityEngine.Application.ExternalCall ("ShowDiv", new object[] {"divLoad", 0});
 					break;
 				default:
@@ -193,15 +193,15 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 				// Retries loading shop info only if the last fetch failed. The coin balance is
 				// refreshed only for logged-in players.
 				if (BASManager.instance.getShopItemsInfoFinishStatus == GetShopItemsInfoFinishStatus.Error)
-					aou.StartCoroutine (BASManager.instance.GetShopItemsInfo ());
+					shop.StartCoroutine (BASManager.instance.GetShopItemsInfo ());
 				if (BASManager.instance.basPlayer.loginStatus == LoginStatus.Logged)
-					aou.StartCoroutine (BASManager.instance.CheckBuyCoins (false));
+					shop.StartCoroutine (BASManager.instance.CheckBuyCoins (false));
 			}
 			
 			private void OpenBuyCoins ()
 			{
-				aou.StartShop (-1, false, false);
-				aou.menuState = ShopMenuState.BuyCoins;
+				shop.StartShop (-1, false, false);
+				shop.menuState = ShopMenuState.BuyCoins;
 				UnityEngine.Application.ExternalCall ("ShowDiv", new object[] {"divLoad", 0});
 			}
 			

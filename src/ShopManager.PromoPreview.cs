@@ -10,49 +10,49 @@ public partial class ShopManager : UnityEngine.MonoBehaviour
 	[System.Serializable]
 	internal sealed partial class PromoPreviewGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForEndOfFrame>
 	{
-		internal ShopManager aou;
+		internal ShopManager shop;
 
 		public PromoPreviewGenerator (ShopManager self_)
 		{
-			aou = self_;
+			shop = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForEndOfFrame> GetEnumerator ()
 		{
-			return new ShopManager.PromoPreviewGenerator.PromoPreviewEnumerator (aou);
+			return new ShopManager.PromoPreviewGenerator.PromoPreviewEnumerator (shop);
 		}
 
 		[System.Serializable]
 		internal sealed partial class PromoPreviewEnumerator
 		{
 			// panel offsets
-			internal int aoh;
-			internal int aoi;
+			internal int offsetX;
+			internal int offsetY;
 			// the double-coins rect
-			internal UnityEngine.Rect aoj;
+			internal UnityEngine.Rect doubleCoinsRect;
 			// "Buy Coins!" pressed
-			internal bool aok;
+			internal bool buyCoinsPressed;
 			// the item is on sale
-			internal bool aol;
+			internal bool isOnSale;
 			// price and previous price colours
-			internal string aom;
-			internal string aon;
+			internal string priceColor;
+			internal string prevPriceColor;
 			// price and previous price
-			internal int aoo;
-			internal int aop;
+			internal int price;
+			internal int prevPrice;
 			// the promo item rect
-			internal UnityEngine.Rect aoq;
+			internal UnityEngine.Rect promoItemRect;
 			// the item is a crazy offer
-			internal bool aor;
+			internal bool isCrazyOffer;
 			// the category index shown
-			internal int aos;
+			internal int category;
 			// the buy button style
-			internal string aot;
-			internal ShopManager aou;
+			internal string buyButtonStyle;
+			internal ShopManager shop;
 
 			public PromoPreviewEnumerator (ShopManager self_)
 			{
-				aou = self_;
+				shop = self_;
 			}
 		}
 	}
