@@ -12,8 +12,8 @@ public partial class Menu : MonoBehaviour
 	/// </summary>
 	public virtual void MenuBasAccUserPanelTeamManageInvitePlayer()
 	{
-		string text = BASManager.instance.errorColor;
-		bool flag = false;
+		string errorColor = BASManager.instance.errorColor;
+		bool enterPressed = false;
 		// Pasted text can bring line breaks into a single-line field, so they are stripped before
 		// the value is drawn or sent.
 		BAS_UserPanelTeamManageInviteLogin = StaticVariables.RemoveNewLines(BAS_UserPanelTeamManageInviteLogin);
@@ -25,7 +25,7 @@ public partial class Menu : MonoBehaviour
 		{
 			if (Event.current.keyCode == KeyCode.KeypadEnter || Event.current.keyCode == KeyCode.Return)
 			{
-				flag = true;
+				enterPressed = true;
 			}
 		}
 		GUILayout.Label("Invite Player", "LabelTitle");
@@ -68,7 +68,7 @@ public partial class Menu : MonoBehaviour
 		if (GUILayout.Button("Invite", (GUILayoutOption[])new GUILayoutOption[1]
 		{
 			GUILayout.Height((float)30)
-		}) || (GUI.enabled && flag == true))
+		}) || (GUI.enabled && enterPressed == true))
 		{
 			// The state is switched before the coroutine starts, so the result screen is shown
 			// from the next pass while the request runs.
@@ -90,47 +90,47 @@ public partial class Menu : MonoBehaviour
 	/// </summary>
 	public virtual void MenuBasAccUserPanelTeamManageInvitePlayerFinish()
 	{
-		bool flag = false;
+		bool enterPressed = false;
 		if (Event.current.type == EventType.KeyDown)
 		{
 			if (Event.current.keyCode == KeyCode.KeypadEnter || Event.current.keyCode == KeyCode.Return)
 			{
-				flag = true;
+				enterPressed = true;
 			}
 		}
-		string text = BASManager.instance.errorColor;
+		string errorColor = BASManager.instance.errorColor;
 		GUI.Box(new Rect(Screen.width * 0.5f - 240f - 10f, Screen.height * 0.5f - 120f - 10f, (float)500, (float)260), string.Empty);
 		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 240f, Screen.height * 0.5f - 120f, (float)480, (float)240));
 		GUILayout.Label("Invite Player", "LabelTitle");
 		GUILayout.Space((float)10);
-		string text2 = "OK";
+		string buttonLabel = "OK";
 		// Local target of the button: errors go back to the invite form so the user can retry, and
 		// only success returns to team management.
 		MenuState menuState = MenuState.BAS_AccUserPanelTeamManageInvitePlayer;
 		if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.Inviting)
 		{
 			GUILayout.Label("Please wait...");
-			text2 = "Cancel";
+			buttonLabel = "Cancel";
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.LoginBanned)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This user has been banned.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This user has been banned.", errorColor));
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.LoginNotActive)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This user is not active yet.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This user is not active yet.", errorColor));
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.LoginNotExists)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This user does not exist.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This user does not exist.", errorColor));
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.AlreadyInTeam)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This user is already in your team.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This user is already in your team.", errorColor));
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.AlreadyInvited)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This user is already invited to the team.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This user is already invited to the team.", errorColor));
 		}
 		else if (BASManager.instance.invitePlayerFinishStatus == InvitePlayerFinishStatus.OK)
 		{
@@ -139,17 +139,17 @@ public partial class Menu : MonoBehaviour
 		}
 		else
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("Error: Something went wrong. Try again later.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("Error: Something went wrong. Try again later.", errorColor));
 		}
 		GUILayout.FlexibleSpace();
 		// While the request runs, the Cancel button stays hidden until wwwTimer reaches
 		// buttonTime; after a result the button is always shown.
 		if (BASManager.instance.invitePlayerFinishStatus != InvitePlayerFinishStatus.Inviting || !(BASManager.instance.wwwTimer < BASManager.instance.buttonTime))
 		{
-			if (GUILayout.Button(text2, (GUILayoutOption[])new GUILayoutOption[1]
+			if (GUILayout.Button(buttonLabel, (GUILayoutOption[])new GUILayoutOption[1]
 			{
 				GUILayout.Height((float)30)
-			}) || flag)
+			}) || enterPressed)
 			{
 				// this. is needed because a local of the same name hides the field here.
 				this.menuState = menuState;
@@ -164,7 +164,7 @@ public partial class Menu : MonoBehaviour
 	/// </summary>
 	public virtual void MenuBasAccTeamInvitations()
 	{
-		string text = BASManager.instance.errorColor;
+		string errorColor = BASManager.instance.errorColor;
 		GUI.Box(new Rect(Screen.width * 0.5f - 370f - 10f, Screen.height * 0.5f - 190f - 10f, (float)760, (float)400), string.Empty);
 		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 370f, Screen.height * 0.5f - 190f, (float)740, (float)380));
 		GUILayout.Label("Team Invitations", "LabelTitle");
@@ -297,19 +297,19 @@ public partial class Menu : MonoBehaviour
 	/// </summary>
 	public virtual void MenuBasAccTeamInvitationsFinish()
 	{
-		string text = BASManager.instance.errorColor;
+		string errorColor = BASManager.instance.errorColor;
 		GUI.Box(new Rect(Screen.width * 0.5f - 240f - 10f, Screen.height * 0.5f - 120f - 10f, (float)500, (float)260), string.Empty);
 		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 240f, Screen.height * 0.5f - 120f, (float)480, (float)240));
 		GUILayout.Label("Team Invitations", "LabelTitle");
 		GUILayout.Space((float)10);
-		string text2 = "OK";
+		string buttonLabel = "OK";
 		// All outcomes lead back to the invitations list; only the button label and message
 		// differ.
 		MenuState menuState = MenuState.BAS_AccTeamInvitations;
 		if (BASManager.instance.teamInvitationsFinishStatus == TeamInvitationsFinishStatus.Updating)
 		{
 			GUILayout.Label("Please wait...");
-			text2 = "Cancel";
+			buttonLabel = "Cancel";
 		}
 		else if (BASManager.instance.teamInvitationsFinishStatus == TeamInvitationsFinishStatus.OK)
 		{
@@ -318,16 +318,16 @@ public partial class Menu : MonoBehaviour
 		}
 		else if (BASManager.instance.teamInvitationsFinishStatus == TeamInvitationsFinishStatus.TooManyTeams)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("You belong to too many teams! Leave one team and accept again.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("You belong to too many teams! Leave one team and accept again.", errorColor));
 		}
 		else
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("Error: Something went wrong. Try again later.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("Error: Something went wrong. Try again later.", errorColor));
 		}
 		GUILayout.FlexibleSpace();
 		if (BASManager.instance.teamInvitationsFinishStatus != TeamInvitationsFinishStatus.Updating || !(BASManager.instance.wwwTimer < BASManager.instance.buttonTime))
 		{
-			if (GUILayout.Button(text2, (GUILayoutOption[])new GUILayoutOption[1]
+			if (GUILayout.Button(buttonLabel, (GUILayoutOption[])new GUILayoutOption[1]
 			{
 				GUILayout.Height((float)30)
 			}))
@@ -353,8 +353,8 @@ public partial class Menu : MonoBehaviour
 	public virtual void MenuBasAccPasswordReset()
 	{
 		PasswordResetErrorCode passwordResetErrorCode = 0;
-		string text = BASManager.instance.errorColor;
-		bool flag = false;
+		string errorColor = BASManager.instance.errorColor;
+		bool enterPressed = false;
 		BAS_PasswordResetEMail = StaticVariables.RemoveNewLines(BAS_PasswordResetEMail);
 		// The address is checked in lower case, the same form in which it is sent, so the check
 		// and the request agree.
@@ -365,7 +365,7 @@ public partial class Menu : MonoBehaviour
 		{
 			if (Event.current.keyCode == KeyCode.KeypadEnter || Event.current.keyCode == KeyCode.Return)
 			{
-				flag = true;
+				enterPressed = true;
 			}
 		}
 		GUILayout.Label("Reset Your Password", "LabelTitle");
@@ -403,14 +403,14 @@ public partial class Menu : MonoBehaviour
 			{
 				if ((passwordResetErrorCode & PasswordResetErrorCode.EMailTooShort) != 0)
 				{
-					GUILayout.Label(StaticVariables.AddHTMLColor("Too short", text), (GUILayoutOption[])new GUILayoutOption[1]
+					GUILayout.Label(StaticVariables.AddHTMLColor("Too short", errorColor), (GUILayoutOption[])new GUILayoutOption[1]
 					{
 						GUILayout.Width((float)130)
 					});
 				}
 				else if ((passwordResetErrorCode & PasswordResetErrorCode.EMailWrong) != 0)
 				{
-					GUILayout.Label(StaticVariables.AddHTMLColor("Wrong e-mail", text), (GUILayoutOption[])new GUILayoutOption[1]
+					GUILayout.Label(StaticVariables.AddHTMLColor("Wrong e-mail", errorColor), (GUILayoutOption[])new GUILayoutOption[1]
 					{
 						GUILayout.Width((float)130)
 					});
@@ -448,7 +448,7 @@ public partial class Menu : MonoBehaviour
 		if (GUILayout.Button("Generate Code", (GUILayoutOption[])new GUILayoutOption[1]
 		{
 			GUILayout.Height((float)30)
-		}) || (GUI.enabled && flag == true))
+		}) || (GUI.enabled && enterPressed == true))
 		{
 			menuState = MenuState.BAS_AccPasswordResetSendCodeFinish;
 			StartCoroutine(BASManager.instance.SendPasswordResetCode(BAS_PasswordResetEMail.ToLower()));
@@ -490,27 +490,27 @@ public partial class Menu : MonoBehaviour
 	/// </summary>
 	public virtual void MenuBasAccPasswordResetSendCodeFinish()
 	{
-		bool flag = false;
+		bool enterPressed = false;
 		if (Event.current.type == EventType.KeyDown)
 		{
 			if (Event.current.keyCode == KeyCode.KeypadEnter || Event.current.keyCode == KeyCode.Return)
 			{
-				flag = true;
+				enterPressed = true;
 			}
 		}
-		string text = BASManager.instance.errorColor;
+		string errorColor = BASManager.instance.errorColor;
 		GUI.Box(new Rect(Screen.width * 0.5f - 240f - 10f, Screen.height * 0.5f - 120f - 10f, (float)500, (float)260), string.Empty);
 		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 240f, Screen.height * 0.5f - 120f, (float)480, (float)240));
 		GUILayout.Label("Password Reset Code Generating", "LabelTitle");
 		GUILayout.Space((float)10);
-		string text2 = "OK";
+		string buttonLabel = "OK";
 		// Every outcome returns to the reset form, from where the user goes on to enter the code
 		// or tries another address.
 		MenuState menuState = MenuState.BAS_AccPasswordReset;
 		if (BASManager.instance.passwordResetGenerateCodeFinishStatus == PasswordResetGenerateCodeFinishStatus.Generating)
 		{
 			GUILayout.Label("Please wait...");
-			text2 = "Cancel";
+			buttonLabel = "Cancel";
 		}
 		else if (BASManager.instance.passwordResetGenerateCodeFinishStatus == PasswordResetGenerateCodeFinishStatus.OK)
 		{
@@ -519,19 +519,19 @@ public partial class Menu : MonoBehaviour
 		}
 		else if (BASManager.instance.passwordResetGenerateCodeFinishStatus == PasswordResetGenerateCodeFinishStatus.EMailNotExists)
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("This e-mail is not used by any user. Try another one.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("This e-mail is not used by any user. Try another one.", errorColor));
 		}
 		else
 		{
-			GUILayout.Label(StaticVariables.AddHTMLColor("Error: you can't generate the code at the moment. Try again later.", text));
+			GUILayout.Label(StaticVariables.AddHTMLColor("Error: you can't generate the code at the moment. Try again later.", errorColor));
 		}
 		GUILayout.FlexibleSpace();
 		if (BASManager.instance.passwordResetGenerateCodeFinishStatus != PasswordResetGenerateCodeFinishStatus.Generating || !(BASManager.instance.wwwTimer < BASManager.instance.buttonTime))
 		{
-			if (GUILayout.Button(text2, (GUILayoutOption[])new GUILayoutOption[1]
+			if (GUILayout.Button(buttonLabel, (GUILayoutOption[])new GUILayoutOption[1]
 			{
 				GUILayout.Height((float)30)
-			}) || flag)
+			}) || enterPressed)
 			{
 				this.menuState = menuState;
 			}
