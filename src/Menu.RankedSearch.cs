@@ -60,17 +60,17 @@ public partial class Menu : MonoBehaviour
     /// name, ignoring case. Empty words from repeated spaces are skipped, so an empty query matches
     /// every server.
     /// </summary>
-    public virtual bool ServerSearch(int index, string str)
+    public virtual bool ServerSearch(int index, string query)
     {
-        string[] array = str.Split(" ".ToCharArray());
-        for (int i = 0; i < Extensions.get_length(array); i++)
+        string[] words = query.Split(" ".ToCharArray());
+        for (int i = 0; i < Extensions.get_length(words); i++)
         {
-            if (array[i] != string.Empty && !hostData[index].gameName.ToLower().Contains(array[i].ToLower()) && !StaticVariables.ColorsToHTML(hostDataPlayersInfo[index].ToLower(), autoAddWhite: true).Contains(array[i].ToLower()))
+            if (words[i] != string.Empty && !hostData[index].gameName.ToLower().Contains(words[i].ToLower()) && !StaticVariables.ColorsToHTML(hostDataPlayersInfo[index].ToLower(), autoAddWhite: true).Contains(words[i].ToLower()))
             {
                 // Character 8 of the comment holds a one-based stadium index, so a comment of 8
                 // characters or fewer has no stadium to match. The value is the character's code,
                 // not its digit: the character '1' gives 49 - 1 = 48.
-                if (Extensions.get_length(hostData[index].comment) <= 8 || Convert.ToInt32(hostData[index].comment[8]) - 1 >= Extensions.get_length(StaticVariables.stadiums) || !StaticVariables.stadiums[Convert.ToInt32(hostData[index].comment[8]) - 1].ToLower().Contains(array[i].ToLower()))
+                if (Extensions.get_length(hostData[index].comment) <= 8 || Convert.ToInt32(hostData[index].comment[8]) - 1 >= Extensions.get_length(StaticVariables.stadiums) || !StaticVariables.stadiums[Convert.ToInt32(hostData[index].comment[8]) - 1].ToLower().Contains(words[i].ToLower()))
                 {
                     return false;
                 }
@@ -84,21 +84,21 @@ public partial class Menu : MonoBehaviour
     /// Bob B 3 Ann" keeps only the complete "R 5 Bob" triple, and a trailing incomplete triple is
     /// ignored.
     /// </summary>
-    public virtual string MasterToPlayerInfo(string str, Team team, bool doSpecs)
+    public virtual string MasterToPlayerInfo(string playersInfo, Team team, bool doSpecs)
     {
-        string text = string.Empty;
-        string[] array = str.Split(" ".ToCharArray());
+        string info = string.Empty;
+        string[] array = playersInfo.Split(" ".ToCharArray());
         if (team == Team.Red)
         {
-            text = RuntimeServices.op_Addition(text, "^1RED:\n");
+            info = RuntimeServices.op_Addition(info, "^1RED:\n");
         }
         else if (team == Team.Blue)
         {
-            text = RuntimeServices.op_Addition(text, "^3BLUE:\n");
+            info = RuntimeServices.op_Addition(info, "^3BLUE:\n");
         }
         else
         {
-            text = RuntimeServices.op_Addition(text, "^4SPECTATORS:\n");
+            info = RuntimeServices.op_Addition(info, "^4SPECTATORS:\n");
         }
         for (int i = 0; i + 2 < Extensions.get_length(array); i += 3)
         {
@@ -121,27 +121,27 @@ public partial class Menu : MonoBehaviour
                     }
                 }
             }
-            text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition("^0", array[i + 1]));
-            text = RuntimeServices.op_Addition(text, " ^0");
-            text = RuntimeServices.op_Addition(text, array[i + 2]);
-            text = RuntimeServices.op_Addition(text, "\n");
+            info = RuntimeServices.op_Addition(info, RuntimeServices.op_Addition("^0", array[i + 1]));
+            info = RuntimeServices.op_Addition(info, " ^0");
+            info = RuntimeServices.op_Addition(info, array[i + 2]);
+            info = RuntimeServices.op_Addition(info, "\n");
         }
         // Only the Red column appends the spectators. The recursive call passes false, so it
         // cannot recurse again.
         if (doSpecs && team == Team.Red)
         {
-            text = RuntimeServices.op_Addition(text, MasterToPlayerInfo(str, Team.Spec, false));
+            info = RuntimeServices.op_Addition(info, MasterToPlayerInfo(playersInfo, Team.Spec, false));
         }
-        return text;
+        return info;
     }
 
     /// <summary>
     /// Compares only the third field of each triple. Both sides are converted to HTML colours and
     /// lower-cased, so colour codes and case do not cause false mismatches.
     /// </summary>
-    public virtual bool IsPlayerOnServer(string str, string nick)
+    public virtual bool IsPlayerOnServer(string playersInfo, string nick)
     {
-        string[] array = str.Split(" ".ToCharArray());
+        string[] array = playersInfo.Split(" ".ToCharArray());
         for (int i = 0; i + 2 < Extensions.get_length(array); i += 3)
         {
             if (StaticVariables.ColorsToHTML(array[i + 2], autoAddWhite: true).ToLower() == StaticVariables.ColorsToHTML(nick, autoAddWhite: true).ToLower())
@@ -167,28 +167,28 @@ public partial class Menu : MonoBehaviour
         {
             for (int j = 0; j < (BASManager.instance.basPlayer.teamsBelong[i] as CBASTeam).players.length; j++)
             {
-                string text = StaticVariables.ColorsToHTML(((BASManager.instance.basPlayer.teamsBelong[i] as CBASTeam).players[j] as CBASTeamPlayer).nickColors, autoAddWhite: true);
-                bool flag = false;
+                string nick = StaticVariables.ColorsToHTML(((BASManager.instance.basPlayer.teamsBelong[i] as CBASTeam).players[j] as CBASTeamPlayer).nickColors, autoAddWhite: true);
+                bool listed = false;
                 for (int k = 0; k < playersPlaying.length; k++)
                 {
-                    if ((playersPlaying[k] as CPlayerPlaying).nick == text)
+                    if ((playersPlaying[k] as CPlayerPlaying).nick == nick)
                     {
-                        flag = true;
+                        listed = true;
                         break;
                     }
                 }
                 // Duplicates are detected with a case-sensitive compare, but the local-player
                 // check ignores case.
-                if (flag || text.ToLower() == StaticVariables.ColorsToHTML(BASManager.instance.basPlayer.nickColors, autoAddWhite: true).ToLower())
+                if (listed || nick.ToLower() == StaticVariables.ColorsToHTML(BASManager.instance.basPlayer.nickColors, autoAddWhite: true).ToLower())
                 {
                     continue;
                 }
                 for (int l = 0; l < Extensions.get_length(hostDataPlayersInfo); l++)
                 {
-                    if (IsPlayerOnServer(hostDataPlayersInfo[l], text))
+                    if (IsPlayerOnServer(hostDataPlayersInfo[l], nick))
                     {
                         CPlayerPlaying cPlayerPlaying = new CPlayerPlaying();
-                        cPlayerPlaying.nick = text;
+                        cPlayerPlaying.nick = nick;
                         cPlayerPlaying.hostIndex = l;
                         playersPlaying.Add(cPlayerPlaying);
                         break;
