@@ -464,6 +464,10 @@ public class ChatTests
 		// overtime, country, admin password, vote stadium, beginner, target frame rate; an expert room
 		// carries out a passed kick
 		using (DedicatedServer server = new DedicatedServer("\"EXPERT Votes\" 10 - 3 70 0 3 0 30 n - adminpw y n 60")) {
+			// listed at the master server before the menu asks for the list
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!Array.Exists(DedicatedServer.MasterList(), l => l.Split('\t')[3] == "EXPERT Votes") && clock.Elapsed.TotalSeconds < 40)
+				Thread.Sleep(200);
 			Room.Start(Room.OldInstall());
 			Room.Run("click PLAY ONLINE\nframes 10\nclick For Everyone\nframes 5\n");
 			Assert.True(Room.WaitFor("EXPERT Votes", 40), "on the list: " + Room.Screen() + server.Log());
