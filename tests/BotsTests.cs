@@ -318,13 +318,14 @@ public class BotsTests
 				// (each kickoff runs in real time: a match with many goals takes minutes)
 				while (GameManager.instance.localPlayer.basPlayer.rankGames == 0 && clock.Elapsed.TotalSeconds < 180) {
 					GameManager game = GameManager.instance;
-					if (won == 2 && game.isAfterGame)
-						won = Math.Sign(game.scoreRed - game.scoreBlue) * (game.localPlayer.team == Team.Red ? 1 : -1);
 					bool kickoff = game.isAtCenter && !game.isAfterGame;
 					if (kickoff)
 						TurnTo(game.ballObjects[0].ballObjectTransform.position);
 					server.Run(kickoff || won != 2 ? "wait 0.1\n" : game.time > game.timeLimit * 60f - 20f ? "frames 60\n" : "frames 600\n");
 					Room.Run("wait 0.1\n");
+					// (the end and the report's answer may arrive in the same step)
+					if (won == 2 && game.isAfterGame)
+						won = Math.Sign(game.scoreRed - game.scoreBlue) * (game.localPlayer.team == Team.Red ? 1 : -1);
 				}
 				Assert.True(won != 2, "the end seen: " + GameManager.instance.time);
 				// the match ends and StatsManager reports it; the six stayed in it, each counted a ranked
